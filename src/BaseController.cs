@@ -1,0 +1,35 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public class BaseController : MonoBehaviour
+{
+	// Use this for initialization
+	void Start ()
+	{
+		
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+		
+	}
+
+	virtual
+	 public void Init(){
+		
+		AudioSource a = gameObject.GetComponent<AudioSource> ();
+		if (a != null) {
+			// Sound is muted only when the stored "sound" preference is 0. A missing key also
+			// reads as 0, so sound starts muted.
+			if(PlayerPrefs.GetInt("sound") == 0){
+				a.mute = true;
+			}else{
+				a.mute = false;
+			}
+
+			a.Play ();
+		}
+	}
+}

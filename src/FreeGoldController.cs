@@ -1,0 +1,158 @@
+using UnityEngine;
+using System.Collections;
+using System;
+using System.Collections.Generic;
+using Stores;
+
+/// <summary>
+/// Free coin screen for login days and online time; builds one FreeCellController per configured
+/// reward.
+/// </summary>
+class FreeGoldController : BaseGameController
+{
+	private const string TEST = "{\"0\":65,\"1\":1,\"a\":[{\"7\":1},{\"7\":2},{\"7\":3}],\"b\":2}";
+	private const string TEST2 = "{\"0\":64,\"1\":1,\"a\":[{\"7\":1},{\"7\":2},{\"7\":3}],\"b\":2}";
+
+	[SerializeField]
+	GameObject listDayUI;
+	[SerializeField]
+	GameObject listGioUI;
+	[SerializeField]
+	GameObject FreeCellInstance, _Canvas, _CoinGroup, To;
+
+	/// <summary>
+	/// Static so FreeCellController can spawn coin groups; Start sets them, and only the latest
+	/// instance's values are kept.
+	/// </summary>
+	public static GameObject Canvas, CoinGroup;
+	public static float scale;
+
+	int maxDay, maxGIo;
+	protected override void Start()
+	{
+		base.Start();
+
+		sendDataToSever(RequestDataModel.GetLoginInfo());
+		sendDataToSever(RequestDataModel.GetOnlineInfo());
+
+		pasterDataResponse((MiniJSON.Json.Deserialize(TEST) as IDictionary));
+		pasterDataResponse((MiniJSON.Json.Deserialize(TEST2) as IDictionary));
+
+		scale = _Canvas.GetComponent<RectTransform>().localScale.x;
+		_CoinGroup.GetComponent<CoinAnim>().to = To;
+		CoinGroup = _CoinGroup;
+		Canvas = _Canvas;
+	}
+
+	protected override void Update()
+	{
+		base.Update();
+
+	}
+
+	/// <summary>
+	/// Destroy is deferred to the end of the frame, so the wait lets old cells go before new ones
+	/// are added. A cell counts as passed when its id is at most maxDay.
+	/// </summary>
+	private IEnumerator getListDay()
+	{
+		lock (listDayUI)
+		{
+			DestroyChildren(listDayUI);
+
+			yield return new WaitForSeconds(0.1f);
+
+			for (int i = 0; i < appConfig._listFreeDay.Count; i++)
+			{
+				FreeGoldModel ff = appConfig._listFreeDay[i];
+				GameObject _frCell = Instantiate(FreeCellInstance);
+				_frCell.transform.SetParent(listDayUI.transform);
+				_frCell.GetComponent<FreeCellController>().SetData(ff, ff.id <= maxDay);
+				_frCell.transform.localScale = new Vector3(1, 1, 1);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Same as getListDay, for online-time rewards against maxGIo.
+	/// </summary>
+	private IEnumerator getListGIoOnline()
+	{
+		lock (listGioUI)
+		{
+			DestroyChildren(listGioUI);
+
+			yield return new WaitForSeconds(0.1f);
+
+			for (int i = 0; i < appConfig._listFreeGio.Count; i++)
+			{
+				FreeGoldModel ff = appConfig._listFreeGio[i];
+				GameObject _frCell = Instantiate(FreeCellInstance);
+				_frCell.transform.SetParent(listGioUI.transform);
+				_frCell.GetComponent<FreeCellController>().SetData(ff, ff.id <= maxGIo);
+				_frCell.transform.localScale = new Vector3(1, 1, 1);
+			}
+		}
+	}
+
+	public void DestroyChildren(GameObject go)
+	{
+		List<GameObject> children = new List<GameObject>();
+		foreach (Transform child in go.transform) children.Add(child.gameObject);
+
+		for (int i = 0; i < children.Count; i++)
+		{
+			Destroy(children[i]);
+		}
+	}
+
+	/// <summary>
+	/// Keys: "0" is the type, "1" the result code (missing or 0 is ignored), "a" the list and "b"
+	/// the highest id reached.
+	/// </summary>
+	public override void pasterDataResponse(IDictionary response)
+	{
+		base.pasterDataResponse(response);
+		if (response["1"] == null)
+		{
+			return;
+		}
+		var resCode = Convert.ToInt32(response["1"].ToString());
+		if (resCode == 0)
+		{
+			return;
+		}
+		int type = Convert.ToInt32(response["0"].ToString());
+
+		switch (type)
+		{
+			case 65://free online
+				// Parsing runs on a worker task. The coroutine is queued back to the main thread
+				// because Unity objects can only be touched there.
+				BeardedManStudios.Threading.Task.Run(() =>
+				{
+					var data = (IList)response["a"];
+					maxGIo = int.Parse(response["b"].ToString());
+					appConfig.CheckFreeAvai(data, appConfig._listFreeGio);
+					UnityMainThreadDispatcher.Instance().Enqueue(() =>
+					{
+						StartCoroutine(getListGIoOnline());
+					});
+				}, 0);
+				break;
+
+			case 64://free day
+				BeardedManStudios.Threading.Task.Run(() =>
+				{
+					var data = (IList)response["a"];
+					maxDay = int.Parse(response["b"].ToString());
+					appConfig.CheckFreeAvai(data, appConfig._listFreeDay);
+					UnityMainThreadDispatcher.Instance().Enqueue(() =>
+					{
+						StartCoroutine(getListDay());
+					});
+				}, 0);
+				break;
+		}
+	}
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public class ItemGunController : MonoBehaviour
+{
+    public GunComponent gunModel = new GunComponent();
+
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+
+    /// <summary>
+    /// Stores the flag on gunModel and tints the sprite by active state.
+    /// </summary>
+    public void Activate(bool isActive)
+    {
+        gunModel.isActive = isActive;
+        GetComponent<SpriteRenderer>().color = !isActive ? new Color(0, 0, 71) : new Color(255, 255, 255);
+    }
+
+    private void OnMouseDown()
+    {
+
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using UnityEngine;
+using Utils;
+
+/// <summary>
+/// Plain data holder; nothing in this class fills or checks these fields.
+/// </summary>
+[Serializable]
+public class MissionModel
+{
+	[SerializeField]
+	public int Id;
+	[SerializeField]
+	public string Content;
+	[SerializeField]
+	public int Money;
+	[SerializeField]
+	public int Status;
+
+	public MissionModel ()
+	{
+	}
+}

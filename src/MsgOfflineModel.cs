@@ -1,0 +1,11 @@
+using Utils;
+
+/// <summary>
+/// Has no fields; the constructor does nothing.
+/// </summary>
+public class MsgOfflineModel
+{
+	public MsgOfflineModel ()
+	{
+	}
+}
