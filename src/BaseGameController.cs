@@ -2,11 +2,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using AssemblyCSharp;
-using BeardedManStudios.Network;
 using BeardedManStudios.Threading;
 using MiniJSON;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -732,7 +730,7 @@ public class BaseGameController : MonoBehaviour {
     public IEnumerator WaitForHttpRequest(JSONObject form) {
         var _request = RequestDataModel.GetStringHttpRequest(form);
         MPHelper.DebugLog("Http request: " + _request);
-        var postRequest = new WWW("http://api.game.example:8989/webhandler?" + _request);
+        var postRequest = new WWW("http://" + AppConfig.ServerAddress + "/webhandler?" + _request);
         while (!postRequest.isDone && postRequest.error == null) {
             yield return null;
         }

@@ -1,5 +1,4 @@
 using System;
-using DataBundle;
 using UnityEngine;
 
 [Serializable]

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Utils;
 
 /// <summary>
 /// Holds only message text constants; the constructor does nothing.

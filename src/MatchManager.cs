@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using DataBundle;
 
 [Serializable]
 public class MatchManager

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Utils;
 
 /// <summary>
 /// Plain data holder; nothing in this class fills or checks these fields.

@@ -1,4 +1,3 @@
-using Utils;
 
 /// <summary>
 /// Has no fields; the constructor does nothing.

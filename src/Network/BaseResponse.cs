@@ -1,0 +1,12 @@
+namespace Network.Model
+{
+	/// <summary>
+	/// Base of the reply models.
+	/// </summary>
+	public class BaseResponse
+	{
+		public BaseResponse ()
+		{
+		}
+	}
+}

@@ -1,0 +1,93 @@
+using System;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// The requests to the server. Key "0" is the command, which the reply carries back.
+/// </summary>
+public static class RequestDataModel
+{
+	static JSONObject Request (int cmd)
+	{
+		JSONObject json = new JSONObject (JSONObject.Type.OBJECT);
+		json.AddField ("0", cmd);
+		return json;
+	}
+
+	/// <summary>
+	/// The fields as a query string: 0=98&amp;3=12.
+	/// </summary>
+	public static string GetStringHttpRequest (JSONObject form)
+	{
+		return string.Join ("&", form.keys.Select ((key, i) => Uri.EscapeDataString (key) + "=" + Uri.EscapeDataString (form.list [i].Value ())));
+	}
+
+	public static JSONObject GetAppConfig ()
+	{
+		JSONObject json = Request (98);
+		json.AddField ("a", BaseGameController.appConfig.ClientType);
+		json.AddField ("b", BaseGameController.appConfig.Version);
+		return json;
+	}
+
+	public static JSONObject GetShopList ()
+	{
+		JSONObject json = Request (97);
+		json.AddField ("3", BaseGameController.myPlayer.userId);
+		return json;
+	}
+
+	public static JSONObject PingToServer ()
+	{
+		return Request (2101);
+	}
+
+	public static JSONObject NapTheAction (string code, string serial, int type)
+	{
+		JSONObject json = Request (96);
+		json.AddField ("a", code);
+		json.AddField ("b", serial);
+		json.AddField ("c", type);
+		return json;
+	}
+
+	public static JSONObject TradingDiamonToGold (double diamon)
+	{
+		JSONObject json = Request (75);
+		json.AddField ("a", diamon);
+		return json;
+	}
+
+	/// <summary>
+	/// A friend request to uid; answered by 74.
+	/// </summary>
+	public static JSONObject AddFriend (int uid)
+	{
+		JSONObject json = Request (74);
+		json.AddField ("3", uid);
+		json.AddField ("b", 0);
+		return json;
+	}
+
+	/// <summary>
+	/// Accepts (b = 1) or declines (b = 2) the request of uid; answered by 74.
+	/// </summary>
+	public static JSONObject AcceptRequest (bool accept, int uid)
+	{
+		JSONObject json = Request (74);
+		json.AddField ("3", uid);
+		json.AddField ("b", accept ? 1 : 2);
+		return json;
+	}
+
+	/// <summary>
+	/// A message to uid; answered by 82 with the text to show.
+	/// </summary>
+	public static JSONObject sendEmailToFriend (int uid, string msg)
+	{
+		JSONObject json = Request (82);
+		json.AddField ("3", uid);
+		json.AddField ("a", msg);
+		return json;
+	}
+}

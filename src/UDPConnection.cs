@@ -1,0 +1,84 @@
+using System;
+using System.Collections;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+
+/// <summary>
+/// The game's UDP link to the server (AppConfig.ServerAddress): each request is one JSON
+/// datagram; each reply is parsed and queued to GlobalData.ListRespone for the main loop.
+/// </summary>
+public class UDPConnection
+{
+	static UDPConnection instance;
+	UdpClient client;
+	Thread receiver;
+	BaseGameController gameController;
+
+	public static UDPConnection getInstance ()
+	{
+		if (instance == null) {
+			instance = new UDPConnection ();
+		}
+		return instance;
+	}
+
+	public void setGameController (BaseGameController controller)
+	{
+		gameController = controller;
+	}
+
+	public void sendRequest (JSONObject request)
+	{
+		lock (this) {
+			if (client == null) {
+				client = new UdpClient ();
+				client.Connect (AppConfig.ServerHost, AppConfig.ServerPort);
+				var socket = client;
+				receiver = new Thread (() => receive (socket)) { IsBackground = true };
+				receiver.Start ();
+			}
+			var data = Encoding.UTF8.GetBytes (request.ToString ());
+			try {
+				client.Send (data, data.Length);
+			} catch (SocketException e) {
+				MPHelper.DebugLog ("UDP send: " + e.Message);
+			}
+		}
+	}
+
+	void receive (UdpClient socket)
+	{
+		while (true) {
+			try {
+				System.Net.IPEndPoint from = null;
+				var data = socket.Receive (ref from);
+				var response = MiniJSON.Json.Deserialize (Encoding.UTF8.GetString (data)) as IDictionary;
+				if (response == null) {
+					continue;
+				}
+				lock (GlobalData.ListRespone) {
+					GlobalData.ListRespone.Enqueue (response);
+				}
+			} catch (SocketException) {
+				// a refused datagram (no server) leaves the socket open; a closed socket ends here
+				if (socket.Client == null) {
+					return;
+				}
+			} catch (ObjectDisposedException) {
+				return;
+			}
+		}
+	}
+
+	public void disconnectServer ()
+	{
+		lock (this) {
+			if (client != null) {
+				client.Close ();
+				client = null;
+			}
+		}
+	}
+}

@@ -1,0 +1,33 @@
+// Stand-in for the game server: the players it knows and their UDP sessions.
+using System.Collections.Generic;
+using System.Net;
+
+namespace GameServer
+{
+    public sealed class Player
+    {
+        public int Id;
+        public string Name = "";
+        public string Avatar = "1";
+        public double Money;
+        public double Diamon;
+        public int Level = 1;
+        public IPEndPoint Endpoint;
+    }
+
+    public partial class Server
+    {
+        public readonly Dictionary<int, Player> Players = new Dictionary<int, Player>();
+        readonly Dictionary<string, Player> sessions = new Dictionary<string, Player>();
+
+        /// <summary>The player logged in from that UDP address, if any.</summary>
+        Player SessionPlayer(IPEndPoint from) => sessions.TryGetValue(from.ToString(), out var p) ? p : null;
+
+        void BindSession(Player p, IPEndPoint from)
+        {
+            if (p.Endpoint != null) sessions.Remove(p.Endpoint.ToString());
+            p.Endpoint = from;
+            sessions[from.ToString()] = p;
+        }
+    }
+}

@@ -1,0 +1,132 @@
+// Stand-in for the Unity engine (UnityEngine): 2D colliders as circles and boxes, trigger messages each fixed step,
+// overlap queries and the collider under the mouse.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.StandIn;
+
+namespace UnityEngine
+{
+    public abstract class Collider2D : Behaviour
+    {
+        public bool isTrigger;
+        public Vector2 offset;
+        internal Vector3 Center => gameObject.transform.TransformPoint(new Vector3(offset.x, offset.y, 0));
+        internal Vector2 Scale { get { var s = gameObject.transform.lossyScale; return new Vector2(Math.Abs(s.x), Math.Abs(s.y)); } }
+        public abstract Bounds bounds { get; }
+        internal virtual float? Radius => null;
+        public bool OverlapPoint(Vector2 p) => Radius is float r ? ((Vector2)Center - p).magnitude <= r : bounds.Contains(p);
+
+        internal bool Overlaps(Collider2D o)
+        {
+            if (Radius is float r1 && o.Radius is float r2)
+                return ((Vector2)Center - (Vector2)o.Center).sqrMagnitude <= (r1 + r2) * (r1 + r2);
+            if (Radius is float r) return CircleBox(Center, r, o.bounds);
+            if (o.Radius is float ro) return CircleBox(o.Center, ro, bounds);
+            return bounds.Intersects(o.bounds);
+        }
+
+        internal static bool CircleBox(Vector3 c, float r, Bounds b)
+        {
+            float dx = Math.Max(b.min.x - c.x, Math.Max(0, c.x - b.max.x));
+            float dy = Math.Max(b.min.y - c.y, Math.Max(0, c.y - b.max.y));
+            return dx * dx + dy * dy <= r * r;
+        }
+    }
+
+    public class CircleCollider2D : Collider2D
+    {
+        public float radius = 0.5f;
+        internal override float? Radius => radius * Math.Max(Scale.x, Scale.y);
+        public override Bounds bounds { get { var r = Radius.Value; return new Bounds(Center, new Vector3(2 * r, 2 * r, 0)); } }
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size = Vector2.one;
+        /// <summary>The axis-aligned box around the rotated, scaled rectangle.</summary>
+        public override Bounds bounds
+        {
+            get
+            {
+                float w = size.x * Scale.x / 2, h = size.y * Scale.y / 2;
+                var a = gameObject.transform.rotation.eulerAngles.z * Mathf.Deg2Rad;
+                float c = Math.Abs(Mathf.Cos(a)), s = Math.Abs(Mathf.Sin(a));
+                return new Bounds(Center, new Vector3(2 * (w * c + h * s), 2 * (w * s + h * c), 0));
+            }
+        }
+    }
+
+    public class PolygonCollider2D : Collider2D
+    {
+        public Vector2[] points = { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
+        public override Bounds bounds
+        {
+            get
+            {
+                var w = points.Select(p => gameObject.transform.TransformPoint(new Vector3(p.x + offset.x, p.y + offset.y, 0))).ToList();
+                float x0 = w.Min(p => p.x), x1 = w.Max(p => p.x), y0 = w.Min(p => p.y), y1 = w.Max(p => p.y);
+                return new Bounds(new Vector3((x0 + x1) / 2, (y0 + y1) / 2, 0), new Vector3(x1 - x0, y1 - y0, 0));
+            }
+        }
+    }
+
+    public class Rigidbody2D : Component
+    {
+        public Vector2 velocity;
+        public float gravityScale = 1;
+        public bool isKinematic;
+    }
+
+    public static class Physics2D
+    {
+        static List<Collider2D> Active() => Engine.LiveObjects().Where(g => g.activeInHierarchy)
+            .SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.enabled && !c.destroyed).ToList();
+
+        /// <summary>Trigger messages for this fixed step: Enter for new overlaps, Stay for lasting ones, Exit for ended ones,
+        /// to the scripts of both objects when either collider is a trigger.</summary>
+        internal static void Step(HashSet<(Collider2D, Collider2D)> touching)
+        {
+            var all = Active();
+            var now = new HashSet<(Collider2D, Collider2D)>();
+            for (int i = 0; i < all.Count; i++)
+                for (int j = i + 1; j < all.Count; j++)
+                {
+                    Collider2D a = all[i], b = all[j];
+                    if (a.gameObject == b.gameObject || !(a.isTrigger || b.isTrigger) || !a.Overlaps(b)) continue;
+                    now.Add((a, b));
+                }
+            foreach (var (a, b) in now)
+            {
+                var name = touching.Contains((a, b)) ? "OnTriggerStay2D" : "OnTriggerEnter2D";
+                Send(a, b, name);
+            }
+            foreach (var (a, b) in touching.Where(p => !now.Contains(p)).ToList())
+                if (!a.destroyed && !b.destroyed && a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy) Send(a, b, "OnTriggerExit2D");
+            touching.Clear();
+            touching.UnionWith(now);
+        }
+
+        static void Send(Collider2D a, Collider2D b, string message)
+        {
+            if (a.destroyed || b.destroyed) return;
+            foreach (var s in Engine.Behaviours(a.gameObject, false)) Engine.Message(s, message, b);
+            if (a.destroyed || b.destroyed) return;
+            foreach (var s in Engine.Behaviours(b.gameObject, false)) Engine.Message(s, message, a);
+        }
+
+        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = -1) =>
+            Active().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0)
+                .Where(c => c.Radius is float r ? ((Vector2)c.Center - point).magnitude <= r + radius : Collider2D.CircleBox(point, radius, c.bounds)).ToArray();
+
+        public static Collider2D OverlapPoint(Vector2 point, int layerMask = -1) =>
+            Active().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0).LastOrDefault(c => c.OverlapPoint(point));
+
+        /// <summary>The collider under a screen pixel: the nearest to the camera, the latest made among equals.</summary>
+        internal static Collider2D ColliderAtScreen(Vector3 screen)
+        {
+            var p = (Vector2)Camera.main.ScreenToWorldPoint(screen);
+            return Active().Where(c => c.OverlapPoint(p)).OrderBy(c => c.transform.position.z).ThenByDescending(c => c.GetInstanceID()).FirstOrDefault();
+        }
+    }
+}

@@ -1,0 +1,284 @@
+// Stand-in for the Unity engine (UnityEngine.UI, .EventSystems, .Events): UI components that hold their values and
+// raise their events, the event system's selection, and events with listeners.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+}
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    /// <summary>Runtime listeners (AddListener) and persistent ones (a method on an object, as a scene wires them;
+    /// an instantiated copy calls the copy's object).</summary>
+    public abstract class UnityEventBase
+    {
+        internal List<(Object target, string method)> persistent = new List<(Object, string)>();
+        protected List<Delegate> listeners = new List<Delegate>();
+
+        public void AddPersistentListener(Object target, string method) => persistent.Add((target, method));
+        public void RemoveAllListeners() => listeners.Clear();
+        public int GetPersistentEventCount() => persistent.Count;
+
+        internal UnityEventBase CloneFor(Dictionary<Object, Object> map)
+        {
+            var copy = (UnityEventBase)MemberwiseClone();
+            copy.listeners = new List<Delegate>();
+            copy.persistent = persistent.Select(p => (map.TryGetValue(p.target, out var m) ? m : p.target, p.method)).ToList();
+            return copy;
+        }
+
+        protected void Call(object[] args)
+        {
+            foreach (var (target, method) in persistent.ToList())
+            {
+                if (Object.IsNull(target)) continue;
+                var m = target.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length)
+                        ?? target.GetType().GetMethods().First(x => x.Name == method && x.GetParameters().Length == 0);
+                try { m.Invoke(target, m.GetParameters().Length == 0 ? null : args); }
+                catch (Exception e) { StandIn.Engine.LogException(e); }
+            }
+            foreach (var l in listeners.ToList())
+            {
+                try { l.DynamicInvoke(args); }
+                catch (Exception e) { StandIn.Engine.LogException(e); }
+            }
+        }
+    }
+
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) => listeners.Add(call);
+        public void RemoveListener(UnityAction call) => listeners.Remove(call);
+        public void Invoke() => Call(Array.Empty<object>());
+    }
+
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) => listeners.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
+        public void Invoke(T0 arg0) => Call(new object[] { arg0 });
+    }
+
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1> call) => listeners.Add(call);
+        public void RemoveListener(UnityAction<T0, T1> call) => listeners.Remove(call);
+        public void Invoke(T0 arg0, T1 arg1) => Call(new object[] { arg0, arg1 });
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public class BaseEventData { }
+    public class PointerEventData : BaseEventData
+    {
+        public Vector2 position;
+        public GameObject pointerDrag;
+    }
+    public interface IEventSystemHandler { }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+
+    /// <summary>Remembers the selected object (the host selects a button before it presses it).</summary>
+    public class EventSystem : Behaviour
+    {
+        static EventSystem instance;
+        GameObject selected;
+        public static EventSystem current
+        {
+            get
+            {
+                if (IsNull(instance))
+                {
+                    StandIn.Engine.assetDepth++;
+                    try { instance = new GameObject("EventSystem").AddComponent<EventSystem>(); }
+                    finally { StandIn.Engine.assetDepth--; }
+                }
+                return instance;
+            }
+        }
+        public GameObject currentSelectedGameObject => selected;
+        public void SetSelectedGameObject(GameObject g) => selected = g;
+        /// <summary>Taps reach the world, not the UI, so the pointer is never over a UI object.</summary>
+        public bool IsPointerOverGameObject() => false;
+        public bool IsPointerOverGameObject(int pointerId) => false;
+    }
+
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        public virtual bool IsActive() => isActiveAndEnabled;
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class Graphic : UIBehaviour
+    {
+        public Color color = Color.white;
+        public bool raycastTarget = true;
+        public RectTransform rectTransform => (RectTransform)transform;
+        public void SetAllDirty() { }
+    }
+
+    public class MaskableGraphic : Graphic { }
+
+    public class Text : MaskableGraphic
+    {
+        public string text = "";
+        public int fontSize = 14;
+        public FontStyle fontStyle;
+        public TextAnchor alignment;
+        public bool supportRichText = true;
+    }
+
+    public class Image : MaskableGraphic
+    {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+        public Sprite sprite;
+        public Type type;
+        public float fillAmount = 1;
+        public bool preserveAspect;
+        public void SetNativeSize() { }
+    }
+
+    public class RawImage : MaskableGraphic { public Texture texture; }
+
+    public class Selectable : UIBehaviour { public bool interactable = true; }
+
+    public class Button : Selectable
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+        /// <summary>A press: what the host's click does.</summary>
+        public void Press()
+        {
+            if (isActiveAndEnabled && interactable) onClick.Invoke();
+        }
+    }
+
+    public class Toggle : Selectable
+    {
+        public class ToggleEvent : UnityEvent<bool> { }
+        public ToggleEvent onValueChanged = new ToggleEvent();
+        public ToggleGroup group;
+        bool on;
+        public bool isOn
+        {
+            get => on;
+            set
+            {
+                if (on == value) return;
+                on = value;
+                if (on && group != null) foreach (var t in group.Members().Where(t => t != this)) t.isOn = false;
+                onValueChanged.Invoke(on);
+            }
+        }
+    }
+
+    public class ToggleGroup : UIBehaviour
+    {
+        public bool allowSwitchOff;
+        internal IEnumerable<Toggle> Members() => Object.FindObjectsOfType<Toggle>().Where(t => t.group == this);
+        public IEnumerable<Toggle> ActiveToggles() => Members().Where(t => t.isOn);
+        public bool AnyTogglesOn() => ActiveToggles().Any();
+        public void SetAllTogglesOff() { foreach (var t in Members()) t.isOn = false; }
+    }
+
+    public class InputField : Selectable
+    {
+        public enum ContentType { Standard, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin }
+        public class SubmitEvent : UnityEvent<string> { }
+        public class OnChangeEvent : UnityEvent<string> { }
+        public SubmitEvent onEndEdit = new SubmitEvent();
+        public OnChangeEvent onValueChanged = new OnChangeEvent();
+        public ContentType contentType;
+        public TouchScreenKeyboardType keyboardType;
+        public int characterLimit;
+        public Text textComponent;
+        public Text placeholder;
+        string value = "";
+        public string text
+        {
+            get => value;
+            set
+            {
+                var v = value ?? "";
+                if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
+                if (this.value == v) return;
+                this.value = v;
+                onValueChanged.Invoke(v);
+            }
+        }
+        public bool isFocused => false;
+        public void ActivateInputField() { }
+    }
+
+    public class ScrollRect : UIBehaviour
+    {
+        public class ScrollRectEvent : UnityEvent<Vector2> { }
+        public ScrollRectEvent onValueChanged = new ScrollRectEvent();
+        public RectTransform content;
+        public bool horizontal, vertical = true;
+        Vector2 normalized = new Vector2(0, 1);
+        public Vector2 normalizedPosition { get => normalized; set { normalized = value; onValueChanged.Invoke(value); } }
+        public float verticalNormalizedPosition { get => normalized.y; set => normalizedPosition = new Vector2(normalized.x, value); }
+        public float horizontalNormalizedPosition { get => normalized.x; set => normalizedPosition = new Vector2(value, normalized.y); }
+    }
+
+    public class Slider : Selectable
+    {
+        public float minValue, maxValue = 1, value;
+    }
+
+    public class LayoutElement : UIBehaviour
+    {
+        public float preferredWidth = -1, preferredHeight = -1, minWidth = -1, minHeight = -1;
+    }
+
+    public class Canvas : Behaviour
+    {
+        public int sortingOrder;
+        public float scaleFactor = 1;
+    }
+
+    public class CanvasScaler : UIBehaviour { }
+
+    public struct UIVertex
+    {
+        public Vector3 position;
+        public Color32 color;
+        public Vector2 uv0;
+    }
+
+    /// <summary>A mesh's vertices, which mesh effects read and recolour.</summary>
+    public class VertexHelper
+    {
+        readonly List<UIVertex> vertices = new List<UIVertex>();
+        public int currentVertCount => vertices.Count;
+        public void AddVert(UIVertex v) => vertices.Add(v);
+        public void PopulateUIVertex(ref UIVertex vertex, int i) => vertex = vertices[i];
+        public void SetUIVertex(UIVertex vertex, int i) => vertices[i] = vertex;
+        public void GetUIVertexStream(List<UIVertex> stream) { stream.Clear(); stream.AddRange(vertices); }
+        public void AddUIVertexTriangleStream(List<UIVertex> verts) => vertices.AddRange(verts);
+        public void Clear() => vertices.Clear();
+    }
+
+    public abstract class BaseMeshEffect : UIBehaviour
+    {
+        public abstract void ModifyMesh(VertexHelper vh);
+    }
+}
