@@ -124,6 +124,7 @@ namespace Play
                     case InputField f: return f.text;
                     case Text t: return t.text;
                     case Toggle t: return t.isOn ? "on" : "off";
+                    case Switch s: return s.IsOn ? "on" : "off";
                     case Progressbar p: return p.Value + "/" + p.Max;
                 }
             return null;

@@ -48,7 +48,8 @@ public class AppConfig
 	{
 		serverDay = PlayerPrefs.GetInt ("serverDay", 0);
 		BackGroundSound = PlayerPrefs.GetInt ("BackGroundSound", 1) == 1;
-		Effect = PlayerPrefs.GetInt ("Effect", 1) == 1;
+		// effect sounds (BaseController.Init) read the same "sound" key
+		Effect = PlayerPrefs.GetInt ("sound", 1) == 1;
 		Vibrate = PlayerPrefs.GetInt ("Vibrate", 1) == 1;
 	}
 
@@ -56,7 +57,7 @@ public class AppConfig
 	{
 		PlayerPrefs.SetInt ("serverDay", serverDay);
 		PlayerPrefs.SetInt ("BackGroundSound", BackGroundSound ? 1 : 0);
-		PlayerPrefs.SetInt ("Effect", Effect ? 1 : 0);
+		PlayerPrefs.SetInt ("sound", Effect ? 1 : 0);
 		PlayerPrefs.SetInt ("Vibrate", Vibrate ? 1 : 0);
 	}
 

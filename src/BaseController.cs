@@ -21,8 +21,8 @@ public class BaseController : MonoBehaviour
 		
 		AudioSource a = gameObject.GetComponent<AudioSource> ();
 		if (a != null) {
-			// Sound is muted only when the stored "sound" preference is 0. A missing key also
-			// reads as 0, so sound starts muted.
+			// Sound is muted only when the stored "sound" preference (AppConfig.Effect) is 0. A
+			// missing key also reads as 0, so sound starts muted until the settings are saved.
 			if(PlayerPrefs.GetInt("sound") == 0){
 				a.mute = true;
 			}else{

@@ -97,7 +97,7 @@ public class BaseGameController : MonoBehaviour {
         if (instance == null) {
             gameObject.AddComponent<UnityMainThreadDispatcher>();
         }
-        if (myPlayer != null && myPlayer.userId > 0 && IAPCharge.Count == 0) {
+        if (!_playOffline && myPlayer != null && myPlayer.userId > 0 && IAPCharge.Count == 0) {
             StartCoroutine(WaitForHttpRequest(RequestDataModel.GetShopList()));
         }
 
@@ -150,7 +150,7 @@ public class BaseGameController : MonoBehaviour {
         popUpMoney.SetActive(true);
         popUpMoney.GetComponent<CanvasManager>().Dialog.GetComponent<PurchaserIAP>()._gameController = this;
         popUpMoney.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
-        if (myPlayer != null && myPlayer.userId > 0 && IAPCharge.Count == 0) {
+        if (!_playOffline && myPlayer != null && myPlayer.userId > 0 && IAPCharge.Count == 0) {
             showProgressLoading("Đang tải dữ liệu...");
             StartCoroutine(WaitForHttpRequest(RequestDataModel.GetShopList()));
         }

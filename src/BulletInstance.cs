@@ -11,7 +11,7 @@ public class BulletInstance
 	public static void InitInstance ()
 	{
 		if (notificationOutGame == null) {
-			notificationOutGame = (GameObject)Resources.Load ("Prefab/PopupNotification");
+			notificationOutGame = (GameObject)Resources.Load ("Prefab/NotificationOutGame");
 			popUpMoney = (GameObject)Resources.Load ("Prefab/PopupMoney");
 		}
 	}

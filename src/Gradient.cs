@@ -63,7 +63,7 @@ public class Gradient : BaseMeshEffect
         switch (angle)
         {
             // Vertical
-            case Angle.TopToBottom:
+            case Angle.TopToBot:
                 for (i = 0; i < helper.currentVertCount; i++)
                 {
                     helper.PopulateUIVertex(ref vertex, i);

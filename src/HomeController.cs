@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
 using UIWidgetsSamples;
-using UI.Scroller;
 using UnityEngine.EventSystems;
 using Facebook.Unity;
 using UnityEngine.SceneManagement;
@@ -396,6 +395,15 @@ public class HomeController : BaseGameController
         }
         
 
+    }
+
+    /// <summary>
+    /// Play: mode 1 online, 2 offline; scene Loading reads it.
+    /// </summary>
+    public void PlayAction(int mode)
+    {
+        appConfig.modeGame = mode;
+        goToScecen("Loading");
     }
 
     public void MoneyAction()

@@ -9,7 +9,7 @@ public class MPHelper : MonoBehaviour
 
 	/// <summary>
 	/// Holds the vi-VN culture; FormatMoney2 and FormatMoney3 use its currency format with the "đ"
-	/// symbol removed.
+	/// or "₫" symbol removed.
 	/// </summary>
 	public static System.Globalization.CultureInfo usCul = new System.Globalization.CultureInfo ("vi-VN");
 	public static bool isDebug = false;
@@ -60,10 +60,10 @@ public class MPHelper : MonoBehaviour
 	public static string FormatMoney2 (double money)
 	{
 		if (money >= 0) {
-			return '+' + money.ToString ("C0", usCul).Replace ("đ", string.Empty);
+			return '+' + money.ToString ("C0", usCul).Replace ("đ", string.Empty).Replace ("₫", string.Empty).Trim ();
 		} else {
 			money = Math.Abs (money);
-			return '-' + money.ToString ("C0", usCul).Replace ("đ", string.Empty);
+			return '-' + money.ToString ("C0", usCul).Replace ("đ", string.Empty).Replace ("₫", string.Empty).Trim ();
 		}
 	}
 	
@@ -73,10 +73,10 @@ public class MPHelper : MonoBehaviour
 	public static string FormatMoney3 (double money)
 	{
 		if (money >= 0) {
-			return money.ToString ("C0", usCul).Replace ("đ", string.Empty);
+			return money.ToString ("C0", usCul).Replace ("đ", string.Empty).Replace ("₫", string.Empty).Trim ();
 		} else {
 			money = Math.Abs (money);
-			return money.ToString ("C0", usCul).Replace ("đ", string.Empty);
+			return money.ToString ("C0", usCul).Replace ("đ", string.Empty).Replace ("₫", string.Empty).Trim ();
 		}
 	}
 	

@@ -90,4 +90,68 @@ public static class RequestDataModel
 		json.AddField ("a", msg);
 		return json;
 	}
+
+	/// <summary>
+	/// Guest login by the device's id; answered by 99 with the player.
+	/// </summary>
+	public static JSONObject Login (string deviceId)
+	{
+		JSONObject json = Request (99);
+		json.AddField ("a", deviceId);
+		return json;
+	}
+
+	public static JSONObject RejoinArenaMatch (float matchID)
+	{
+		JSONObject json = Request (21);
+		json.AddField ("8", (int)matchID);
+		return json;
+	}
+
+	public static JSONObject GetListNews ()
+	{
+		return Request (92);
+	}
+
+	public static JSONObject GetDetailNews (int idNews)
+	{
+		JSONObject json = Request (91);
+		json.AddField ("7", idNews);
+		return json;
+	}
+
+	public static JSONObject GetVip68UserInfo ()
+	{
+		return Request (36);
+	}
+
+	/// <summary>
+	/// Links the Facebook account; answered by 14.
+	/// </summary>
+	public static JSONObject SyncFacebookID (string fbUserId)
+	{
+		JSONObject json = Request (14);
+		json.AddField ("a", fbUserId);
+		return json;
+	}
+
+	/// <summary>
+	/// The reward of a Facebook mission (1 invite, 2 share); answered by 15.
+	/// </summary>
+	public static JSONObject GetFacebookGift (int kind)
+	{
+		JSONObject json = Request (15);
+		json.AddField ("b", kind);
+		return json;
+	}
+
+	/// <summary>
+	/// A seat at an online table; answered by 90 (a new table) or 88 (joining one).
+	/// </summary>
+	public static JSONObject QuickPlay (int userId)
+	{
+		JSONObject json = Request (90);
+		json.AddField ("3", userId);
+		return json;
+	}
 }

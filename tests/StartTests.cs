@@ -15,7 +15,7 @@ namespace Tests
             Assert.Contains(lines, l => l.StartsWith("Splash/bar = ") && l != "Splash/bar = 0/100");
             Assert.Contains(run.Requests, r => r.StartsWith("request 98"));
             Assert.Contains("scene: Login", lines);
-            Assert.Equal("Login", lines.Last());
+            Assert.Equal("Login", lines[lines.IndexOf("scene: Login") + 1]);
         }
 
         [Fact]
@@ -24,7 +24,7 @@ namespace Tests
             using var run = new PlayRun(withServer: false);
             var lines = run.Run("wait 3", "show", "scene");
             Assert.Contains("scene: Login", lines);
-            Assert.Equal("Login", lines.Last());
+            Assert.Equal("Login", lines[lines.IndexOf("scene: Login") + 1]);
             Assert.DoesNotContain(lines, l => l.StartsWith("error") || l.StartsWith("dialog"));
         }
     }

@@ -12,6 +12,9 @@ namespace GameServer
         public double Money;
         public double Diamon;
         public int Level = 1;
+        public int Unread;
+        public int MatchId;
+        public string FacebookId;
         public IPEndPoint Endpoint;
     }
 

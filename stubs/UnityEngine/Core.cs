@@ -87,6 +87,21 @@ namespace UnityEngine
         public static float dpi => 96;
     }
 
+    public static class SystemInfo
+    {
+        /// <summary>This device's id: made once and kept in the persistent data folder.</summary>
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                var file = Path.Combine(Application.persistentDataPath, "device-id");
+                if (!File.Exists(file)) File.WriteAllText(file, Guid.NewGuid().ToString("N"));
+                return File.ReadAllText(file).Trim();
+            }
+        }
+        public static string deviceModel => "PC";
+    }
+
     public static class Handheld
     {
         public static void Vibrate() => Engine.Print("vibrate");
