@@ -159,6 +159,7 @@ public class FriendsController : BaseGameController {
 			GameObject _frCell = (GameObject)Instantiate (friendRequestCellInstance);
 			_frCell.transform.SetParent (listFriendRequestUI.transform);
 			_frCell.GetComponent<FriendComponent> ().SetData (_listTemd [i]);
+			_listFriendRequest.Add (_listTemd [i]);
 			// SetParent keeps the world scale by default, so the local scale is reset to match the
 			// parent.
 			_frCell.transform.localScale = new Vector3 (1f, 1f, 1f);

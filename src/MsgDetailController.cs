@@ -35,6 +35,7 @@ public class MsgDetailController : MonoBehaviour {
         FriendModel _friend = new FriendModel();
         _friend.avatar = _msgMode.Avatar;
         _friend.userName = _msgMode.UserName;
+        _friend.uid = _msgMode.uid;
         BaseGameController.topController.ShowPopupSendMSg(_friend);
         gameObject.GetComponent<DialogManager>().CloseAction();
     }

@@ -19,6 +19,8 @@ public class MsgModel
 	public string UserName;
 	[SerializeField]
 	public string Avatar;
+	[SerializeField]
+	public int uid;
 
 	public MsgModel ()
 	{
@@ -58,6 +60,11 @@ public class MsgModel
         if (friendData["e"] != null)
         {
             Avatar = friendData["e"].ToString();
+        }
+
+        if (friendData["3"] != null)
+        {
+            uid = int.Parse(friendData["3"].ToString());
         }
 	}
 }

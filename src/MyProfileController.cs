@@ -393,9 +393,12 @@ public class MyProfileController : BaseGameController
                 BeardedManStudios.Threading.Task.Run(() =>
                 {
                     double money = Double.Parse(response["5"].ToString());
+                    double diamon = Double.Parse(response["a"].ToString());
                     UnityMainThreadDispatcher.Instance().Enqueue(() =>
                     {
                         Money.text = MPHelper.FormatMoney(money);
+                        Money2.text = Money.text;
+                        Diamond.text = MPHelper.FormatMoney3(diamon);
                     }
                     );
                 }, 0);

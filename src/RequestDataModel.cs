@@ -81,13 +81,122 @@ public static class RequestDataModel
 	}
 
 	/// <summary>
-	/// A message to uid; answered by 82 with the text to show.
+	/// A message to uid; answered by 66 (82 is the money update).
 	/// </summary>
 	public static JSONObject sendEmailToFriend (int uid, string msg)
 	{
-		JSONObject json = Request (82);
+		JSONObject json = Request (66);
 		json.AddField ("3", uid);
 		json.AddField ("a", msg);
+		return json;
+	}
+
+	/// <summary>
+	/// A page of the player's friends (b = 1: only those online); answered by 73.
+	/// </summary>
+	public static JSONObject GetListFriends (int page, bool online)
+	{
+		JSONObject json = Request (73);
+		json.AddField ("3", BaseGameController.myPlayer.userId);
+		json.AddField ("a", page);
+		json.AddField ("b", online ? 1 : 0);
+		return json;
+	}
+
+	/// <summary>
+	/// A page of the friend requests the player received; answered by 72.
+	/// </summary>
+	public static JSONObject GetListFriendRequest (int page)
+	{
+		JSONObject json = Request (72);
+		json.AddField ("3", BaseGameController.myPlayer.userId);
+		json.AddField ("a", page);
+		return json;
+	}
+
+	/// <summary>
+	/// The players whose name holds text; answered by 71.
+	/// </summary>
+	public static JSONObject FindFriend (string text)
+	{
+		JSONObject json = Request (71);
+		json.AddField ("3", BaseGameController.myPlayer.userId);
+		json.AddField ("a", text);
+		return json;
+	}
+
+	/// <summary>
+	/// The player's messages; answered by 67.
+	/// </summary>
+	public static JSONObject GetListMsg ()
+	{
+		return Request (67);
+	}
+
+	/// <summary>
+	/// Reads (and marks read) one message; answered by 69 with its content.
+	/// </summary>
+	public static JSONObject ReadMsg (long msgId)
+	{
+		JSONObject json = Request (69);
+		json.AddField ("7", msgId);
+		return json;
+	}
+
+	public static JSONObject DeleteMsg (long msgId)
+	{
+		JSONObject json = Request (70);
+		json.AddField ("7", msgId);
+		return json;
+	}
+
+	/// <summary>
+	/// The top players of one TopUserType; answered by 93.
+	/// </summary>
+	public static JSONObject getTopUser (int type)
+	{
+		JSONObject json = Request (93);
+		json.AddField ("a", type);
+		return json;
+	}
+
+	/// <summary>
+	/// The player's own profile; answered by 94.
+	/// </summary>
+	public static JSONObject GetProfile ()
+	{
+		return Request (94);
+	}
+
+	/// <summary>
+	/// Another player's profile; answered by 94 with that player's uid in "3".
+	/// </summary>
+	public static JSONObject GetOtherProfile (int userId)
+	{
+		JSONObject json = Request (94);
+		json.AddField ("3", userId);
+		return json;
+	}
+
+	/// <summary>
+	/// Same keys as the profile (94); sex -1 keeps it. Answered by 95.
+	/// </summary>
+	public static JSONObject UpdateProfile (string displayName, string email, string mobile, string sex, string userId)
+	{
+		JSONObject json = Request (95);
+		json.AddField ("b", displayName);
+		json.AddField ("k", email);
+		json.AddField ("j", mobile);
+		json.AddField ("a", sex);
+		json.AddField ("3", userId);
+		return json;
+	}
+
+	public static JSONObject ChangePassWord (string oldPass, string newPass)
+	{
+		JSONObject json = Request (35);
+		json.AddField ("a", oldPass);
+		json.AddField ("b", newPass);
 		return json;
 	}
 
