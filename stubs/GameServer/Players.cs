@@ -16,6 +16,7 @@ namespace GameServer
         public int MatchId;
         public string FacebookId;
         public IPEndPoint Endpoint;
+        public System.DateTime Seen;
     }
 
     public partial class Server
@@ -23,8 +24,13 @@ namespace GameServer
         public readonly Dictionary<int, Player> Players = new Dictionary<int, Player>();
         readonly Dictionary<string, Player> sessions = new Dictionary<string, Player>();
 
-        /// <summary>The player logged in from that UDP address, if any.</summary>
-        Player SessionPlayer(IPEndPoint from) => sessions.TryGetValue(from.ToString(), out var p) ? p : null;
+        /// <summary>The player logged in from that UDP address, if any, now seen.</summary>
+        Player SessionPlayer(IPEndPoint from)
+        {
+            if (!sessions.TryGetValue(from.ToString(), out var p)) return null;
+            p.Seen = System.DateTime.UtcNow;
+            return p;
+        }
 
         void BindSession(Player p, IPEndPoint from)
         {

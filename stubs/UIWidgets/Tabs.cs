@@ -1,6 +1,9 @@
-// Stand-in for the UIWidgets asset's Tabs: a set of named tabs, one shown at a time.
+// Stand-in for the UIWidgets asset's Tabs: a set of named tabs, one shown at a time, with a header button per tab.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 
 namespace UIWidgets
 {
@@ -14,12 +17,30 @@ namespace UIWidgets
     {
         public Tab[] TabObjects = new Tab[0];
         public Tab SelectedTab { get; private set; }
+        /// <summary>Raised with the selected tab's index.</summary>
+        public UnityEvent<int> OnTabSelect = new UnityEvent<int>();
+        readonly List<GameObject> buttons = new List<GameObject>();
 
-        /// <summary>Takes these tabs and shows the first.</summary>
+        /// <summary>The tabs a scene holds: their header, and the first one selected.</summary>
+        void Start()
+        {
+            if (SelectedTab == null) setTabHeader(TabObjects);
+        }
+
+        /// <summary>Takes these tabs, makes their header buttons (named after the tabs) and shows the first.</summary>
         public void setTabHeader(Tab[] tabs)
         {
             foreach (var t in TabObjects.Where(t => !tabs.Contains(t))) t.TabObject.SetActive(false);
+            foreach (var b in buttons) Destroy(b);
+            buttons.Clear();
             TabObjects = tabs;
+            foreach (var t in tabs)
+            {
+                var b = new GameObject(t.Name);
+                b.transform.SetParent(transform, false);
+                b.AddComponent<Button>().onClick.AddListener(() => SelectTab(t.Name));
+                buttons.Add(b);
+            }
             if (tabs.Length > 0) SelectTab(tabs[0].Name);
         }
 
@@ -28,6 +49,7 @@ namespace UIWidgets
         {
             foreach (var t in TabObjects) t.TabObject.SetActive(t.Name == tabName);
             SelectedTab = TabObjects.FirstOrDefault(t => t.Name == tabName);
+            if (SelectedTab != null) OnTabSelect.Invoke(System.Array.IndexOf(TabObjects, SelectedTab));
         }
     }
 }
