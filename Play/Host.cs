@@ -174,8 +174,14 @@ namespace Play
         void Click(string name)
         {
             var g = Named(name);
-            var b = g.GetComponent<Button>() ?? throw new Exception(name + " has no button");
             EventSystem.current.SetSelectedGameObject(g);
+            if (g.GetComponents<Toggle>().FirstOrDefault() is Toggle t)
+            {
+                // a toggle of a group that must keep one on stays on
+                if (t.interactable) t.isOn = !t.isOn || (t.group != null && !t.group.allowSwitchOff);
+                return;
+            }
+            var b = g.GetComponent<Button>() ?? throw new Exception(name + " has no button");
             b.Press();
         }
 
