@@ -115,6 +115,17 @@ public class AppConfig
 	}
 
 	/// <summary>
+	/// Marks on the rewards of list whose id the server lists as claimable ("7" of each item).
+	/// </summary>
+	public void CheckFreeAvai (IList data, List<FreeGoldModel> list)
+	{
+		foreach (var model in list) {
+			model.isOn = false;
+			model.updateAvai (data);
+		}
+	}
+
+	/// <summary>
 	/// The player and items of offline play, kept on the device.
 	/// </summary>
 	public void SavePlayerOfflineData (User player)

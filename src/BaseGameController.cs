@@ -121,7 +121,7 @@ public class BaseGameController : MonoBehaviour {
             }
 
             for (var i = 0; i < clone.Count; i++) {
-                pasterDataResponse(clone[i]);
+                topController.pasterDataResponse(clone[i]);
             }
         }
     }
@@ -278,6 +278,8 @@ public class BaseGameController : MonoBehaviour {
                         // cap nhat tien thuong dang nhap
                         myPlayer.Money = double.Parse(response["5"].ToString());
                         showNotificationmsg(response["2"].ToString());
+                        var user = GameObject.FindGameObjectWithTag("Player");
+                        if (user != null) user.GetComponent<HomePlayerController>().updateData(myPlayer);
                     });
                     break;
                 }

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using Stores;
 
 /// <summary>
 /// Free coin screen for login days and online time; builds one FreeCellController per configured
@@ -10,9 +9,6 @@ using Stores;
 /// </summary>
 class FreeGoldController : BaseGameController
 {
-	private const string TEST = "{\"0\":65,\"1\":1,\"a\":[{\"7\":1},{\"7\":2},{\"7\":3}],\"b\":2}";
-	private const string TEST2 = "{\"0\":64,\"1\":1,\"a\":[{\"7\":1},{\"7\":2},{\"7\":3}],\"b\":2}";
-
 	[SerializeField]
 	GameObject listDayUI;
 	[SerializeField]
@@ -28,15 +24,14 @@ class FreeGoldController : BaseGameController
 	public static float scale;
 
 	int maxDay, maxGIo;
+	BaseGameController opener;
 	protected override void Start()
 	{
+		opener = topController;
 		base.Start();
 
 		sendDataToSever(RequestDataModel.GetLoginInfo());
 		sendDataToSever(RequestDataModel.GetOnlineInfo());
-
-		pasterDataResponse((MiniJSON.Json.Deserialize(TEST) as IDictionary));
-		pasterDataResponse((MiniJSON.Json.Deserialize(TEST2) as IDictionary));
 
 		scale = _Canvas.GetComponent<RectTransform>().localScale.x;
 		_CoinGroup.GetComponent<CoinAnim>().to = To;
@@ -48,6 +43,13 @@ class FreeGoldController : BaseGameController
 	{
 		base.Update();
 
+	}
+
+	// the popup closed: replies go back to the controller that opened it
+	void OnDestroy()
+	{
+		topController = opener;
+		UDPConnection.getInstance().setGameController(opener);
 	}
 
 	/// <summary>

@@ -424,7 +424,6 @@ public class HomeController : BaseGameController
 
         PopupMission.SetActive(true);
         PopupMission.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
-        PopupMission.GetComponent<CanvasManager>().Dialog.GetComponent<MissionController>().UpdateFbMission();
     }
     private void PasterDataSyncVip68(IDictionary respone)
     {

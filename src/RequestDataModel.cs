@@ -126,6 +126,18 @@ public static class RequestDataModel
 	}
 
 	/// <summary>
+	/// Logs in (isLogin 1) or registers (0) a partner account and links it to the player; answered by 37.
+	/// </summary>
+	public static JSONObject SyncUSerSolrenex (string user, string pass, int isLogin)
+	{
+		JSONObject json = Request (37);
+		json.AddField ("4", user);
+		json.AddField ("a", pass);
+		json.AddField ("b", isLogin);
+		return json;
+	}
+
+	/// <summary>
 	/// Links the Facebook account; answered by 14.
 	/// </summary>
 	public static JSONObject SyncFacebookID (string fbUserId)
@@ -142,6 +154,30 @@ public static class RequestDataModel
 	{
 		JSONObject json = Request (15);
 		json.AddField ("b", kind);
+		return json;
+	}
+
+	/// <summary>
+	/// The login-day rewards (64) and the online-time rewards (65) the player may claim now.
+	/// </summary>
+	public static JSONObject GetLoginInfo ()
+	{
+		return Request (64);
+	}
+
+	public static JSONObject GetOnlineInfo ()
+	{
+		return Request (65);
+	}
+
+	/// <summary>
+	/// Claims free gold: reward id of type 1 (login day) or 2 (online time); answered by 63 with the money.
+	/// </summary>
+	public static JSONObject GetFreeMoney (int id, int type)
+	{
+		JSONObject json = Request (63);
+		json.AddField ("7", id);
+		json.AddField ("b", type);
 		return json;
 	}
 

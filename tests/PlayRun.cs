@@ -17,6 +17,8 @@ namespace Tests
         public readonly string Address;
         public readonly string DataDir = Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
         public readonly List<string> Requests = new List<string>();
+        /// <summary>More settings for Play's process (FACEBOOK_USER_ID, say).</summary>
+        public readonly Dictionary<string, string> Env = new Dictionary<string, string>();
 
         public PlayRun(bool withServer = true)
         {
@@ -42,6 +44,7 @@ namespace Tests
             };
             psi.Environment["GAME_SERVER"] = Address;
             psi.Environment["GAME_DATA_DIR"] = DataDir;
+            foreach (var e in Env) psi.Environment[e.Key] = e.Value;
             using var p = Process.Start(psi);
             foreach (var c in commands) p.StandardInput.WriteLine(c);
             p.StandardInput.Close();

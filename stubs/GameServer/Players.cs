@@ -31,6 +31,7 @@ namespace GameServer
             if (p.Endpoint != null) sessions.Remove(p.Endpoint.ToString());
             p.Endpoint = from;
             sessions[from.ToString()] = p;
+            Online(p);
         }
     }
 }
