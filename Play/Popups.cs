@@ -28,6 +28,7 @@ namespace Play
         static void Missions(HomeController home)
         {
             var popup = Popup<MissionController>("PopupMission");
+            popup.transform.SetParent(home.transform, false);
             popup.SetActive(false);
             Set(home, "PopupMission", popup);
         }

@@ -29,11 +29,15 @@ public class DialogManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Hides the panel and removes the whole popup.
+	/// Hides the panel and removes the whole popup, unless a scene holds the popup under its
+	/// canvas (Home's missions and help), which opens it again.
 	/// </summary>
 	public void CloseAction ()
 	{
 		showDialog (false);
-		Destroy (transform.root.gameObject, 0.3f);
+		var popup = GetComponentInParent<CanvasManager> ();
+		if (popup == null || popup.transform.parent == null) {
+			Destroy (transform.root.gameObject, 0.3f);
+		}
 	}
 }

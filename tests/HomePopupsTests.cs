@@ -55,8 +55,8 @@ namespace Tests
         {
             using var run = new PlayRun();
             var lines = run.Run("wait 3.5", Login, "wait 1.5", "call HomeController.MissionAction", "call MissionController.SyncFbAccount", "wait 0.5",
-                "call HomeController.MissionAction", "wait 0.2", "show PopupMission/Dialog/SyncFBObject");
-            Assert.Equal("PopupMission/Dialog/SyncFBObject/MissionStatus = Chưa xong", lines.Last(l => l.Contains("MissionStatus")));
+                "click PopupMission/Dialog/btnClose", "wait 0.5", "call HomeController.MissionAction", "wait 0.2", "show PopupMission/Dialog/SyncFBObject");
+            Assert.Equal("Home/PopupMission/Dialog/SyncFBObject/MissionStatus = Chưa xong", lines.Last(l => l.Contains("MissionStatus")));
         }
 
         [Fact]
