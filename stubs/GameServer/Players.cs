@@ -28,7 +28,7 @@ namespace GameServer
         Player SessionPlayer(IPEndPoint from)
         {
             if (!sessions.TryGetValue(from.ToString(), out var p)) return null;
-            p.Seen = System.DateTime.UtcNow;
+            p.Seen = Now();
             return p;
         }
 
@@ -37,6 +37,7 @@ namespace GameServer
             if (p.Endpoint != null) sessions.Remove(p.Endpoint.ToString());
             p.Endpoint = from;
             sessions[from.ToString()] = p;
+            Online(p);
         }
     }
 }

@@ -36,7 +36,7 @@ namespace GameServer
         }
 
         /// <summary>Online: its session was heard from within the client's 15 s watchdog (it pings every 5 s).</summary>
-        static bool Online(Player p) => p.Endpoint != null && DateTime.UtcNow - p.Seen < TimeSpan.FromSeconds(15);
+        bool IsOnline(Player p) => p.Endpoint != null && Now() - p.Seen < TimeSpan.FromSeconds(15);
 
         Dictionary<string, object> FriendRow(Player p, Player of) => new Dictionary<string, object>
         {
@@ -56,7 +56,7 @@ namespace GameServer
         {
             var me = Named(r);
             if (me == null) return Error(73, "Không tìm thấy người chơi");
-            var ids = ProfileOf(me).Friends.Where(id => r.Int("b") == 0 || Online(Players[id]));
+            var ids = ProfileOf(me).Friends.Where(id => r.Int("b") == 0 || IsOnline(Players[id]));
             return new Reply(73) { ["e"] = Page(r, me, ids) };
         }
 
@@ -186,7 +186,7 @@ namespace GameServer
             var reply = new Reply(94)
             {
                 ["3"] = p.Id, ["4"] = p.Name, ["b"] = p.Name, ["d"] = p.Avatar, ["5"] = p.Money, ["m"] = (long)p.Diamon, ["e"] = p.Level, ["h"] = f.Exp,
-                ["a"] = f.Sex, ["l"] = f.KillBoss, ["i"] = f.WinMoney, ["c"] = Online(p) ? "Online" : "Offline",
+                ["a"] = f.Sex, ["l"] = f.KillBoss, ["i"] = f.WinMoney, ["c"] = IsOnline(p) ? "Online" : "Offline",
             };
             if (p == r.Player) { reply["k"] = f.Email; reply["j"] = f.Mobile; }
             return reply;

@@ -1,4 +1,5 @@
-// Stand-in for the UIWidgets asset's Tabs: a set of named tabs, one shown at a time, with a header button per tab.
+// Stand-in for the UIWidgets asset's Tabs: a set of named tabs, one shown at a time, with a header button per tab
+// (named and labelled by the tab) that selects it; a selection raises OnTabSelect.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -17,9 +18,9 @@ namespace UIWidgets
     {
         public Tab[] TabObjects = new Tab[0];
         public Tab SelectedTab { get; private set; }
+        readonly List<GameObject> buttons = new List<GameObject>();
         /// <summary>Raised with the selected tab's index.</summary>
         public UnityEvent<int> OnTabSelect = new UnityEvent<int>();
-        readonly List<GameObject> buttons = new List<GameObject>();
 
         /// <summary>The tabs a scene holds: their header, and the first one selected.</summary>
         void Start()
@@ -27,20 +28,21 @@ namespace UIWidgets
             if (SelectedTab == null) setTabHeader(TabObjects);
         }
 
-        /// <summary>Takes these tabs, makes their header buttons (named after the tabs) and shows the first.</summary>
+        /// <summary>Takes these tabs, makes their header buttons and shows the first.</summary>
         public void setTabHeader(Tab[] tabs)
         {
             foreach (var t in TabObjects.Where(t => !tabs.Contains(t))) t.TabObject.SetActive(false);
-            foreach (var b in buttons) Destroy(b);
+            foreach (var old in buttons) Destroy(old);
             buttons.Clear();
-            TabObjects = tabs;
             foreach (var t in tabs)
             {
-                var b = new GameObject(t.Name);
-                b.transform.SetParent(transform, false);
-                b.AddComponent<Button>().onClick.AddListener(() => SelectTab(t.Name));
-                buttons.Add(b);
+                var button = new GameObject(t.Name);
+                button.transform.SetParent(transform, false);
+                buttons.Add(button);
+                button.AddComponent<Text>().text = t.Name;
+                button.AddComponent<Button>().onClick.AddListener(() => SelectTab(t.Name));
             }
+            TabObjects = tabs;
             if (tabs.Length > 0) SelectTab(tabs[0].Name);
         }
 
