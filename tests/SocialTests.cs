@@ -108,7 +108,7 @@ namespace Tests
             var me = Device.Game(run);
             var friend = new Device(run, 2);
             friend.Send(66, ("3", "1"), ("a", "Đi săn cá không?"));
-            var lines = run.Run("wait 4.5", FriendTests.Login, "wait 1.5", "show MSg", "call HomeController.goToScecen InboxScene", "wait 1", "show Inbox",
+            var lines = run.Run("wait 4.5", FriendTests.Login, "wait 1.5", "show MSg", "click MSg", "wait 1", "show Inbox",
                 "call EmailComponent.onclick", "wait 1", "show PopupMsgDetail(Clone)", "call MsgDetailController.DeleteMsg", "wait 1", "show Inbox",
                 "call InboxController.goToScecen Home", "wait 1", "show MSg");
             Assert.Contains("Home/MSg = 1", lines);

@@ -22,10 +22,11 @@ namespace UnityEngine.Events
     /// an instantiated copy calls the copy's object).</summary>
     public abstract class UnityEventBase
     {
-        internal List<(Object target, string method)> persistent = new List<(Object, string)>();
+        internal List<(Object target, string method, object[] args)> persistent = new List<(Object, string, object[])>();
         protected List<Delegate> listeners = new List<Delegate>();
 
-        public void AddPersistentListener(Object target, string method) => persistent.Add((target, method));
+        /// <summary>A call the scene wires: the method on the target, with the event's arguments or with the ones given here.</summary>
+        public void AddPersistentListener(Object target, string method, params object[] args) => persistent.Add((target, method, args.Length > 0 ? args : null));
         public void RemoveAllListeners() => listeners.Clear();
         public int GetPersistentEventCount() => persistent.Count;
 
@@ -33,15 +34,16 @@ namespace UnityEngine.Events
         {
             var copy = (UnityEventBase)MemberwiseClone();
             copy.listeners = new List<Delegate>();
-            copy.persistent = persistent.Select(p => (map.TryGetValue(p.target, out var m) ? m : p.target, p.method)).ToList();
+            copy.persistent = persistent.Select(p => (map.TryGetValue(p.target, out var m) ? m : p.target, p.method, p.args)).ToList();
             return copy;
         }
 
-        protected void Call(object[] args)
+        protected void Call(object[] eventArgs)
         {
-            foreach (var (target, method) in persistent.ToList())
+            foreach (var (target, method, given) in persistent.ToList())
             {
                 if (Object.IsNull(target)) continue;
+                var args = given ?? eventArgs;
                 var m = target.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length)
                         ?? target.GetType().GetMethods().First(x => x.Name == method && x.GetParameters().Length == 0);
                 try { m.Invoke(target, m.GetParameters().Length == 0 ? null : args); }
@@ -49,7 +51,7 @@ namespace UnityEngine.Events
             }
             foreach (var l in listeners.ToList())
             {
-                try { l.DynamicInvoke(args); }
+                try { l.DynamicInvoke(eventArgs); }
                 catch (Exception e) { StandIn.Engine.LogException(e); }
             }
         }
