@@ -413,10 +413,10 @@ public class BaseGameController : MonoBehaviour {
                             SMSCharge = SMSCharge.OrderBy(go => go.money).ToList();
 
                         }
+                    }
 
-                        if (popUpMoney !=  null && popUpMoney.activeSelf) {
-                            popUpMoney.GetComponent<CanvasManager>().Dialog.GetComponent<MoneyLayerController>().ReloadData();
-                        }
+                    if (popUpMoney !=  null && popUpMoney.activeSelf) {
+                        popUpMoney.GetComponent<CanvasManager>().Dialog.GetComponent<MoneyLayerController>().ReloadData();
                     }
                     MPHelper.DebugLog("SMS: " + SMSCharge.Count + " Card: " + CARDCharge.Count + " IAP: " + IAPCharge.Count);
                     break;

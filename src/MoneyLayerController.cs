@@ -109,8 +109,14 @@ public class MoneyLayerController : MonoBehaviour
         // SMS and IAP entries share this prefab. It must carry a MoneyItemController with a
         // btnClick button.
         GameObject moneyUI = Resources.Load("UI/MoneyObject") as GameObject;
-        // Items are appended under the existing lists and nothing here removes earlier ones, so
-        // each call adds another full set.
+        // The rows of an earlier call go first, so each call shows one full set.
+        foreach (GameObject list in new GameObject[] { SMSList, IAPList, CARDList })
+        {
+            foreach (Transform row in list.transform)
+            {
+                Destroy(row.gameObject);
+            }
+        }
         for (int i = 0; i < BaseGameController.SMSCharge.Count; i++)
         {
             MoneyModel _m = BaseGameController.SMSCharge[i];

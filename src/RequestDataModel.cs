@@ -59,6 +59,35 @@ public static class RequestDataModel
 	}
 
 	/// <summary>
+	/// The store's receipt of an in-app purchase, for the server's verdict {code, msg, money}.
+	/// </summary>
+	public static JSONObject VerifyIap (string productId, string transactionId, string receipt)
+	{
+		JSONObject json = Request (80);
+		json.AddField ("3", BaseGameController.myPlayer.userId);
+		json.AddField ("7", productId);
+		json.AddField ("a", transactionId);
+		json.AddField ("b", receipt);
+		return json;
+	}
+
+	public static JSONObject GetCapCha ()
+	{
+		return Request (81);
+	}
+
+	/// <summary>
+	/// The phone card of that value owed to the player, for carrier type; answered by 85.
+	/// </summary>
+	public static JSONObject GetCardLucky (int type, long money)
+	{
+		JSONObject json = Request (85);
+		json.AddField ("c", type);
+		json.AddField ("6", money);
+		return json;
+	}
+
+	/// <summary>
 	/// A friend request to uid; answered by 74.
 	/// </summary>
 	public static JSONObject AddFriend (int uid)

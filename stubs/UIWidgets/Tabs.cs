@@ -1,6 +1,9 @@
-// Stand-in for the UIWidgets asset's Tabs: a set of named tabs, one shown at a time.
+// Stand-in for the UIWidgets asset's Tabs: a set of named tabs, one shown at a time, with a header button per tab
+// (named and labelled by the tab) that selects it.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace UIWidgets
 {
@@ -14,11 +17,22 @@ namespace UIWidgets
     {
         public Tab[] TabObjects = new Tab[0];
         public Tab SelectedTab { get; private set; }
+        readonly List<GameObject> buttons = new List<GameObject>();
 
-        /// <summary>Takes these tabs and shows the first.</summary>
+        /// <summary>Takes these tabs, makes their header buttons and shows the first.</summary>
         public void setTabHeader(Tab[] tabs)
         {
             foreach (var t in TabObjects.Where(t => !tabs.Contains(t))) t.TabObject.SetActive(false);
+            foreach (var old in buttons) Destroy(old);
+            buttons.Clear();
+            foreach (var t in tabs)
+            {
+                var button = new GameObject(t.Name);
+                button.transform.SetParent(transform, false);
+                buttons.Add(button);
+                button.AddComponent<Text>().text = t.Name;
+                button.AddComponent<Button>().onClick.AddListener(() => SelectTab(t.Name));
+            }
             TabObjects = tabs;
             if (tabs.Length > 0) SelectTab(tabs[0].Name);
         }

@@ -220,6 +220,7 @@ namespace UnityEngine.UI
                 if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
                 if (this.value == v) return;
                 this.value = v;
+                if (textComponent != null) textComponent.text = v;
                 onValueChanged.Invoke(v);
             }
         }
