@@ -9,10 +9,10 @@ using System.Text.Json;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { Consumable }
     public enum PurchaseProcessingResult { Complete, Pending }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, PaymentDeclined, Unknown }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable }
+    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, PaymentDeclined }
+    public enum InitializationFailureReason { NoProductsAvailable }
 
     public class ProductDefinition
     {
