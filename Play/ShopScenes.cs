@@ -14,22 +14,26 @@ namespace Play
         static void Shop()
         {
             Engine.Scenes["CashOutScene"] = CashOut;
-            Prefabs["Prefab/PopupMoney"] = PopupMoney;
-            Prefabs["UI/CardExcharge"] = () =>
+            var others = Engine.Prefabs;
+            Engine.Prefabs = path =>
             {
-                var row = new GameObject("CardExcharge");
-                Child(row, "Text").AddComponent<Text>();
-                return row;
+                switch (path)
+                {
+                    case "Prefab/PopupMoney": return PopupMoney();
+                    case "UI/CardExcharge":
+                        var row = new GameObject("CardExcharge");
+                        Label(row, "Text", "");
+                        return row;
+                }
+                return others(path);
             };
         }
 
         static GameObject PopupMoney()
         {
-            var root = new GameObject("PopupMoney");
-            var dialog = Child(root, "Dialog");
-            root.AddComponent<CanvasManager>().Dialog = dialog;
-            dialog.AddComponent<DialogManager>();
-            var shop = dialog.AddComponent<MoneyLayerController>();
+            var root = Popup<MoneyLayerController>("PopupMoney");
+            var dialog = root.GetComponent<CanvasManager>().Dialog;
+            var shop = dialog.GetComponent<MoneyLayerController>();
             dialog.AddComponent<PurchaserIAP>();
             shop.TABHeader = Child(dialog, "TABHeader");
             shop.TABHeader.AddComponent<Tabs>();
@@ -61,9 +65,8 @@ namespace Play
             var cashOut = Controller<CashOutController>("CashOut");
             foreach (var (button, page, list) in new[] { ("The Cao", "TabCardUI", "ListCardUI"), ("Vat Pham", "TabItemUI", "ListItemUI"), ("Vat Pham Hot", "TabItemHotUI", "ListItemHotUI") })
             {
-                var tab = Child(cashOut.gameObject, button);
+                var tab = Label(cashOut.gameObject, button, button);
                 tab.AddComponent<Button>().onClick.AddListener(() => cashOut.SelectTap(0));
-                Child(tab, "Text").AddComponent<Text>().text = button;
                 var content = Child(cashOut.gameObject, page);
                 Set(cashOut, page, content);
                 Set(cashOut, list, Child(content, list));
