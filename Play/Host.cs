@@ -115,7 +115,7 @@ namespace Play
             return string.Join("/", parts);
         }
 
-        /// <summary>The value an object shows: its text, input, toggle, switch or bar.</summary>
+        /// <summary>The value an object shows: its text, input, toggle, bar or sprite, or where it is if it can be hit.</summary>
         static string ValueOf(GameObject g)
         {
             foreach (var c in g.GetComponents<Component>())
@@ -125,6 +125,8 @@ namespace Play
                     case Text t: return t.text;
                     case Toggle t: return t.isOn ? "on" : "off";
                     case Progressbar p: return p.Value + "/" + p.Max;
+                    case SpriteRenderer r when r.sprite != null: return r.sprite.name;
+                    case Collider2D _: return $"at ({g.transform.position.x:0.0}, {g.transform.position.y:0.0})";
                 }
             return null;
         }

@@ -834,7 +834,7 @@ public class ArenaGamePlayController : BaseGameController
             {
                 playerChangeGun(fire.gunId, pos);
             }
-            Vector3 position = new Vector3(fire.point_x, fire.point_y, 0); ;
+            Vector3 position = new Vector3((float)fire.point_x, (float)fire.point_y, 0); ;
             Vector3 dir = (position - gunner.transform.position);
             UserFire(dir, fire);
         }

@@ -51,6 +51,9 @@ public class BaseGameController : MonoBehaviour {
 
     public static GameObject MusicBg;
 
+    // the prefabs, also as a member: GameLayerController calls this.BulletInstance.GetBullet
+    protected BulletInstance BulletInstance { get { return BulletInstance.Instance; } }
+
     [SerializeField]
     private GameObject miniGame;
 

@@ -1,17 +1,13 @@
 using System;
 using System.Collections;
 using System.Net.Sockets;
-using ImpossibleEngine.Scripts.Actions.ModulePath;
 
 using System.Collections.Generic;
 using UnityEngine;
-using SYSAZAProtocol;
 using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-using CodeStage.AdvancedFPSCounter;
-using Stores;
 using BeardedManStudios.Threading;
 
 public class PlayOffline : BaseGameController{

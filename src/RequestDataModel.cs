@@ -90,4 +90,106 @@ public static class RequestDataModel
 		json.AddField ("a", msg);
 		return json;
 	}
+
+	public static JSONObject RejoinArenaMatch (float matchID)
+	{
+		JSONObject json = Request (21);
+		json.AddField ("8", (int)matchID);
+		return json;
+	}
+
+	/// <summary>
+	/// A seat at an online table; answered by 90 (a new table) or 88 (joining one).
+	/// </summary>
+	public static JSONObject QuickPlay (int userId)
+	{
+		JSONObject json = Request (90);
+		json.AddField ("3", userId);
+		return json;
+	}
+
+	/// <summary>
+	/// A shot at a world point from the player's gun; the table gets it as 1.
+	/// </summary>
+	public static JSONObject UserShot (Vector3 position, User player, int matchID, int type)
+	{
+		JSONObject json = Request (1);
+		json.AddField ("8", matchID);
+		json.AddField ("a", position.x);
+		json.AddField ("b", position.y);
+		json.AddField ("c", type);
+		json.AddField ("d", player.gunID);
+		return json;
+	}
+
+	/// <summary>
+	/// The player's own bullet hit a fish; answered by 2 when the fish is caught.
+	/// </summary>
+	public static JSONObject FishHasShot (int fishId)
+	{
+		JSONObject json = Request (2);
+		json.AddField ("a", fishId);
+		return json;
+	}
+
+	public static JSONObject ChangeGunID (int gunId)
+	{
+		JSONObject json = Request (3);
+		json.AddField ("d", gunId);
+		return json;
+	}
+
+	public static JSONObject GetNextMap ()
+	{
+		return Request (5);
+	}
+
+	public static JSONObject getPlayerInfoInPos (int pos)
+	{
+		JSONObject json = Request (10);
+		json.AddField ("c", pos);
+		return json;
+	}
+
+	public static JSONObject userChat (string msg)
+	{
+		JSONObject json = Request (86);
+		json.AddField ("2", msg);
+		return json;
+	}
+
+	public static JSONObject RejoinMatch (float matchID)
+	{
+		JSONObject json = Request (88);
+		json.AddField ("8", (int)matchID);
+		return json;
+	}
+
+	public static JSONObject cancelMatch ()
+	{
+		return Request (89);
+	}
+
+	public static JSONObject GetOtherProfile (int uid)
+	{
+		JSONObject json = Request (94);
+		json.AddField ("3", uid);
+		return json;
+	}
+
+	/// <summary>
+	/// The offline play since the last sync (MatchManager); answered by 76 with the money the
+	/// server took from it.
+	/// </summary>
+	public static JSONObject SyncOfflineMatch (MatchManager match)
+	{
+		JSONObject json = Request (76);
+		json.AddField ("a", match.StartMoney);
+		json.AddField ("b", match.LastMoney);
+		json.AddField ("c", match.TotalMoney);
+		json.AddField ("d", match.FireMoney);
+		json.AddField ("e", match.TotalBoss);
+		json.AddField ("f", match.HashKeySync);
+		return json;
+	}
 }

@@ -1,7 +1,12 @@
 // Stand-in for the AssetBundle Manager: bundles are folders under the game's AssetBundles folder. The loader on a
 // scene's AssetBundle object starts them when the object is switched on; IsDoneAsset tells when they are ready.
+// A bundle's data files load as TextAssets, its prefabs are the host's (by "bundle/asset").
+using System;
+using System.Collections;
 using System.IO;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.StandIn;
 
 namespace AssetBundles
 {
@@ -15,6 +20,37 @@ namespace AssetBundles
         internal static void LoadBundles()
         {
             loaded = true;
+        }
+
+        /// <summary>An asset of a bundle, ready once the bundles are loaded.</summary>
+        public static AssetBundleLoadAssetOperation LoadAssetAsync(string assetBundleName, string assetName, Type type) =>
+            new AssetBundleLoadAssetOperation(assetBundleName, assetName, type);
+    }
+
+    public class AssetBundleLoadAssetOperation : IEnumerator
+    {
+        readonly string bundle, asset;
+        readonly Type type;
+
+        internal AssetBundleLoadAssetOperation(string bundle, string asset, Type type)
+        {
+            this.bundle = bundle;
+            this.asset = asset;
+            this.type = type;
+        }
+
+        public object Current => null;
+        public bool MoveNext() => !AssetBundleManager.IsDoneAsset();
+        public void Reset() { }
+
+        /// <summary>The asset, or null while the bundles load or when the bundle has no such asset.</summary>
+        public T GetAsset<T>() where T : UnityEngine.Object
+        {
+            if (!AssetBundleManager.IsDoneAsset()) return null;
+            if (typeof(GameObject).IsAssignableFrom(type)) return Engine.LoadPrefab(bundle + "/" + asset) as T;
+            var dir = Path.Combine(AssetBundleManager.BundlesPath, bundle);
+            var file = Directory.Exists(dir) ? Directory.GetFiles(dir, asset + ".*").FirstOrDefault() : null;
+            return file == null ? null : new TextAsset(File.ReadAllText(file)) { name = asset } as T;
         }
     }
 

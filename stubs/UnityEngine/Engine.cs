@@ -385,7 +385,8 @@ namespace UnityEngine.StandIn
             return c;
         }
 
-        internal static GameObject LoadPrefab(string path)
+        /// <summary>The host's prefab for a Resources path or a bundle asset ("bundle/asset"), built once.</summary>
+        public static GameObject LoadPrefab(string path)
         {
             lock (prefabs)
             {

@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Tweens an Image's fill amount (an item's cooldown dial), as the NGUI tweens do their values.
+/// </summary>
+public class TweenFillAmount : UITweener
+{
+	public float from, to;
+
+	protected override void OnUpdate (float factor)
+	{
+		GetComponent<Image> ().fillAmount = Mathf.Lerp (from, to, factor);
+	}
+
+	public static TweenFillAmount Begin (GameObject go, float duration, float fill)
+	{
+		TweenFillAmount tween = go.GetComponent<TweenFillAmount> () ?? go.AddComponent<TweenFillAmount> ();
+		tween.from = go.GetComponent<Image> ().fillAmount;
+		tween.to = fill;
+		return Begin<TweenFillAmount> (go, duration);
+	}
+}
