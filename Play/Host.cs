@@ -124,6 +124,7 @@ namespace Play
                     case InputField f: return f.text;
                     case Text t: return t.text;
                     case Toggle t: return t.isOn ? "on" : "off";
+                    case Switch s: return s.IsOn ? "on" : "off";
                     case Progressbar p: return p.Value + "/" + p.Max;
                     case SpriteRenderer r when r.sprite != null: return r.sprite.name;
                     case Collider2D _: return $"at ({g.transform.position.x:0.0}, {g.transform.position.y:0.0})";

@@ -2,7 +2,6 @@
 // "mapfish", the money popup), as the Unity project would hold them. Only what the code looks up is here.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -107,17 +106,6 @@ namespace Play
             var g = new GameObject(name);
             g.AddComponent<ExplodeController>();
             return g;
-        }
-
-        /// <summary>Sets a serialized field, private ones too, as the scene file would.</summary>
-        static void Set(object target, string field, object value)
-        {
-            for (var t = target.GetType(); t != null; t = t.BaseType)
-            {
-                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new ArgumentException("no field " + field);
         }
     }
 }
