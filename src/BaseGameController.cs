@@ -295,6 +295,10 @@ public class BaseGameController : MonoBehaviour {
                     {
                         StartCoroutine(PasterDataLogin(response));
                         appConfig.SavePlayerOfflineData(myPlayer); // luu phien nhan thuong offline
+                        // offline play not yet sent (StartMoney is -1 once reply 76 has it)
+                        if (appConfig.getMatchOfflineData().StartMoney >= 0) {
+                            sendDataToSever(RequestDataModel.SyncOfflineMatch(appConfig.getMatchOfflineData()));
+                        }
                     });
                     break;
                 }
@@ -496,6 +500,7 @@ public class BaseGameController : MonoBehaviour {
                             hashMap.FireMoney = 0;
                             hashMap.HashKeySync = MPHelper.RandomString(5);
                             appConfig.SaveMatchOfflineData(hashMap);
+                            appConfig.SavePlayerOfflineData(myPlayer); // offline play goes on from the money the server took
                             var user = GameObject.FindGameObjectWithTag("Player");
                             if (user != null) {
                                 var hera = user.GetComponent<HomePlayerController>();

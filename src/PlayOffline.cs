@@ -146,6 +146,8 @@ public class PlayOffline : BaseGameController{
 
 		var mapOffline = MatchOfflineManager.getInstance ().GetRanDomMapOffline ();
 		Debug.Log ("mapOffline " + mapOffline);
+		// the order played once these 51 waves are done
+		fishMap.updateMap (MatchOfflineManager.getInstance ().GetRanDomMapOffline ());
 
 		FishController.playOffline = this;
 
