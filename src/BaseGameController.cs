@@ -124,7 +124,7 @@ public class BaseGameController : MonoBehaviour {
             }
 
             for (var i = 0; i < clone.Count; i++) {
-                pasterDataResponse(clone[i]);
+                topController.pasterDataResponse(clone[i]);
             }
         }
     }
@@ -281,6 +281,8 @@ public class BaseGameController : MonoBehaviour {
                         // cap nhat tien thuong dang nhap
                         myPlayer.Money = double.Parse(response["5"].ToString());
                         showNotificationmsg(response["2"].ToString());
+                        var user = GameObject.FindGameObjectWithTag("Player");
+                        if (user != null) user.GetComponent<HomePlayerController>().updateData(myPlayer);
                     });
                     break;
                 }

@@ -15,9 +15,9 @@ public class TweenFillAmount : UITweener
 
 	public static TweenFillAmount Begin (GameObject go, float duration, float fill)
 	{
-		TweenFillAmount tween = go.GetComponent<TweenFillAmount> () ?? go.AddComponent<TweenFillAmount> ();
+		TweenFillAmount tween = Begin<TweenFillAmount> (go, duration);
 		tween.from = go.GetComponent<Image> ().fillAmount;
 		tween.to = fill;
-		return Begin<TweenFillAmount> (go, duration);
+		return tween;
 	}
 }

@@ -18,14 +18,14 @@ namespace Custom
 
 		public static TweenTransform Begin (GameObject go, float duration, Vector3 pos, Vector3 scale, Vector3 euler)
 		{
-			TweenTransform tween = go.GetComponent<TweenTransform> () ?? go.AddComponent<TweenTransform> ();
+			TweenTransform tween = Begin<TweenTransform> (go, duration);
 			tween.fromPos = go.transform.localPosition;
 			tween.fromScale = go.transform.localScale;
 			tween.fromEuler = go.transform.localEulerAngles;
 			tween.toPos = pos;
 			tween.toScale = scale;
 			tween.toEuler = euler;
-			return Begin<TweenTransform> (go, duration);
+			return tween;
 		}
 	}
 }
