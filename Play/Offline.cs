@@ -49,7 +49,13 @@ namespace Play
             seat.AddComponent<PlayerController>().Gun = gun;
         }
 
-        /// <summary>The host's prefab for a Resources path or a bundle asset, or null for a blank one.</summary>
+        static void PlayPrefabs()
+        {
+            var others = Engine.Prefabs;
+            Engine.Prefabs = path => Prefab(path) ?? others(path);
+        }
+
+        /// <summary>The play scenes' prefab for a Resources path or a bundle asset, or null.</summary>
         static GameObject Prefab(string path)
         {
             if (path.StartsWith("Prefab/Bullet")) return Bullet(path.Substring(7));
