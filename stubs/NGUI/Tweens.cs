@@ -1,7 +1,9 @@
-// Stand-in for NGUI's tweens (UITweener, TweenPosition, EventDelegate): a value moved from where it is to a target
+// Stand-in for NGUI's tweens (UITweener, TweenPosition, TweenScale, TweenColor, EventDelegate): a value moved from
+// where it is to a target
 // over a duration, frame by frame, once or back and forth; a tween that ends its run switches itself off and runs its
 // onFinished callbacks, which may start it again.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class EventDelegate
@@ -12,6 +14,14 @@ public class EventDelegate
     public EventDelegate(Callback call) { callback = call; }
 
     public void Execute() => callback();
+
+    /// <summary>Appends the callback unless the list already holds it.</summary>
+    public static EventDelegate Add(List<EventDelegate> list, Callback callback)
+    {
+        var d = list.FirstOrDefault(e => e.callback == callback);
+        if (d == null) list.Add(d = new EventDelegate(callback));
+        return d;
+    }
 }
 
 public abstract class UITweener : MonoBehaviour
@@ -87,6 +97,37 @@ public class TweenPosition : UITweener
         var tween = Begin<TweenPosition>(go, duration);
         tween.from = tween.value;
         tween.to = pos;
+        return tween;
+    }
+}
+
+public class TweenScale : UITweener
+{
+    public Vector3 from, to;
+
+    protected override void OnUpdate(float f) => transform.localScale = Vector3.Lerp(from, to, f);
+
+    public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
+    {
+        var tween = Begin<TweenScale>(go, duration);
+        tween.from = go.transform.localScale;
+        tween.to = scale;
+        return tween;
+    }
+}
+
+/// <summary>Tints the object's SpriteRenderer.</summary>
+public class TweenColor : UITweener
+{
+    public Color from, to;
+
+    protected override void OnUpdate(float f) => GetComponent<SpriteRenderer>().color = Color.Lerp(from, to, f);
+
+    public static TweenColor Begin(GameObject go, float duration, Color color)
+    {
+        var tween = Begin<TweenColor>(go, duration);
+        tween.from = go.GetComponent<SpriteRenderer>().color;
+        tween.to = color;
         return tween;
     }
 }
