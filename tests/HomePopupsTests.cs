@@ -14,7 +14,7 @@ namespace Tests
         public void FreeGoldPaysAClaimableRewardOnceAndShowsItClaimed()
         {
             using var run = new PlayRun();
-            var lines = run.Run("wait 3.5", Login, "wait 1.5", "call HomeController.GiftCodeAction", "wait 1", "show PopupFreeGold(Clone)",
+            var lines = run.Run("?scene: Login", Login, "wait 1.5", "call HomeController.GiftCodeAction", "wait 1", "show PopupFreeGold(Clone)",
                 "click listDayUI/FreeCell(Clone)", "wait 1", "show Player/Money", "click PopupFreeGold(Clone)/Dialog/btnClose", "wait 0.5",
                 "call HomeController.GiftCodeAction", "wait 1", "show listDayUI", "click listDayUI/FreeCell(Clone)", "wait 1", "show Player/Money");
             Assert.Equal(new[] { Cell + "/Done = Nhận", Cell + "/Title = Ngày 1" }, lines.Where(l => l.StartsWith(Cell)).Take(2));
@@ -30,7 +30,7 @@ namespace Tests
         public void HomeGetsItsRepliesBackOnceFreeGoldCloses()
         {
             using var run = new PlayRun();
-            var lines = run.Run("wait 3.5", Login, "wait 1.5", "call HomeController.GiftCodeAction", "wait 1",
+            var lines = run.Run("?scene: Login", Login, "wait 1.5", "call HomeController.GiftCodeAction", "wait 1",
                 "click PopupFreeGold(Clone)/Dialog/btnClose", "wait 0.5", "call HomeController.Bai68Action", "wait 1", "show PopupSyncIxvetro(Clone)");
             Assert.Contains("PopupSyncIxvetro(Clone)/Dialog/contentText = ", lines);
         }
@@ -40,12 +40,12 @@ namespace Tests
         {
             using var run = new PlayRun();
             run.Env["FACEBOOK_USER_ID"] = "100012345";
-            var lines = run.Run("wait 3.5", Login, "wait 1.5", "call HomeController.MissionAction", "call MissionController.SyncFbAccount", "wait 0.5",
+            var lines = run.Run("?scene: Login", Login, "wait 1.5", "call HomeController.MissionAction", "call MissionController.SyncFbAccount", "wait 0.5",
                 "call MissionController.ShareFbAction", "wait 0.5", "call MissionController.InvitedFbAction", "wait 0.5",
                 "call MissionController.ShareFbAction", "wait 0.5", "show Player/Money");
             Assert.Contains("dialog: Liên kết Facebook thành công, bạn nhận được 10,000 vàng.", lines);
             Assert.Contains("Home/Player/Money = 67,000", lines);
-            lines = run.Run("wait 3.5", Login, "wait 1.5", "call HomeController.MissionAction", "wait 0.2", "show PopupMission");
+            lines = run.Run("?scene: Login", Login, "wait 1.5", "call HomeController.MissionAction", "wait 0.2", "show PopupMission");
             Assert.Equal(3, lines.Count(l => l.EndsWith("MissionStatus = Hoàn Thành")));
             Assert.Equal(3, run.Requests.Count(r => r.StartsWith("request 14") || r.StartsWith("request 15")));
         }
@@ -54,7 +54,7 @@ namespace Tests
         public void AFailedFacebookLinkIsNotMarkedDoneWhenTheMissionsReopen()
         {
             using var run = new PlayRun();
-            var lines = run.Run("wait 3.5", Login, "wait 1.5", "call HomeController.MissionAction", "call MissionController.SyncFbAccount", "wait 0.5",
+            var lines = run.Run("?scene: Login", Login, "wait 1.5", "call HomeController.MissionAction", "call MissionController.SyncFbAccount", "wait 0.5",
                 "click PopupMission/Dialog/btnClose", "wait 0.5", "call HomeController.MissionAction", "wait 0.2", "show PopupMission/Dialog/SyncFBObject");
             Assert.Equal("Home/PopupMission/Dialog/SyncFBObject/MissionStatus = Chưa xong", lines.Last(l => l.Contains("MissionStatus")));
         }
@@ -63,7 +63,7 @@ namespace Tests
         public void APartnerAccountRegistersAndLogsInFromAnotherDevice()
         {
             using var run = new PlayRun();
-            var lines = run.Run("wait 3.5", Login, "wait 1.5", "call HomeController.Bai68Action", "wait 1", "call Vip68Component.RegisterAction",
+            var lines = run.Run("?scene: Login", Login, "wait 1.5", "call HomeController.Bai68Action", "wait 1", "call Vip68Component.RegisterAction",
                 "type txtUserName abc", "type txtPass secret1", "type txtRepass secret1", "call LoginVip68Controller.registerAction", "wait 0.3",
                 "type txtUserName player68", "call LoginVip68Controller.registerAction", "wait 1", "show Popupbai68(Clone)");
             Assert.Contains("dialog: Tên đăng nhập phải bao gồm từ 5 đến 32 ký tự.", lines);
@@ -72,7 +72,7 @@ namespace Tests
             Assert.Single(run.Requests, r => r.StartsWith("request 37"));
 
             File.Delete(Path.Combine(run.DataDir, "device-id"));
-            lines = run.Run("wait 3.5", Login, "wait 1.5", "call HomeController.Bai68Action", "wait 1", "call Vip68Component.LoginAction",
+            lines = run.Run("?scene: Login", Login, "wait 1.5", "call HomeController.Bai68Action", "wait 1", "call Vip68Component.LoginAction",
                 "type txtUserName player68", "type txtPass secret2", "call LoginVip68Controller.LoginAction", "wait 1",
                 "type txtPass secret1", "call LoginVip68Controller.LoginAction", "wait 1", "show Popupbai68(Clone)/txtUserName",
                 "call ChuyenGemComponent.OpenGameSolrenex", "call ChuyenGemComponent.ChuyenGemAction", "wait 0.2");

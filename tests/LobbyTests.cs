@@ -11,7 +11,7 @@ namespace Tests
         public void LoginShowsThePlayerQuitReturnsAndTheSameDeviceGetsTheSamePlayer()
         {
             using var run = new PlayRun();
-            var lines = run.Run("wait 3.5", Login, "wait 1.5", "show Player",
+            var lines = run.Run("?scene: Login", Login, "wait 1.5", "show Player",
                 "call HomeController.ExitApp", "wait 0.2", "click PopupQuit(Clone)/Dialog/btn1", "wait 0.5", "scene",
                 Login, "wait 1", "show Player/UserName");
             Assert.Contains("Home/Player/UserName = Guest1", lines);
@@ -27,7 +27,7 @@ namespace Tests
         public void NewsShowsTheListAndAnItemsContent()
         {
             using var run = new PlayRun();
-            var lines = run.Run("wait 3.5", Login, "wait 2", "click listNew/1", "wait 1", "show");
+            var lines = run.Run("?scene: Login", Login, "wait 2", "click listNew/1", "wait 1", "show");
             Assert.Contains("PopupNotification(Clone)/listNew/0/lblTitle = Khai trương máy chủ mới", lines);
             Assert.Contains("PopupDetailNews(Clone)/lblContent = Bắn cá vàng nhận thưởng gấp đôi trong tuần này.", lines);
         }
@@ -36,8 +36,8 @@ namespace Tests
         public void SettingsSurviveARestart()
         {
             using var run = new PlayRun();
-            run.Run("wait 3.5", Login, "wait 1", "call SettingController.changeSound", "call SettingController.changeEffect");
-            var lines = run.Run("wait 3.5", Login, "wait 1", "show Setting");
+            run.Run("?scene: Login", Login, "wait 1", "call SettingController.changeSound", "call SettingController.changeEffect");
+            var lines = run.Run("?scene: Login", Login, "wait 1", "show Setting");
             Assert.Contains("Home/Setting/_swMusic = off", lines);
             Assert.Contains("Home/Setting/_swEffect = off", lines);
             Assert.Contains("Home/Setting/_swShark = on", lines);
@@ -47,9 +47,9 @@ namespace Tests
         public void ASavedPlayerPlaysOfflineAndPlayReachesLoading()
         {
             using var run = new PlayRun();
-            run.Run("wait 3.5", Login, "wait 1");
+            run.Run("?scene: Login", Login, "wait 1");
             run.Server.Dispose();
-            var lines = run.Run("wait 3", Login, "wait 1", "show Player/UserName", "call HomeController.PlayAction 2", "wait 0.2", "scene");
+            var lines = run.Run("?scene: Login", Login, "wait 1", "show Player/UserName", "call HomeController.PlayAction 2", "wait 0.2", "scene");
             Assert.Contains("Home/Player/UserName = Guest1", lines);
             Assert.Contains("scene: Loading", lines);
             Assert.DoesNotContain("scene: Login", lines.SkipWhile(l => l != "scene: Home"));
@@ -59,7 +59,7 @@ namespace Tests
         public void MiniGameAndFanPageOpenTheirLinks()
         {
             using var run = new PlayRun();
-            var lines = run.Run("wait 3.5", Login, "wait 1", "call MiniGameComponent.gamebaiAction", "call HomeController.FanPageAction", "wait 1.5");
+            var lines = run.Run("?scene: Login", Login, "wait 1", "call MiniGameComponent.gamebaiAction", "call HomeController.FanPageAction", "wait 1.5");
             Assert.Contains($"url: http://{run.Address}/gamebai?type=1", lines);
             Assert.Contains("url: fb://page/100000000000000", lines);
             Assert.Contains("url: https://www.facebook.com/100000000000000", lines);

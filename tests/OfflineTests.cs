@@ -13,7 +13,7 @@ namespace Tests
     public class OfflineTests
     {
         const string Login = "call LoginController.LoginAction";
-        static readonly string[] ToOffline = { "wait 3.5", Login, "wait 1.5", "call HomeController.PlayAction 2", "wait 1" };
+        static readonly string[] ToOffline = { "?scene: Login", Login, "wait 1.5", "call HomeController.PlayAction 2", "wait 1" };
         // Seat 4's gun is at (4.8, -4.9), and every first wave opens with a fish rising straight up by it.
         const string TapAboveSeat4 = "tap 1440 840", TapUpLeft = "tap 480 800";
 
@@ -78,7 +78,7 @@ namespace Tests
         public void PauseSavesTheOfflineMoneyAndMatch()
         {
             using var run = new PlayRun();
-            run.Run("wait 3.5", Login, "wait 1");
+            run.Run("?scene: Login", Login, "wait 1");
             run.Server.Dispose();
             Play(run, TapUpLeft, "wait 0.3", "pause", TapUpLeft, "wait 0.3");
             var prefs = JsonDocument.Parse(File.ReadAllText(Path.Combine(run.DataDir, "PlayerPrefs.json"))).RootElement;
@@ -96,10 +96,10 @@ namespace Tests
             using var run = new PlayRun();
             var lines = Play(run, TapUpLeft, "wait 0.3", "call PlayOffline.Exit", "wait 1", "show Player/Money");
             Assert.Equal("Home/Player/Money = 49,999", lines.Last(l => l.StartsWith("Home/")));
-            lines = run.Run("wait 3.5", Login, "wait 2", "show Player/Money");
+            lines = run.Run("?scene: Login", Login, "wait 2", "show Player/Money");
             Assert.Equal("Home/Player/Money = 49,999", lines.Last(l => l.StartsWith("Home/")));
             Assert.Equal(49999, run.Server.Players[1].Money);
-            run.Run("wait 3.5", Login, "wait 2");
+            run.Run("?scene: Login", Login, "wait 2");
             Assert.Single(run.Requests, r => r.StartsWith("request 76"));
         }
 
@@ -107,7 +107,7 @@ namespace Tests
         public void LoadingTimesOutToHomeWhenNoTableComes()
         {
             using var run = new PlayRun(withServer: false);
-            var lines = run.Run("wait 3", Login, "wait 1", "call HomeController.PlayAction 1", "wait 0.5", "show Loading", "wait 22", "scene");
+            var lines = run.Run("?scene: Login", Login, "wait 1", "call HomeController.PlayAction 1", "wait 0.5", "show Loading", "wait 22", "scene");
             Assert.Contains(lines, l => l.StartsWith("Loading/textLoading = Loading."));
             Assert.Contains(lines, l => l.StartsWith("Loading/bar = ") && l != "Loading/bar = 0/100");
             Assert.Contains("dialog: Tải dữ liệu không thành công. Vui lòng thử lại!", lines);

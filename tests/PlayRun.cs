@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Linq;
+using System.Threading;
 using GameServer;
 
 namespace Tests
@@ -32,7 +33,8 @@ namespace Tests
             Server.Start();
         }
 
-        /// <summary>The lines Play printed for these commands (one a line; the end of input quits).</summary>
+        /// <summary>The lines Play printed for these commands (one a line; the end of input quits). A command
+        /// "?TEXT" is not sent: it waits (at most a minute) until Play prints a further line starting with TEXT.</summary>
         public List<string> Run(params string[] commands)
         {
             var psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Play.dll"))
@@ -46,11 +48,24 @@ namespace Tests
             psi.Environment["GAME_DATA_DIR"] = DataDir;
             foreach (var e in Env) psi.Environment[e.Key] = e.Value;
             using var p = Process.Start(psi);
-            foreach (var c in commands) p.StandardInput.WriteLine(c);
+            var lines = new List<string>();
+            p.OutputDataReceived += (_, e) => { if (!string.IsNullOrEmpty(e.Data)) lock (lines) { lines.Add(e.Data); Monitor.PulseAll(lines); } };
+            p.BeginOutputReadLine();
+            int seen = 0;
+            foreach (var c in commands)
+            {
+                if (!c.StartsWith("?")) { p.StandardInput.WriteLine(c); continue; }
+                lock (lines)
+                {
+                    var until = DateTime.UtcNow.AddMinutes(1);
+                    while (lines.FindIndex(seen, l => l.StartsWith(c.Substring(1))) is var at && at < 0 && DateTime.UtcNow < until) Monitor.Wait(lines, 1000);
+                    seen = Math.Max(seen, lines.FindIndex(seen, l => l.StartsWith(c.Substring(1))) + 1);
+                }
+            }
             p.StandardInput.Close();
-            var output = p.StandardOutput.ReadToEndAsync();
             if (!p.WaitForExit(120000)) p.Kill(true);
-            return output.Result.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.Length > 0).ToList();
+            p.WaitForExit();
+            lock (lines) return lines.ToList();
         }
 
         public void Dispose()

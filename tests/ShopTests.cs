@@ -11,7 +11,7 @@ namespace Tests
     public class ShopTests
     {
         const string Login = "call LoginController.LoginAction";
-        static readonly string[] Home = { "wait 3.5", Login, "wait 1.5" };
+        static readonly string[] Home = { "?scene: Login", Login, "wait 1.5" };
         static readonly string[] Shop = Home.Concat(new[] { "call HomeController.MoneyAction", "wait 0.5" }).ToArray();
 
         static string[] Then(string[] start, params string[] more) => start.Concat(more).ToArray();
@@ -20,7 +20,7 @@ namespace Tests
         public void ThePopupOpenWhenThePacksArriveListsEachPackOnceByTab()
         {
             using var run = new PlayRun();
-            var lines = run.Run("wait 3.5", "call LoginController.MoneyPopupAction", Login, "wait 1.5",
+            var lines = run.Run("?scene: Login", "call LoginController.MoneyPopupAction", Login, "wait 1.5",
                 "show IAPTab", "click SMS", "show SMSTab", "click THẺ CÀO", "show CARDList");
             Assert.Equal(new[] { "Gói 20 GEM", "Gói 50 GEM" }, Values(lines, "IAPList/MoneyObject(Clone)/value"));
             Assert.Equal(new[] { "SMS 10K", "SMS 20K", "SMS 50K" }, Values(lines, "SMSList/MoneyObject(Clone)/value"));

@@ -52,7 +52,7 @@ namespace Tests
         {
             using var run = new PlayRun();
             var other = new Device(run, 2);
-            var lines = run.Run("wait 4.5", Login, "wait 1.5", Friends, "wait 1", "click Them Ban",
+            var lines = run.Run("?scene: Login", Login, "wait 1.5", Friends, "wait 1", "click Them Ban",
                 "type searchField nobody", "call FriendsController.FindFriendAciton searchField", "wait 1",
                 "type searchField guest1", "call FriendsController.FindFriendAciton searchField", "wait 1", "show popupSearch",
                 "call FriendComponent.ChatAction", "wait 1", "call FriendComponent.ChatAction", "wait 1");
@@ -71,7 +71,7 @@ namespace Tests
             Device asks = new Device(run, 2), alsoAsks = new Device(run, 3);
             asks.Send(74, ("3", "1"), ("b", "0"));
             alsoAsks.Send(74, ("3", "1"), ("b", "0"));
-            var lines = run.Run("wait 4.5", Login, "wait 1.5", Friends, "wait 1", "click Ket Ban", "wait 1", "click Ban Be", "wait 1", "click Ket Ban", "wait 1",
+            var lines = run.Run("?scene: Login", Login, "wait 1.5", Friends, "wait 1", "click Ket Ban", "wait 1", "click Ban Be", "wait 1", "click Ket Ban", "wait 1",
                 "show listRequest", "call FriendComponent.AcceptFriendAction true", "wait 0.5", "call FriendComponent.AcceptFriendAction false", "wait 0.5",
                 "click Ban Be", "wait 1", "show listFriend");
             Assert.Equal(new[] { "Guest2", "Guest3" }, lines.Where(l => l.Contains("/listRequest/") && l.Contains("lblUsername")).Select(l => l.Split(" = ")[1]));
@@ -90,7 +90,7 @@ namespace Tests
             var friends = Enumerable.Range(2, 11).Select(port => new Device(run, port)).ToList();
             friends.ForEach(me.Befriend);
             using var online = new Timer(_ => friends[0].Send(2101), null, 0, 2000);
-            var lines = run.Run("wait 4.5", Login, "wait 1.5", Friends, "wait 1", "show listFriend",
+            var lines = run.Run("?scene: Login", Login, "wait 1.5", Friends, "wait 1", "show listFriend",
                 "drag tab1 960 1000", "wait 1", "drag tab1 960 1000", "wait 1", "drag tab1 960 1000", "wait 1", "show listFriend",
                 "click Dang Online", "wait 1", "show listOnline");
             Assert.Equal(10 + 11, lines.Count(l => l.Contains("/listFriend/") && l.EndsWith("lblLevel = Level 1")));
@@ -108,7 +108,7 @@ namespace Tests
             var me = Device.Game(run);
             var friend = new Device(run, 2);
             friend.Send(66, ("3", "1"), ("a", "Đi săn cá không?"));
-            var lines = run.Run("wait 4.5", FriendTests.Login, "wait 1.5", "show MSg", "click MSg", "wait 1", "show Inbox",
+            var lines = run.Run("?scene: Login", FriendTests.Login, "wait 1.5", "show MSg", "click MSg", "wait 1", "show Inbox",
                 "call EmailComponent.onclick", "wait 1", "show PopupMsgDetail(Clone)", "call MsgDetailController.DeleteMsg", "wait 1", "show Inbox",
                 "call InboxController.goToScecen Home", "wait 1", "show MSg");
             Assert.Contains("Home/MSg = 1", lines);
@@ -128,7 +128,7 @@ namespace Tests
             var friend = new Device(run, 2);
             me.Befriend(friend);
             friend.Send(66, ("3", "1"), ("a", "Chào"));
-            var lines = run.Run("wait 4.5", FriendTests.Login, "wait 1.5", FriendTests.Friends, "wait 1", "call FriendComponent.ChatAction", "wait 0.3",
+            var lines = run.Run("?scene: Login", FriendTests.Login, "wait 1.5", FriendTests.Friends, "wait 1", "call FriendComponent.ChatAction", "wait 0.3",
                 "call SendMsgController.SendMsgAction", "type txtMsg Xin chào", "call SendMsgController.SendMsgAction", "wait 1",
                 "call FriendsController.goToScecen InboxScene", "wait 1", "call EmailComponent.onclick", "wait 1", "call MsgDetailController.sendMsg", "wait 0.6",
                 "type txtMsg Trả lời", "call SendMsgController.SendMsgAction", "wait 1");
@@ -145,7 +145,7 @@ namespace Tests
             Device rich = new Device(run, 2), hunter = new Device(run, 3);
             rich.Send(75, ("a", "10"));
             run.Server.ProfileOf(hunter.Player).KillBoss = 3;
-            var lines = run.Run("wait 4.5", FriendTests.Login, "wait 1.5", "call HomeController.goToScecen TopUserScene", "wait 1",
+            var lines = run.Run("?scene: Login", FriendTests.Login, "wait 1.5", "call HomeController.goToScecen TopUserScene", "wait 1",
                 "show page0", "click Cao Thủ", "wait 0.5", "show page1", "click Diệt Boss", "wait 0.5", "show page2", "click Đấu Trường", "wait 0.5", "show page3");
             for (int page = 0; page < 4; page++) Assert.Equal(3, lines.Count(l => l.StartsWith($"TopUser/page{page}/list/TopCell(Clone)/UserName")));
             Assert.Equal("TopUser/page0/list/TopCell(Clone)/UserName = Guest1", lines.First(l => l.Contains("page0/list/TopCell(Clone)/UserName")));
@@ -163,7 +163,7 @@ namespace Tests
         public void TheProfileShowsTheServersDataAndKeepsAnUpdate()
         {
             using var run = new PlayRun();
-            var lines = run.Run("wait 4.5", FriendTests.Login, "wait 1.5", Profile, "wait 1", "show MyProfile",
+            var lines = run.Run("?scene: Login", FriendTests.Login, "wait 1.5", Profile, "wait 1", "show MyProfile",
                 "type Mobile 09a12", "call MyProfileController.UpdateProfile", "wait 0.5",
                 "type DisPlayName Cá Mập", "type Mobile 0912345678", "call MyProfileController.UpdateProfile", "wait 1");
             Assert.Contains("MyProfile/Diamond = 20", lines);
@@ -171,7 +171,7 @@ namespace Tests
             Assert.Contains("dialog: Số điện thoại không đúng định dạng.", lines);
             Assert.Contains("dialog: Cập nhật tài khoản thành công.", lines);
             Assert.Single(run.Requests, r => r.StartsWith("request 95"));
-            lines = run.Run("wait 4.5", FriendTests.Login, "wait 1.5", "show Player/UserName", Profile, "wait 1", "show Mobile", "show DisPlayName");
+            lines = run.Run("?scene: Login", FriendTests.Login, "wait 1.5", "show Player/UserName", Profile, "wait 1", "show Mobile", "show DisPlayName");
             Assert.Contains("Home/Player/UserName = Cá Mập", lines);
             Assert.Contains("MyProfile/Mobile = 0912345678", lines);
             Assert.Contains("MyProfile/DisPlayName = Cá Mập", lines);
@@ -181,7 +181,7 @@ namespace Tests
         public void APasswordChangeNeedsTheOldPassword()
         {
             using var run = new PlayRun();
-            var lines = run.Run("wait 4.5", FriendTests.Login, "wait 1.5", Profile, "wait 1", "click btnChangePass",
+            var lines = run.Run("?scene: Login", FriendTests.Login, "wait 1.5", Profile, "wait 1", "click btnChangePass",
                 "type _txtOldPass sai", "type _txtNewPass 123456", "type _txtRePass 123456", "call ChangePassComponent.ChangePassAction", "wait 1",
                 "type _txtOldPass Guest1", "call ChangePassComponent.ChangePassAction", "wait 1");
             Assert.Contains("dialog: Mật khẩu cũ không đúng.", lines);
@@ -193,7 +193,7 @@ namespace Tests
         public void DiamondsTradeToGoldAtTheRateWithinTheBalance()
         {
             using var run = new PlayRun();
-            var lines = run.Run("wait 4.5", FriendTests.Login, "wait 1.5", Profile, "wait 1", "click DoiVang", "type diamon 5", "show lblXu",
+            var lines = run.Run("?scene: Login", FriendTests.Login, "wait 1.5", Profile, "wait 1", "click DoiVang", "type diamon 5", "show lblXu",
                 "call MyProfileController.TradeDiamonToGold", "wait 0.3", "click PopupQuit(Clone)/Dialog/btn1", "wait 1", "show Money", "show Diamond",
                 "type diamon 500", "call MyProfileController.TradeDiamonToGold", "wait 0.3", "click PopupQuit(Clone)/Dialog/btn1", "wait 1");
             Assert.Contains("MyProfile/_Tab4/lblXu = +5.000", lines);
