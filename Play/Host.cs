@@ -127,6 +127,7 @@ namespace Play
                     case Switch s: return s.IsOn ? "on" : "off";
                     case Progressbar p: return p.Value + "/" + p.Max;
                     case SpriteRenderer r when r.sprite != null: return r.sprite.name;
+                    case DigitalRuby.LightningBolt.LightningBoltScript bolt: return bolt.StartObject.name + " -> " + bolt.EndObject.name;
                     case Collider2D _: return $"at ({g.transform.position.x:0.0}, {g.transform.position.y:0.0})";
                 }
             return null;

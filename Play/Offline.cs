@@ -23,6 +23,7 @@ namespace Play
             play.borderLeft = Border("borderLeft", -10.1f, 0, 1, 11.8f);
             play.borderRight = Border("borderRight", 10.1f, 0, 1, 11.8f);
             for (int i = 1; i <= 4; i++) Seat(i);
+            OfflineItems(play);
         }
 
         static GameObject Border(string name, float x, float y, float width, float height)

@@ -10,6 +10,12 @@ namespace UnityEngine
 {
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+
+    public class Canvas : Behaviour
+    {
+        public int sortingOrder;
+        public float scaleFactor = 1;
+    }
 }
 
 namespace UnityEngine.Events
@@ -250,12 +256,6 @@ namespace UnityEngine.UI
     public class LayoutElement : UIBehaviour
     {
         public float preferredWidth = -1, preferredHeight = -1, minWidth = -1, minHeight = -1;
-    }
-
-    public class Canvas : Behaviour
-    {
-        public int sortingOrder;
-        public float scaleFactor = 1;
     }
 
     public class CanvasScaler : UIBehaviour { }
