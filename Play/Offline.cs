@@ -17,7 +17,6 @@ namespace Play
             play.gameObject.AddComponent<AudioSource>();
             play.gameObject.AddComponent<TouchScreenController>();
             play.MyPlace = new List<GameObject> { null, null, null, null };
-            play.btnChangeGun = new GameObject[0];
             play.borderTop = Border("borderTop", 0, 5.9f, 21.2f, 1);
             play.borderBottom = Border("borderBottom", 0, -5.9f, 21.2f, 1);
             play.borderLeft = Border("borderLeft", -10.1f, 0, 1, 11.8f);

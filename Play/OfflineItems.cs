@@ -24,8 +24,9 @@ namespace Play
             var light = Item(play, "ItemLight", 1.2f);
             light.AddComponent<LightningItemComponent>();
             light.AddComponent<Button>().onClick.AddPersistentListener(play, "LightningAction");
-            var bomb = Child(Item(play, "ItemBomd", 0), "Bomb").AddComponent<Bomb>();
-            bomb.transform.parent.gameObject.AddComponent<BomdItemComponent>();
+            var bombs = Item(play, "ItemBomd", 0);
+            bombs.AddComponent<BomdItemComponent>();
+            var bomb = Child(bombs, "Bomb").AddComponent<Bomb>();
             bomb.playOffline = play;
             bomb.radius = 2;
             Set(bomb, "BomdExplore", Engine.BuildAsset(() => Effect("BomdExplore")));
