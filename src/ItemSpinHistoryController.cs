@@ -20,11 +20,10 @@ public class ItemSpinHistoryController : MonoBehaviour
 
     public void UpdateData(ItemSpinHistoryModel roomModel)
     {
-        // Parsed with the current culture. The time uses the hh 12-hour field with no AM/PM
-        // marker.
+        // Parsed with the current culture.
         DateTime _date = System.Convert.ToDateTime(roomModel.date);
         String day = String.Format("{0:dd/MM/yyyy}", _date);
-        String time = String.Format("{0:hh:mm:ss}", _date);
+        String time = String.Format("{0:HH:mm:ss}", _date);
         Day.text = day;
         Time.text = time;
         this.UserName.text = roomModel.userName;
