@@ -19,7 +19,7 @@ namespace Tests
 
         static List<string> Play(PlayRun run, params string[] commands) => run.Run(ToOffline.Concat(commands).ToArray());
 
-        static (float x, float y) At(string line)
+        internal static (float x, float y) At(string line)
         {
             var xy = line.Substring(line.IndexOf("at (") + 4).TrimEnd(')').Split(", ");
             return (float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
