@@ -360,9 +360,12 @@ public static class RequestDataModel
 		return json;
 	}
 
+	/// <summary>
+	/// The table's time and next maps; answered by 6 (with each seat's money).
+	/// </summary>
 	public static JSONObject GetNextMap ()
 	{
-		return Request (5);
+		return Request (6);
 	}
 
 	public static JSONObject getPlayerInfoInPos (int pos)
@@ -379,9 +382,12 @@ public static class RequestDataModel
 		return json;
 	}
 
+	/// <summary>
+	/// Back to the player's seat at the table; answered by 9 with the table as a join (88) has it.
+	/// </summary>
 	public static JSONObject RejoinMatch (float matchID)
 	{
-		JSONObject json = Request (88);
+		JSONObject json = Request (9);
 		json.AddField ("8", (int)matchID);
 		return json;
 	}

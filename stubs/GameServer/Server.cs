@@ -67,6 +67,7 @@ namespace GameServer
         public void Dispose()
         {
             try { http?.Close(); } catch (Exception) { }
+            ticker?.Dispose();
             udp?.Close();
         }
 
