@@ -37,6 +37,14 @@ namespace Tests
         /// "?TEXT" is not sent: it waits (at most a minute) until Play prints a further line starting with TEXT.</summary>
         public List<string> Run(params string[] commands)
         {
+            using var game = Start();
+            return game.Send(commands).End();
+        }
+
+        /// <summary>Play started on this run's server, to be sent commands as a test goes; game 2 and on are other
+        /// devices (saved-data folders of their own).</summary>
+        public Game Start(int game = 1)
+        {
             var psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Play.dll"))
             {
                 RedirectStandardInput = true,
@@ -45,33 +53,63 @@ namespace Tests
                 WorkingDirectory = AppContext.BaseDirectory,
             };
             psi.Environment["GAME_SERVER"] = Address;
-            psi.Environment["GAME_DATA_DIR"] = DataDir;
+            psi.Environment["GAME_DATA_DIR"] = game == 1 ? DataDir : DataDir + "-" + game;
             foreach (var e in Env) psi.Environment[e.Key] = e.Value;
-            using var p = Process.Start(psi);
-            var lines = new List<string>();
-            p.OutputDataReceived += (_, e) => { if (!string.IsNullOrEmpty(e.Data)) lock (lines) { lines.Add(e.Data); Monitor.PulseAll(lines); } };
-            p.BeginOutputReadLine();
-            int seen = 0;
-            foreach (var c in commands)
+            return new Game(Process.Start(psi));
+        }
+
+        public sealed class Game : IDisposable
+        {
+            readonly Process p;
+            readonly List<string> lines = new List<string>();
+            int seen;
+
+            internal Game(Process p)
             {
-                if (!c.StartsWith("?")) { p.StandardInput.WriteLine(c); continue; }
-                lock (lines)
-                {
-                    var until = DateTime.UtcNow.AddMinutes(1);
-                    while (lines.FindIndex(seen, l => l.StartsWith(c.Substring(1))) is var at && at < 0 && DateTime.UtcNow < until) Monitor.Wait(lines, 1000);
-                    seen = Math.Max(seen, lines.FindIndex(seen, l => l.StartsWith(c.Substring(1))) + 1);
-                }
+                this.p = p;
+                p.OutputDataReceived += (_, e) => { if (!string.IsNullOrEmpty(e.Data)) lock (lines) { lines.Add(e.Data); Monitor.PulseAll(lines); } };
+                p.BeginOutputReadLine();
             }
-            p.StandardInput.Close();
-            if (!p.WaitForExit(120000)) p.Kill(true);
-            p.WaitForExit();
-            lock (lines) return lines.ToList();
+
+            /// <summary>What it printed so far.</summary>
+            public List<string> Lines { get { lock (lines) return lines.ToList(); } }
+
+            public Game Send(params string[] commands)
+            {
+                foreach (var c in commands)
+                {
+                    if (!c.StartsWith("?")) { p.StandardInput.WriteLine(c); continue; }
+                    lock (lines)
+                    {
+                        var until = DateTime.UtcNow.AddMinutes(1);
+                        while (lines.FindIndex(seen, l => l.StartsWith(c.Substring(1))) is var at && at < 0 && DateTime.UtcNow < until) Monitor.Wait(lines, 1000);
+                        seen = Math.Max(seen, lines.FindIndex(seen, l => l.StartsWith(c.Substring(1))) + 1);
+                    }
+                }
+                return this;
+            }
+
+            /// <summary>Ends its input (it quits) and gives back all it printed.</summary>
+            public List<string> End()
+            {
+                p.StandardInput.Close();
+                if (!p.WaitForExit(120000)) p.Kill(true);
+                p.WaitForExit();
+                return Lines;
+            }
+
+            public void Dispose()
+            {
+                if (!p.HasExited) End();
+                p.Dispose();
+            }
         }
 
         public void Dispose()
         {
             Server?.Dispose();
-            try { Directory.Delete(DataDir, true); } catch (IOException) { }
+            foreach (var dir in Directory.GetDirectories(Path.GetDirectoryName(DataDir), Path.GetFileName(DataDir) + "*"))
+                try { Directory.Delete(dir, true); } catch (IOException) { }
         }
     }
 }
