@@ -169,7 +169,7 @@ namespace GameServer
         };
 
         public const double DiamonRate = 1000;
-        public const double ArenaFire = 10;
+        public const double ArenaFire = 1000;
         public static readonly (int Id, string Name, long Money)[] FreeDays =
             Enumerable.Range(1, 7).Select(d => (d, "Ngày " + d, 1000L * d)).ToArray();
         public static readonly (int Id, string Name, long Money, int Minutes)[] FreeTimes =

@@ -45,6 +45,10 @@ namespace GameServer
     {
         public Player Player;
         public int Gun = 1;
+        /// <summary>In an arena match: the points, the firing budget left, and whether the player only watches.</summary>
+        public int Point;
+        public double Fire;
+        public bool Watch;
         /// <summary>The player was given the table's rotation (a join's reply, or 16 once a new table starts).</summary>
         public bool Told;
     }
@@ -56,6 +60,8 @@ namespace GameServer
         public const double WaveTime = 30, RotationTime = 4 * WaveTime;
         public int Id;
         public readonly Seat[] Seats = new Seat[4];
+        /// <summary>The arena room whose table this is (none for an online table).</summary>
+        public Room Arena;
         /// <summary>When the rotation playing began; a new table starts a moment after it is made.</summary>
         public DateTime Start;
         public bool Announced, NextTold;
@@ -174,7 +180,7 @@ namespace GameServer
             {
                 t = tables[++lastTable] = new Table { Id = lastTable, Start = Now().AddSeconds(1) };
                 Sit(p, t);
-                ticker ??= new Timer(_ => { lock (state) Tick(); }, null, 250, 250);
+                Clock();
                 return new Reply(90) { ["3"] = p.Id, ["8"] = t.Id };
             }
             int seat = Sit(p, t);
@@ -182,8 +188,10 @@ namespace GameServer
             return JoinReply(88, t, p);
         }
 
+        void Clock() => ticker ??= new Timer(_ => { lock (state) Tick(); }, null, 250, 250);
+
         /// <summary>The tables' clock: a new table's rotation (16, to those not given it on joining) once it starts,
-        /// the next rotation (5) once its first wave is over.</summary>
+        /// the next rotation (5) once its first wave is over; then the arena rooms'.</summary>
         void Tick()
         {
             var now = Now();
@@ -205,6 +213,7 @@ namespace GameServer
                     ToTable(t, new Reply(5) { ["a"] = string.Join("#", t.Next) });
                 }
             }
+            ArenaTick(now);
         }
 
         /// <summary>9: back to the player's seat at table "8" (after a pause).</summary>
@@ -222,6 +231,7 @@ namespace GameServer
             var t = TableOf(r.Player);
             if (t == null) return null;
             var now = Now();
+            if (t.Arena != null) return t.Arena.Status == 3 ? ArenaSyncReply(t.Arena, now) : null;
             t.Roll(now);
             return new Reply(6)
             {
@@ -229,8 +239,12 @@ namespace GameServer
             };
         }
 
+        /// <summary>The money a seat shoots with: the player's, or in an arena match the seat's firing budget.</summary>
+        static double Purse(Table t, Seat s) => t.Arena == null ? s.Player.Money : s.Fire;
+
         /// <summary>1: a shot at the point (a, b) for the seat's gun's price, to the whole table as
-        /// "seat#x#y#gun#money"; without the money, status 2 to the shooter.</summary>
+        /// "seat#x#y#gun#money"; without the money, status 2 to the shooter. In the arena only players of a running
+        /// match shoot.</summary>
         [Command(1)]
         Reply Shot(Request r)
         {
@@ -238,20 +252,24 @@ namespace GameServer
             var t = TableOf(p);
             if (t == null) return Error(1, "Bạn không ở bàn chơi nào.");
             int seat = t.SeatOf(p), gun = t.Seats[seat - 1].Gun;
-            if (p.Money < GunPrices[gun - 1]) return new Reply(1, 2);
-            p.Money -= GunPrices[gun - 1];
-            ToTable(t, new Reply(1) { ["a"] = string.Join("#", seat, Number(r.Num("a")), Number(r.Num("b")), gun, Number(p.Money)) });
+            var s = t.Seats[seat - 1];
+            if (t.Arena != null && (t.Arena.Status != 3 || s.Watch)) return Error(1, "Chờ trận đấu bắt đầu.");
+            if (Purse(t, s) < GunPrices[gun - 1]) return new Reply(1, 2);
+            if (t.Arena == null) p.Money -= GunPrices[gun - 1];
+            else s.Fire -= GunPrices[gun - 1];
+            ToTable(t, new Reply(1) { ["a"] = string.Join("#", seat, Number(r.Num("a")), Number(r.Num("b")), gun, Number(Purse(t, s))) });
             return null;
         }
 
         /// <summary>2: the player's bullet hit fish "a". A catch pays the type's prize times the gun's price and is
-        /// told to the whole table as "seat#fish#prize#type"; its exp may raise the player's level (8).</summary>
+        /// told to the whole table as "seat#fish#prize#type"; its exp may raise the player's level (8). In an arena
+        /// match the prize adds to the seat's points instead, told as a fifth field.</summary>
         [Command(2)]
         Reply FishHit(Request r)
         {
             var p = r.Player;
             var t = TableOf(p);
-            if (t == null) return null;
+            if (t == null || t.Arena != null && t.Arena.Status != 3) return null;
             var now = Now();
             t.Roll(now);
             int seat = t.SeatOf(p), gun = t.Seats[seat - 1].Gun;
@@ -259,8 +277,10 @@ namespace GameServer
             if (hit == null || !hit.Value.Caught) return null;
             var type = Fishes.Types[hit.Value.Type];
             int prize = type.Exp * GunPrices[gun - 1];
-            p.Money += prize;
-            ToTable(t, new Reply(2) { ["a"] = $"{seat}#{r.Int("a")}#{prize}#{hit.Value.Type}" });
+            var s = t.Seats[seat - 1];
+            if (t.Arena == null) p.Money += prize;
+            else s.Point += prize;
+            ToTable(t, new Reply(2) { ["a"] = $"{seat}#{r.Int("a")}#{prize}#{hit.Value.Type}" + (t.Arena == null ? "" : "#" + s.Point) });
             var f = ProfileOf(p);
             f.Exp += type.Exp;
             if (hit.Value.Type >= 140) f.KillBoss++;
@@ -304,10 +324,11 @@ namespace GameServer
             var s = t == null || seat < 1 || seat > 4 ? null : t.Seats[seat - 1];
             if (s == null) return Error(10, "Ghế trống.");
             var p = s.Player;
-            return new Reply(10) { ["3"] = p.Id, ["a"] = p.Level, ["b"] = p.Avatar, ["4"] = p.Name, ["c"] = seat, ["d"] = s.Gun, ["6"] = p.Money };
+            return new Reply(10) { ["3"] = p.Id, ["a"] = p.Level, ["b"] = p.Avatar, ["4"] = p.Name, ["c"] = seat, ["d"] = s.Gun, ["6"] = Purse(t, s) };
         }
 
-        /// <summary>89: the player leaves the table; the others are told who, the player also its money ("6").</summary>
+        /// <summary>89: the player leaves the table; the others are told who, the player also its money ("6"; an
+        /// arena room's player its diamonds).</summary>
         [Command(89)]
         Reply LeaveTable(Request r)
         {
@@ -316,12 +337,20 @@ namespace GameServer
             var t = TableOf(p);
             if (t != null)
             {
-                t.Seats[t.SeatOf(p) - 1] = null;
-                seated.Remove(p);
+                Stand(p);
                 ToTable(t, new Reply(89) { ["3"] = p.Id });
-                if (!t.Taken.Any()) tables.Remove(t.Id);
             }
-            return new Reply(89) { ["3"] = p.Id, ["6"] = p.Money };
+            return new Reply(89) { ["3"] = p.Id, ["6"] = t?.Arena != null ? p.Diamon : p.Money };
+        }
+
+        /// <summary>Frees the player's seat (and arena match); an online table left empty goes.</summary>
+        void Stand(Player p)
+        {
+            var t = TableOf(p);
+            t.Seats[t.SeatOf(p) - 1] = null;
+            seated.Remove(p);
+            p.MatchId = 0;
+            if (!t.Taken.Any() && t.Arena == null) tables.Remove(t.Id);
         }
     }
 }
