@@ -8,19 +8,21 @@ namespace Play
 {
     public static partial class Scenes
     {
-        /// <summary>The table: the controller with the tap surface, the borders, the four seats with their gun
-        /// pickers, and the chat dialog with its input, emoticons and ready-made lines.</summary>
-        static void GamePlay()
+        static void GamePlay() => Table<GameLayerController>("GamePlay");
+
+        /// <summary>A table (online or arena): the controller with the tap surface, the borders, the four seats with
+        /// their gun pickers, and the chat dialog with its input, emoticons and ready-made lines.</summary>
+        static T Table<T>(string name) where T : BaseGameController
         {
-            var play = Controller<GameLayerController>("GamePlay");
+            var play = Controller<T>(name);
             play.gameObject.AddComponent<AudioSource>();
             play.gameObject.AddComponent<TouchScreenController>();
-            play.MyPlace = new List<GameObject> { null, null, null, null };
+            Set(play, "MyPlace", new List<GameObject> { null, null, null, null });
             Set(play, "fishMap", Empty(new GameObject("fishMap").AddComponent<RandomFishMap>()));
-            play.borderTop = Border("borderTop", 0, 5.9f, 21.2f, 1);
-            play.borderBottom = Border("borderBottom", 0, -5.9f, 21.2f, 1);
-            play.borderLeft = Border("borderLeft", -10.1f, 0, 1, 11.8f);
-            play.borderRight = Border("borderRight", 10.1f, 0, 1, 11.8f);
+            Set(play, "borderTop", Border("borderTop", 0, 5.9f, 21.2f, 1));
+            Set(play, "borderBottom", Border("borderBottom", 0, -5.9f, 21.2f, 1));
+            Set(play, "borderLeft", Border("borderLeft", -10.1f, 0, 1, 11.8f));
+            Set(play, "borderRight", Border("borderRight", 10.1f, 0, 1, 11.8f));
             var icons = new List<GameObject>();
             for (int i = 1; i <= 4; i++)
             {
@@ -29,7 +31,7 @@ namespace Play
                 icons.AddRange(GunPicker(seat, i));
                 seat.GetComponent<PlayerController>().Profile = Empty(new GameObject("Profile"));
             }
-            play.btnChangeGun = icons.ToArray();
+            Set(play, "btnChangeGun", icons.ToArray());
             var chat = Child(play.gameObject, "DialogChat");
             chat.AddComponent<DialogManager>();
             chat.AddComponent<Animator>();
@@ -46,6 +48,7 @@ namespace Play
             }
             chat.SetActive(false);
             Set(play, "DialogChat", chat);
+            return play;
         }
 
         /// <summary>A field the scene leaves empty, for the code to fill at run time (the map, a seat's profile

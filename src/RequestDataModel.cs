@@ -239,6 +239,26 @@ public static class RequestDataModel
 		return json;
 	}
 
+	/// <summary>
+	/// The arena rooms of a tab (1, 2, 3; -1 lets the server pick); answered by 17.
+	/// </summary>
+	public static JSONObject GetListRoom (int type)
+	{
+		JSONObject json = Request (17);
+		json.AddField ("b", type);
+		return json;
+	}
+
+	/// <summary>
+	/// A seat in an arena room (empty: any room); answered by 18 with the match as 21 has it.
+	/// </summary>
+	public static JSONObject JoinRoom (string roomId)
+	{
+		JSONObject json = Request (18);
+		json.AddField ("8", roomId);
+		return json;
+	}
+
 	public static JSONObject RejoinArenaMatch (float matchID)
 	{
 		JSONObject json = Request (21);
