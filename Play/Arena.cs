@@ -76,12 +76,14 @@ namespace Play
             return rows;
         }
 
-        /// <summary>A dialog of the controller's, hidden until the code shows it.</summary>
+        /// <summary>A dialog of the controller's, hidden until the code shows it; its message is its countdown.</summary>
         static T Hidden<T>(Component controller, string name) where T : Component
         {
             var dialog = Child(controller.gameObject, name);
-            dialog.AddComponent<DialogManager>();
+            var counter = Label(dialog, "CounterTime", "").GetComponent<Text>();
+            dialog.AddComponent<DialogManager>().contentText = counter;
             var c = dialog.AddComponent<T>();
+            Set(c, "CounterTime", counter);
             dialog.SetActive(false);
             Set(controller, name, dialog);
             return c;

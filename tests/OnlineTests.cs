@@ -37,7 +37,7 @@ namespace Tests
             return (a, other);
         }
 
-        static void Until(Func<bool> done)
+        internal static void Until(Func<bool> done)
         {
             for (var until = DateTime.UtcNow.AddMinutes(1); !done() && DateTime.UtcNow < until;) Thread.Sleep(100);
         }

@@ -80,6 +80,7 @@ namespace GameServer
             if (seat == 0) return Error(18, "Phòng đã đủ người.");
             room.Table.Seats[seat - 1].Watch = room.Status == 3;
             p.MatchId = room.Id;
+            if (room.Status == 0) room.Since = Now();
             Clock();
             ToTable(room.Table, new Reply(87) { ["3"] = p.Id, ["5"] = 0, ["a"] = p.Level, ["4"] = p.Name, ["b"] = p.Avatar, ["d"] = seat, ["c"] = 1 }, p);
             return ArenaJoin(18, room, p);
@@ -119,7 +120,8 @@ namespace GameServer
             {
                 double since = (now - room.Since).TotalSeconds;
                 int players = room.Table.Taken.Count();
-                if (room.Status == 0 && players >= 2 || room.Status == 1 && since >= ArenaRest) Countdown(room, now);
+                // a second after a join, for the newcomer's match screen to open
+                if (room.Status == 0 && players >= 2 && since >= 1 || room.Status == 1 && since >= ArenaRest) Countdown(room, now);
                 else if (room.Status == 2 && players < 2) Wait(room, now);
                 else if (room.Status == 2 && since >= ArenaCountdown) Play(room, now);
                 else if (room.Status == 3 && since >= ArenaPlay) Results(room, now);
