@@ -120,8 +120,9 @@ namespace Tests
             using var run = Arena();
             var (a, other) = WithDevice(run);
             a.End();
-            var lines = run.Start().Send("?scene: Login", Login, "?scene: ArenaGamePlayScene", "wait 1", Ranking, "show Seat1").End();
-            Assert.Contains(run.Requests, r => r.StartsWith("request 21 "));
+            var lines = run.Start().Send("?scene: Login", Login, "?scene: ArenaGamePlayScene", "wait 1", Ranking, "show Seat1",
+                "pause", "call ArenaGamePlayController.ResumeGame", "?scene: ArenaGamePlayScene").End();
+            Assert.Equal(2, run.Requests.Count(r => r.StartsWith("request 21 ")));
             Assert.Contains("ArenaGamePlayScene/ListPointUI/row1/lblName = Guest1", lines);
             Assert.Contains("Seat1/UserName = Guest1", lines);
             Assert.Equal(3, Room1(run).Status);
