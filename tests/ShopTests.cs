@@ -3,11 +3,6 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Run alone, after the others: each test starts the game, which times its waits by the clock.</summary>
-    [CollectionDefinition("Shop", DisableParallelization = true)]
-    public class ShopCollection { }
-
-    [Collection("Shop")]
     public class ShopTests
     {
         const string Login = "call LoginController.LoginAction";
