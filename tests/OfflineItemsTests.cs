@@ -73,8 +73,8 @@ namespace Tests
             Assert.Contains("PlayOffline/ItemFood/LblNumbFood = 0", lines);
             var (x, y) = At(lines, "fish2(Clone)");
             var food = At(lines, "food(Clone)");
-            // it would be 6 units further up by now
-            Assert.InRange(Math.Sqrt((x - food.x) * (x - food.x) + (y - food.y) * (y - food.y)), 0, 2.5);
+            // it circles inside the bait's reach (2 and the fish's own size); it would be 6 units further up by now
+            Assert.InRange(Math.Sqrt((x - food.x) * (x - food.x) + (y - food.y) * (y - food.y)), 0, 4);
         }
 
         [Fact]

@@ -56,11 +56,11 @@ namespace Tests
         {
             using var run = new PlayRun();
             const string buy = "click IAPList/MoneyObject(Clone)/btnClick";
-            var lines = run.Run(Then(Shop, buy, "wait 0.5", "show Player/LblDiamon"));
+            var lines = run.Run(Then(Shop, buy, "?dialog: Giao dịch chưa được thanh toán", "show Player/LblDiamon"));
             Assert.Contains("dialog: Giao dịch chưa được thanh toán", lines);
             Assert.Contains("Home/Player/LblDiamon = 20", lines);
             run.Server.PayPurchase("21");
-            lines = run.Run(Then(Shop, buy, "wait 0.5", buy, "wait 0.5", "show Player/LblDiamon"));
+            lines = run.Run(Then(Shop, buy, "?dialog: Bạn đã nhận được 20 GEM.", buy, "?dialog: Giao dịch chưa được thanh toán", "show Player/LblDiamon"));
             Assert.Contains("dialog: Bạn đã nhận được 20 GEM.", lines);
             Assert.Contains("dialog: Giao dịch chưa được thanh toán", lines);
             Assert.Contains("Home/Player/LblDiamon = 40", lines);

@@ -14,20 +14,15 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.All)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.All)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
     [AttributeUsage(AttributeTargets.All)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
-    [AttributeUsage(AttributeTargets.All)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.All)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.All)] public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } }
 
     public static class Time
     {
         public static float time => Engine.time;
         public static float deltaTime => Engine.deltaTime;
-        public static float unscaledDeltaTime => Engine.deltaTime / (timeScale == 0 ? 1 : timeScale);
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float fixedTime => Engine.fixedTime;
         public static float realtimeSinceStartup => Engine.realtime;
         public static float timeScale { get; set; } = 1;
-        public static int frameCount => Engine.frame;
     }
 
     public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer, WindowsPlayer, OSXPlayer, WebGLPlayer }
@@ -40,7 +35,6 @@ namespace UnityEngine
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static bool isPlaying => true;
-        public static string version => "1.0";
         /// <summary>The game's data folder (its Resources and StreamingAssets sit in it): the program's own folder.</summary>
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
         public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
@@ -66,9 +60,6 @@ namespace UnityEngine
             else Engine.Print("url: " + url);
         }
         public static AsyncOperation LoadLevelAsync(string name) => SceneManagement.SceneManager.LoadSceneAsync(name);
-        public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);
-        public static string loadedLevelName => Engine.ActiveScene;
-        public static void Quit() => Engine.Print("quit");
     }
 
     public static class SleepTimeout
@@ -84,7 +75,6 @@ namespace UnityEngine
         public static int width => 1920;
         public static int height => 1080;
         public static int sleepTimeout { get; set; }
-        public static float dpi => 96;
     }
 
     public static class SystemInfo
@@ -99,21 +89,13 @@ namespace UnityEngine
                 return File.ReadAllText(file).Trim();
             }
         }
-        public static string deviceModel => "PC";
-    }
-
-    public static class Handheld
-    {
-        public static void Vibrate() => Engine.Print("vibrate");
     }
 
     public static class Debug
     {
         public static void Log(object message) => Engine.Print("log: " + message);
-        public static void LogWarning(object message) => Engine.Print("log: " + message);
         public static void LogError(object message) => Engine.Print("error: " + message);
         public static void LogException(Exception e) => Engine.LogException(e);
-        public static void DrawLine(Vector3 a, Vector3 b, Color c = default) { }
     }
 
     /// <summary>Saved key-value settings, written to PlayerPrefs.json in the persistent data folder at every change.</summary>
@@ -149,18 +131,11 @@ namespace UnityEngine
         }
 
         public static bool HasKey(string key) { lock (typeof(PlayerPrefs)) return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { lock (typeof(PlayerPrefs)) { Values.Remove(key); Save(); } }
-        public static void DeleteAll() { lock (typeof(PlayerPrefs)) { Values.Clear(); Save(); } }
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
         public static int GetInt(string key, int defaultValue = 0)
         {
             lock (typeof(PlayerPrefs)) return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number && v.TryGetInt32(out var i) ? i : defaultValue;
-        }
-        public static float GetFloat(string key, float defaultValue = 0)
-        {
-            lock (typeof(PlayerPrefs)) return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue;
         }
         public static string GetString(string key, string defaultValue = "")
         {
@@ -171,7 +146,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text { get; internal set; } = "";
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
         public TextAsset() { }
         public TextAsset(string text) { this.text = text; }
     }
@@ -180,17 +154,14 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public bool LoadImage(byte[] data) => data != null && data.Length > 0;
     }
     public class Sprite : Object
     {
         public Texture2D texture;
         public Rect rect = new Rect(0, 0, 100, 100);
         public Bounds bounds => new Bounds(Vector3.zero, Vector3.one);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
     }
     public class AudioClip : Object { public float length => 1; }
-    public class Material : Object { public Color color = Color.white; }
 
     /// <summary>Loads from the game's Resources folder: a data file there as a TextAsset, else a prefab the host
     /// builds, else a blank placeholder of the type asked for.</summary>
@@ -218,7 +189,7 @@ namespace UnityEngine
                     o = new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
                 else if (type == typeof(Object) || type == typeof(GameObject))
                     o = Engine.LoadPrefab(path);
-                else if (typeof(Sprite).IsAssignableFrom(type) || typeof(AudioClip).IsAssignableFrom(type) || typeof(Texture).IsAssignableFrom(type) || type == typeof(Material))
+                else if (typeof(Sprite).IsAssignableFrom(type) || typeof(AudioClip).IsAssignableFrom(type) || typeof(Texture).IsAssignableFrom(type))
                     o = type == typeof(Texture2D) ? new Texture2D(1, 1) : (Object)Activator.CreateInstance(type, true);
                 else return null;
                 o.name = Path.GetFileName(path);
@@ -252,8 +223,7 @@ namespace UnityEngine
         public override bool keepWaiting => !finished;
         public Texture2D texture => new Texture2D(1, 1);
 
-        public WWW(string url) : this(url, (WWWForm)null) { }
-        public WWW(string url, WWWForm form)
+        public WWW(string url)
         {
             this.url = url;
             if (url.StartsWith("file://") || !url.Contains("://"))
@@ -268,7 +238,7 @@ namespace UnityEngine
             {
                 try
                 {
-                    using var reply = form == null ? await http.GetAsync(url) : await http.PostAsync(url, new FormUrlEncodedContent(form.fields));
+                    using var reply = await http.GetAsync(url);
                     bytes = await reply.Content.ReadAsByteArrayAsync();
                     text = System.Text.Encoding.UTF8.GetString(bytes);
                     if (!reply.IsSuccessStatusCode) error = $"{(int)reply.StatusCode} {reply.ReasonPhrase}";
@@ -280,35 +250,22 @@ namespace UnityEngine
         public void Dispose() { }
     }
 
-    public class WWWForm
-    {
-        internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
-        public void AddField(string name, string value) => fields.Add(new KeyValuePair<string, string>(name, value));
-        public void AddField(string name, int value) => AddField(name, value.ToString());
-    }
-
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1;
-        public bool mute, loop, playOnAwake = true;
+        public bool mute, loop;
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = !mute && clip != null;
         public void Stop() => isPlaying = false;
         public void Pause() => isPlaying = false;
-        public void PlayOneShot(AudioClip c) { }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
     }
 
     public class Animator : Behaviour
     {
         public float speed = 1;
-        public string lastTrigger;
-        public void SetTrigger(string name) => lastTrigger = name;
-        public void SetBool(string name, bool value) { }
-        public void SetInteger(string name, int value) { }
-        public void SetFloat(string name, float value) { }
-        public void Play(string stateName) { }
+        public void SetTrigger(string name) { }
     }
 
     public class TextMesh : Component
@@ -323,8 +280,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public string sortingLayerName = "Default";
-        public int sortingOrder;
-        public Material material = new Material();
         public bool isVisible { get; private set; }
 
         public virtual Bounds bounds
@@ -349,7 +304,7 @@ namespace UnityEngine
                     bool v = r.enabled && r.bounds.Intersects(view);
                     if (v == r.isVisible) continue;
                     r.isVisible = v;
-                    g.SendMessage(v ? "OnBecameVisible" : "OnBecameInvisible");
+                    Engine.SendMessage(g, v ? "OnBecameVisible" : "OnBecameInvisible", Array.Empty<object>());
                 }
             }
         }
@@ -359,15 +314,9 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
     }
 
     public class MeshRenderer : Renderer { }
-    public class LineRenderer : Renderer
-    {
-        public int positionCount;
-        public void SetPosition(int index, Vector3 position) { }
-    }
 
     /// <summary>The game's one camera: orthographic, size 5.4 over 1920 x 1080 pixels, so 19.2 x 10.8 world units.</summary>
     public class Camera : Behaviour
@@ -376,9 +325,6 @@ namespace UnityEngine
         public float orthographicSize = 5.4f;
         public float aspect = 16f / 9f;
         public bool orthographic = true;
-        public Color backgroundColor = Color.black;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         public static Camera main
         {
@@ -405,14 +351,6 @@ namespace UnityEngine
             return new Vector3(c.x + (p.x / Screen.width - 0.5f) * 2 * HalfWidth, c.y + (p.y / Screen.height - 0.5f) * 2 * orthographicSize, c.z + p.z);
         }
 
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            var c = transform.position;
-            return new Vector3(((p.x - c.x) / (2 * HalfWidth) + 0.5f) * Screen.width, ((p.y - c.y) / (2 * orthographicSize) + 0.5f) * Screen.height, p.z - c.z);
-        }
-
-        public Vector3 ViewportToWorldPoint(Vector3 p) => ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z));
-
         internal Bounds ViewBounds()
         {
             var c = transform.position;
@@ -425,13 +363,7 @@ namespace UnityEngine
     {
         public static Vector3 mousePosition => Engine.mousePosition;
         public static bool GetMouseButtonDown(int button) => button == 0 && Engine.mouseDown;
-        public static bool GetMouseButton(int button) => button == 0 && Engine.mouseHeld;
-        public static bool GetMouseButtonUp(int button) => false;
-        public static int touchCount => 0;
-        public static bool GetKeyDown(KeyCode key) => false;
     }
-
-    public enum KeyCode { None, Escape, Space, Return }
 
     public struct LayerMask
     {
@@ -439,7 +371,6 @@ namespace UnityEngine
         public static readonly List<string> Names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
         public int value;
         public static int NameToLayer(string name) => Names.IndexOf(name);
-        public static string LayerToName(int layer) => layer >= 0 && layer < Names.Count ? Names[layer] : "";
         public static int GetMask(params string[] names) => names.Select(NameToLayer).Where(i => i >= 0).Aggregate(0, (m, i) => m | 1 << i);
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
@@ -474,12 +405,9 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
-
     public struct Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded => true;
         public GameObject[] GetRootGameObjects() => Engine.RootObjects().Where(g => !g.dontDestroy).ToArray();
     }
 
@@ -487,7 +415,6 @@ namespace UnityEngine.SceneManagement
     {
         public static Scene GetActiveScene() => new Scene { name = Engine.ActiveScene };
         public static void LoadScene(string sceneName) => Engine.LoadScene(sceneName);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => Engine.LoadScene(sceneName);
         public static AsyncOperation LoadSceneAsync(string sceneName) => Engine.LoadSceneAsync(sceneName);
     }
 }

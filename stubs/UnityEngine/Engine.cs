@@ -480,30 +480,10 @@ namespace UnityEngine.StandIn
                 if (x.owner == (object)owner && (x == (object)c || (e != null && x.root == e))) x.done = true;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, bool invokesOnly = false)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (var x in coroutines.ToList())
-                if (x.owner == (object)owner && (!invokesOnly || x.root is InvokeRoutine)) x.done = true;
-        }
-
-        sealed class InvokeRoutine : IEnumerator
-        {
-            public IEnumerator inner;
-            public object Current => inner.Current;
-            public bool MoveNext() => inner.MoveNext();
-            public void Reset() { }
-        }
-
-        internal static IEnumerator InvokeLater(MonoBehaviour b, string name, float delay, float repeat) => new InvokeRoutine { inner = InvokeBody(b, name, delay, repeat) };
-        static IEnumerator InvokeBody(MonoBehaviour b, string name, float delay, float repeat)
-        {
-            yield return new WaitForSeconds(delay);
-            do
-            {
-                Message(b, name);
-                if (repeat < 0) yield break;
-                yield return new WaitForSeconds(repeat);
-            } while (true);
+                if (x.owner == (object)owner) x.done = true;
         }
 
         static void Step(Coroutine c)
@@ -520,7 +500,6 @@ namespace UnityEngine.StandIn
                 c.waitFrame = frame;
                 c.wait = y;
                 if (y is WaitForSeconds w) c.resumeAt = time + w.seconds;
-                else if (y is WaitForSecondsRealtime wr) c.resumeAt = realtime + wr.seconds;
                 else if (y is IEnumerator nested && !(y is CustomYieldInstruction) && !(y is AsyncOperation))
                 {
                     c.wait = null;
@@ -538,7 +517,6 @@ namespace UnityEngine.StandIn
             switch (c.wait)
             {
                 case WaitForSeconds _: return time >= c.resumeAt;
-                case WaitForSecondsRealtime _: return realtime >= c.resumeAt;
                 case Coroutine child: return child.done;
                 case AsyncOperation op: return op.isDone;
                 case CustomYieldInstruction y: return !y.keepWaiting;
@@ -678,14 +656,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float seconds;
-        public WaitForSecondsRealtime(float time) { seconds = time; }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -701,7 +671,6 @@ namespace UnityEngine
         internal bool done, dropped;
         public bool allowSceneActivation { get; set; } = true;
         public float progress { get; internal set; }
-        public int priority { get; set; }
         public virtual bool isDone => done;
     }
 }

@@ -75,7 +75,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => active;
         public bool activeInHierarchy => !destroyed && active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public bool isStatic;
 
         public void SetActive(bool value)
         {
@@ -94,7 +93,6 @@ namespace UnityEngine
             foreach (var c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
             return placeholder ? Engine.AddPlaceholderComponent(this, type) : null;
         }
-        public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive)
@@ -106,8 +104,6 @@ namespace UnityEngine
             }
             return placeholder ? (T)(object)Engine.AddPlaceholderComponent(this, typeof(T)) : default;
         }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
-            Engine.Hierarchy(this).Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.components).Where(c => !c.destroyed).OfType<T>().ToArray();
         public T GetComponentInParent<T>()
         {
             for (var t = transform; t != null; t = t.parent)
@@ -118,11 +114,9 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type) => Engine.AddComponent(this, type);
 
-        public void SendMessage(string methodName, object value = null) => Engine.SendMessage(this, methodName, value == null ? Array.Empty<object>() : new[] { value });
 
         public static GameObject Find(string name) => Engine.Find(name);
         public static GameObject FindGameObjectWithTag(string tag) => Engine.LiveObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.LiveObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
     }
 
@@ -139,9 +133,7 @@ namespace UnityEngine
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-        public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -168,21 +160,10 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public Coroutine StartCoroutine(string methodName)
-        {
-            var m = Engine.FindMethod(GetType(), methodName, 0);
-            return m == null ? null : StartCoroutine((IEnumerator)m.Invoke(this, null));
-        }
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(this, routine, null);
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(this, null, routine);
         public void StopAllCoroutines() => Engine.StopCoroutines(this);
-        public void Invoke(string methodName, float time) => StartCoroutine(Engine.InvokeLater(this, methodName, time, -1));
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => StartCoroutine(Engine.InvokeLater(this, methodName, time, repeatRate));
-        public void CancelInvoke() => Engine.StopCoroutines(this, invokesOnly: true);
-        public static void print(object message) => Debug.Log(message);
     }
-
-    public enum Space { World, Self }
 
     public class Transform : Component, IEnumerable
     {
@@ -207,12 +188,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentTransform) if (t == p) return true; return false; }
-        public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
-        public void SetSiblingIndex(int i) { if (parentTransform == null) return; var l = parentTransform.children; l.Remove(this); l.Insert(Mathf.Clamp(i, 0, l.Count), this); }
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void DetachChildren() { foreach (var c in children.ToList()) c.SetParent(null); }
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
@@ -251,9 +226,6 @@ namespace UnityEngine
             set => localRot = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -262,25 +234,14 @@ namespace UnityEngine
             var v = Quaternion.Inverse(rotation) * (p - position);
             return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
         }
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-        {
-            var q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRot = localRot * q;
-            else rotation = q * rotation;
-        }
+        public void Rotate(Vector3 eulers) => localRot = localRot * Quaternion.Euler(eulers);
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-        public void Translate(Vector3 v, Space relativeTo = Space.Self) => position += relativeTo == Space.Self ? rotation * v : v;
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
     }
 
     /// <summary>Every game object's transform is one of these, so UI code finds its rect on any object.</summary>
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f);
-        public Vector2 offsetMin, offsetMax;
-        public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
+        public Rect rect => new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y);
     }
 }

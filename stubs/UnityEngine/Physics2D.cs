@@ -43,7 +43,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
         /// <summary>The axis-aligned box around the rotated, scaled rectangle.</summary>
         public override Bounds bounds
         {
@@ -55,27 +55,6 @@ namespace UnityEngine
                 return new Bounds(Center, new Vector3(2 * (w * c + h * s), 2 * (w * s + h * c), 0));
             }
         }
-    }
-
-    public class PolygonCollider2D : Collider2D
-    {
-        public Vector2[] points = { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
-        public override Bounds bounds
-        {
-            get
-            {
-                var w = points.Select(p => gameObject.transform.TransformPoint(new Vector3(p.x + offset.x, p.y + offset.y, 0))).ToList();
-                float x0 = w.Min(p => p.x), x1 = w.Max(p => p.x), y0 = w.Min(p => p.y), y1 = w.Max(p => p.y);
-                return new Bounds(new Vector3((x0 + x1) / 2, (y0 + y1) / 2, 0), new Vector3(x1 - x0, y1 - y0, 0));
-            }
-        }
-    }
-
-    public class Rigidbody2D : Component
-    {
-        public Vector2 velocity;
-        public float gravityScale = 1;
-        public bool isKinematic;
     }
 
     public static class Physics2D

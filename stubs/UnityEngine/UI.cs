@@ -9,13 +9,8 @@ using UnityEngine.EventSystems;
 namespace UnityEngine
 {
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
-    public class Canvas : Behaviour
-    {
-        public int sortingOrder;
-        public float scaleFactor = 1;
-    }
+    public class Canvas : Behaviour { }
 }
 
 namespace UnityEngine.Events
@@ -34,7 +29,6 @@ namespace UnityEngine.Events
         /// <summary>A call the scene wires: the method on the target, with the event's arguments or with the ones given here.</summary>
         public void AddPersistentListener(Object target, string method, params object[] args) => persistent.Add((target, method, args.Length > 0 ? args : null));
         public void RemoveAllListeners() => listeners.Clear();
-        public int GetPersistentEventCount() => persistent.Count;
 
         internal UnityEventBase CloneFor(Dictionary<Object, Object> map)
         {
@@ -66,41 +60,24 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void Invoke() => Call(Array.Empty<object>());
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
         public void Invoke(T0 arg0) => Call(new object[] { arg0 });
     }
 
     public class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => listeners.Remove(call);
         public void Invoke(T0 arg0, T1 arg1) => Call(new object[] { arg0, arg1 });
     }
 }
 
 namespace UnityEngine.EventSystems
 {
-    public class BaseEventData { }
-    public class PointerEventData : BaseEventData
-    {
-        public Vector2 position;
-        public GameObject pointerDrag;
-    }
-    public interface IEventSystemHandler { }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-
     /// <summary>Remembers the selected object (the host selects a button before it presses it).</summary>
     public class EventSystem : Behaviour
     {
@@ -123,7 +100,6 @@ namespace UnityEngine.EventSystems
         public void SetSelectedGameObject(GameObject g) => selected = g;
         /// <summary>Taps reach the world, not the UI, so the pointer is never over a UI object.</summary>
         public bool IsPointerOverGameObject() => false;
-        public bool IsPointerOverGameObject(int pointerId) => false;
     }
 
     public abstract class UIBehaviour : MonoBehaviour
@@ -137,9 +113,7 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
         public RectTransform rectTransform => (RectTransform)transform;
-        public void SetAllDirty() { }
     }
 
     public class MaskableGraphic : Graphic { }
@@ -147,10 +121,7 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public string text = "";
-        public int fontSize = 14;
-        public FontStyle fontStyle;
         public TextAnchor alignment;
-        public bool supportRichText = true;
     }
 
     public class Image : MaskableGraphic
@@ -159,11 +130,7 @@ namespace UnityEngine.UI
         public Sprite sprite;
         public Type type;
         public float fillAmount = 1;
-        public bool preserveAspect;
-        public void SetNativeSize() { }
     }
-
-    public class RawImage : MaskableGraphic { public Texture texture; }
 
     public class Selectable : UIBehaviour { public bool interactable = true; }
 
@@ -201,21 +168,15 @@ namespace UnityEngine.UI
     {
         public bool allowSwitchOff;
         internal IEnumerable<Toggle> Members() => Object.FindObjectsOfType<Toggle>().Where(t => t.group == this);
-        public IEnumerable<Toggle> ActiveToggles() => Members().Where(t => t.isOn);
-        public bool AnyTogglesOn() => ActiveToggles().Any();
-        public void SetAllTogglesOff() { foreach (var t in Members()) t.isOn = false; }
     }
 
     public class InputField : Selectable
     {
-        public enum ContentType { Standard, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin }
         public class SubmitEvent : UnityEvent<string> { }
         public class OnChangeEvent : UnityEvent<string> { }
         public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public ContentType contentType;
         public TouchScreenKeyboardType keyboardType;
-        public int characterLimit;
         public Text textComponent;
         public Text placeholder;
         string value = "";
@@ -225,15 +186,12 @@ namespace UnityEngine.UI
             set
             {
                 var v = value ?? "";
-                if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
                 if (this.value == v) return;
                 this.value = v;
                 if (textComponent != null) textComponent.text = v;
                 onValueChanged.Invoke(v);
             }
         }
-        public bool isFocused => false;
-        public void ActivateInputField() { }
     }
 
     public class ScrollRect : UIBehaviour
@@ -245,26 +203,17 @@ namespace UnityEngine.UI
         Vector2 normalized = new Vector2(0, 1);
         public Vector2 normalizedPosition { get => normalized; set { normalized = value; onValueChanged.Invoke(value); } }
         public float verticalNormalizedPosition { get => normalized.y; set => normalizedPosition = new Vector2(normalized.x, value); }
-        public float horizontalNormalizedPosition { get => normalized.x; set => normalizedPosition = new Vector2(value, normalized.y); }
-    }
-
-    public class Slider : Selectable
-    {
-        public float minValue, maxValue = 1, value;
     }
 
     public class LayoutElement : UIBehaviour
     {
-        public float preferredWidth = -1, preferredHeight = -1, minWidth = -1, minHeight = -1;
+        public float preferredWidth = -1;
     }
-
-    public class CanvasScaler : UIBehaviour { }
 
     public struct UIVertex
     {
         public Vector3 position;
         public Color32 color;
-        public Vector2 uv0;
     }
 
     /// <summary>A mesh's vertices, which mesh effects read and recolour.</summary>
@@ -276,8 +225,6 @@ namespace UnityEngine.UI
         public void PopulateUIVertex(ref UIVertex vertex, int i) => vertex = vertices[i];
         public void SetUIVertex(UIVertex vertex, int i) => vertices[i] = vertex;
         public void GetUIVertexStream(List<UIVertex> stream) { stream.Clear(); stream.AddRange(vertices); }
-        public void AddUIVertexTriangleStream(List<UIVertex> verts) => vertices.AddRange(verts);
-        public void Clear() => vertices.Clear();
     }
 
     public abstract class BaseMeshEffect : UIBehaviour
