@@ -61,12 +61,10 @@ public class UDPConnection
 				lock (GlobalData.ListRespone) {
 					GlobalData.ListRespone.Enqueue (response);
 				}
-			} catch (SocketException) {
-				// a refused datagram (no server) leaves the socket open; a closed socket ends here
-				if (socket.Client == null) {
-					return;
-				}
-			} catch (ObjectDisposedException) {
+			} catch (SocketException) when (socket.Client != null) {
+				// a refused datagram (no server) leaves the socket open
+			} catch (Exception) {
+				// the socket was closed (disconnectServer)
 				return;
 			}
 		}

@@ -64,8 +64,11 @@ namespace GameServer
             new Thread(ServeUdp) { IsBackground = true }.Start();
         }
 
+        volatile bool stopped;
+
         public void Dispose()
         {
+            stopped = true;
             try { http?.Close(); } catch (Exception) { }
             ticker?.Dispose();
             udp?.Close();
@@ -105,8 +108,8 @@ namespace GameServer
                 IPEndPoint from = null;
                 byte[] data;
                 try { data = udp.Receive(ref from); }
-                catch (SocketException) { continue; }
-                catch (ObjectDisposedException) { return; }
+                catch (SocketException) when (!stopped) { continue; }
+                catch (Exception) { return; }
                 Request req;
                 try
                 {
