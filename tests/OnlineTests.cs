@@ -155,6 +155,7 @@ namespace Tests
             using var run = new PlayRun();
             var (a, other) = WithDevice(run);
             Done(a.Send("wait 1", "tap 960 540", "wait 0.5", "show Seat2"));
+            Until(() => run.Server.Players[1].Money == 49999);
             other.Send(89);
             var lines = a.Send("wait 1", "show", "call GameLayerController.QuitAction", "call GameLayerController.YesQuitDialogAction", "?scene: Home",
                 "wait 1", "show Player/Money").End();
