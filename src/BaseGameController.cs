@@ -298,8 +298,9 @@ public class BaseGameController : MonoBehaviour {
                         StartCoroutine(PasterDataLogin(response));
                         appConfig.SavePlayerOfflineData(myPlayer); // luu phien nhan thuong offline
                         // offline play not yet sent (StartMoney is -1 once reply 76 has it)
-                        if (appConfig.getMatchOfflineData().StartMoney >= 0) {
-                            sendDataToSever(RequestDataModel.SyncOfflineMatch(appConfig.getMatchOfflineData()));
+                        var offlineMatch = appConfig.getMatchOfflineData();
+                        if (offlineMatch.StartMoney >= 0) {
+                            sendDataToSever(RequestDataModel.SyncOfflineMatch(offlineMatch));
                         }
                     });
                     break;

@@ -57,13 +57,19 @@ public class MPHelper : MonoBehaviour
 				return string.Format("{0}:{1:00}",(int)t.TotalMinutes,t.Seconds);
 		}
 	
+	// the amount in the culture's currency format, its symbol removed
+	static string Amount (double money)
+	{
+		return money.ToString ("C0", usCul).Replace ("đ", string.Empty).Replace ("₫", string.Empty).Trim ();
+	}
+
 	public static string FormatMoney2 (double money)
 	{
 		if (money >= 0) {
-			return '+' + money.ToString ("C0", usCul).Replace ("đ", string.Empty).Replace ("₫", string.Empty).Trim ();
+			return '+' + Amount (money);
 		} else {
 			money = Math.Abs (money);
-			return '-' + money.ToString ("C0", usCul).Replace ("đ", string.Empty).Replace ("₫", string.Empty).Trim ();
+			return '-' + Amount (money);
 		}
 	}
 	
@@ -73,10 +79,10 @@ public class MPHelper : MonoBehaviour
 	public static string FormatMoney3 (double money)
 	{
 		if (money >= 0) {
-			return money.ToString ("C0", usCul).Replace ("đ", string.Empty).Replace ("₫", string.Empty).Trim ();
+			return Amount (money);
 		} else {
 			money = Math.Abs (money);
-			return money.ToString ("C0", usCul).Replace ("đ", string.Empty).Replace ("₫", string.Empty).Trim ();
+			return Amount (money);
 		}
 	}
 	
