@@ -49,7 +49,6 @@ class FreeGoldController : BaseGameController
 	void OnDestroy()
 	{
 		topController = opener;
-		UDPConnection.getInstance().setGameController(opener);
 	}
 
 	/// <summary>

@@ -13,8 +13,6 @@ public class UDPConnection
 {
 	static UDPConnection instance;
 	UdpClient client;
-	Thread receiver;
-	BaseGameController gameController;
 
 	public static UDPConnection getInstance ()
 	{
@@ -24,9 +22,11 @@ public class UDPConnection
 		return instance;
 	}
 
+	/// <summary>
+	/// Replies go through GlobalData.ListRespone to BaseGameController.topController, whichever controller sends.
+	/// </summary>
 	public void setGameController (BaseGameController controller)
 	{
-		gameController = controller;
 	}
 
 	public void sendRequest (JSONObject request)
@@ -36,8 +36,7 @@ public class UDPConnection
 				client = new UdpClient ();
 				client.Connect (AppConfig.ServerHost, AppConfig.ServerPort);
 				var socket = client;
-				receiver = new Thread (() => receive (socket)) { IsBackground = true };
-				receiver.Start ();
+				new Thread (() => receive (socket)) { IsBackground = true }.Start ();
 			}
 			var data = Encoding.UTF8.GetBytes (request.ToString ());
 			try {
