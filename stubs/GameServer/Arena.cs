@@ -63,11 +63,10 @@ namespace GameServer
 
         /// <summary>18: a seat in room "8" (empty: the fullest room with a free seat the player can afford); status 2
         /// without the bet. The others are told (87); one who comes in during play watches until the next match.</summary>
-        [Command(18)]
+        [Command(18, SignedIn = true)]
         Reply JoinRoom(Request r)
         {
             var p = r.Player;
-            if (p == null) return Error(18, "Bạn chưa đăng nhập");
             if (RoomOf(p) != null) return ArenaJoin(18, RoomOf(p), p);
             if (TableOf(p) != null) return Error(18, "Bạn đang ở bàn chơi khác.");
             var room = r.Int("8") == 0
@@ -125,12 +124,7 @@ namespace GameServer
                 else if (room.Status == 2 && players < 2) Wait(room, now);
                 else if (room.Status == 2 && since >= ArenaCountdown) Play(room, now);
                 else if (room.Status == 3 && since >= ArenaPlay) Results(room, now);
-                else if (room.Status == 3 && since >= Table.WaveTime && !room.Table.NextTold)
-                {
-                    room.Table.NextTold = true;
-                    ToTable(room.Table, new Reply(5) { ["a"] = string.Join("#", room.Table.Next) });
-                }
-                else if (room.Status == 3 && (now - room.Synced).TotalSeconds >= ArenaSync)
+                else if (room.Status == 3 && !TellNext(room.Table, since) && (now - room.Synced).TotalSeconds >= ArenaSync)
                 {
                     room.Synced = now;
                     ToTable(room.Table, ArenaSyncReply(room, now));

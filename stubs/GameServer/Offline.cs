@@ -7,11 +7,10 @@ namespace GameServer
     {
         /// <summary>76: the offline play since the last sync. The money the player was left with (b) is taken
         /// when it is the start money (a) plus the winnings (c) less the shots (d).</summary>
-        [Command(76)]
+        [Command(76, SignedIn = true)]
         Reply SyncOffline(Request r)
         {
             var p = r.Player;
-            if (p == null) return Error(76, "Bạn chưa đăng nhập");
             double start = r.Num("a"), last = r.Num("b"), won = r.Num("c"), fired = r.Num("d");
             if (Math.Abs(start + won - fired - last) > 1e-6) return Error(76, "Dữ liệu chơi offline không hợp lệ");
             p.Money = last;

@@ -52,23 +52,21 @@ namespace GameServer
         /// <summary>64 / 65: the rewards reached and not yet claimed today ("a") and the highest id reached ("b").</summary>
         Reply FreeInfo(Request r, int type)
         {
-            if (r.Player == null) return Error(r.Cmd, "Bạn chưa đăng nhập");
             int max = Reached(r.Player, type), today = Today();
             var open = Enumerable.Range(1, max).Where(id => !RewardsOf(r.Player).Claimed.Contains((type, id, today)));
             return new Reply(r.Cmd) { ["a"] = open.Select(id => new Dictionary<string, object> { ["7"] = id }).ToList(), ["b"] = max };
         }
 
-        [Command(64)]
+        [Command(64, SignedIn = true)]
         Reply LoginInfo(Request r) => FreeInfo(r, 1);
 
-        [Command(65)]
+        [Command(65, SignedIn = true)]
         Reply OnlineInfo(Request r) => FreeInfo(r, 2);
 
         /// <summary>63: pays a reached reward, once a day each; "5" the money after it.</summary>
-        [Command(63)]
+        [Command(63, SignedIn = true)]
         Reply FreeMoney(Request r)
         {
-            if (r.Player == null) return Error(63, "Bạn chưa đăng nhập");
             int id = r.Int("7"), type = r.Int("b"), today = Today();
             var money = type == 1 ? FreeDays.Where(f => f.Id == id).Select(f => f.Money).FirstOrDefault()
                 : FreeTimes.Where(f => f.Id == id).Select(f => f.Money).FirstOrDefault();
@@ -80,11 +78,10 @@ namespace GameServer
         }
 
         /// <summary>14: links a Facebook id to the player (one each way) and pays the link once; "5" the money.</summary>
-        [Command(14)]
+        [Command(14, SignedIn = true)]
         Reply SyncFacebook(Request r)
         {
             var p = r.Player;
-            if (p == null) return Error(14, "Bạn chưa đăng nhập");
             if (string.IsNullOrEmpty(r["a"])) return Error(14, "Tài khoản Facebook không hợp lệ");
             if (p.FacebookId != null) return Error(14, "Tài khoản đã liên kết Facebook");
             if (Players.Values.Any(o => o.FacebookId == r["a"])) return Error(14, "Tài khoản Facebook đã liên kết với người chơi khác");
@@ -94,11 +91,10 @@ namespace GameServer
         }
 
         /// <summary>15: the reward of an invite (b = 1) or a share (b = 2), once a day each; "5" the money.</summary>
-        [Command(15)]
+        [Command(15, SignedIn = true)]
         Reply FacebookGift(Request r)
         {
             var p = r.Player;
-            if (p == null) return Error(15, "Bạn chưa đăng nhập");
             int kind = r.Int("b");
             if (kind != 1 && kind != 2) return Error(15, "Nhiệm vụ không tồn tại");
             if (!RewardsOf(p).Claimed.Add((10 + kind, 0, Today()))) return Error(15, "Bạn đã nhận thưởng nhiệm vụ này hôm nay");
@@ -108,18 +104,16 @@ namespace GameServer
         }
 
         /// <summary>36: "e" 1 with the linked partner account (as PartnerReply), else 0.</summary>
-        [Command(36)]
+        [Command(36, SignedIn = true)]
         Reply PartnerInfo(Request r)
         {
-            if (r.Player == null) return Error(36, "Bạn chưa đăng nhập");
             return linked.TryGetValue(r.Player.Id, out var a) ? PartnerReply(new Reply(36) { ["e"] = 1 }, a) : new Reply(36) { ["e"] = 0 };
         }
 
         /// <summary>37: logs in ("b" 1) or registers ("b" 0) partner account "4" with password "a", and links it to the player.</summary>
-        [Command(37)]
+        [Command(37, SignedIn = true)]
         Reply PartnerSync(Request r)
         {
-            if (r.Player == null) return Error(37, "Bạn chưa đăng nhập");
             string name = r["4"] ?? "", pass = r["a"] ?? "";
             partners.TryGetValue(name, out var a);
             if (r.Int("b") == 1)

@@ -14,11 +14,12 @@ using System.Threading;
 
 namespace GameServer
 {
-    /// <summary>Marks the method that answers one command.</summary>
+    /// <summary>Marks the method that answers one command; SignedIn: only for a player whose UDP session sent it.</summary>
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
     public sealed class CommandAttribute : Attribute
     {
         public readonly int Id;
+        public bool SignedIn;
         public CommandAttribute(int id) { Id = id; }
     }
 
@@ -43,14 +44,14 @@ namespace GameServer
 
     public partial class Server : IDisposable
     {
-        readonly Dictionary<int, MethodInfo> handlers = typeof(Server).GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-            .SelectMany(m => m.GetCustomAttributes<CommandAttribute>().Select(a => (a.Id, m))).ToDictionary(x => x.Id, x => x.m);
+        static readonly Dictionary<int, (MethodInfo Method, CommandAttribute Command)> handlers = typeof(Server).GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            .SelectMany(m => m.GetCustomAttributes<CommandAttribute>().Select(a => (m, a))).ToDictionary(x => x.a.Id);
         readonly object state = new object();
         HttpListener http;
         UdpClient udp;
         public readonly string Host;
         public readonly int Port;
-        public Action<string> Log = _ => { };
+        public Action<string> Log;
 
         public Server(string host, int port) { Host = host; Port = port; }
 
@@ -126,23 +127,27 @@ namespace GameServer
         }
 
         /// <summary>Sends a reply or a push to a UDP session.</summary>
-        public void Send(IPEndPoint to, Reply reply)
+        public void Send(IPEndPoint to, Reply reply) => Send(to, Bytes(reply));
+
+        static byte[] Bytes(Reply reply) => Encoding.UTF8.GetBytes(JsonSerializer.Serialize(reply, Json));
+
+        void Send(IPEndPoint to, byte[] bytes)
         {
             if (to == null) return;
-            var bytes = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(reply, Json));
             try { udp.Send(bytes, bytes.Length, to); } catch (Exception) { }
         }
 
         /// <summary>Answers one request from the state, under one lock.</summary>
         public Reply Handle(Request req)
         {
-            Log($"request {req.Cmd} {JsonSerializer.Serialize(req.Fields)}");
-            if (!handlers.TryGetValue(req.Cmd, out var m)) return null;
+            Log?.Invoke($"request {req.Cmd} {JsonSerializer.Serialize(req.Fields)}");
+            if (!handlers.TryGetValue(req.Cmd, out var h)) return null;
             lock (state)
             {
                 if (req.From != null) req.Player = SessionPlayer(req.From);
-                try { return (Reply)m.Invoke(this, new object[] { req }); }
-                catch (TargetInvocationException e) { Log("handler failed: " + e.InnerException); return Error(req.Cmd, "Lỗi máy chủ"); }
+                if (h.Command.SignedIn && req.Player == null) return Error(req.Cmd, "Bạn chưa đăng nhập");
+                try { return (Reply)h.Method.Invoke(this, new object[] { req }); }
+                catch (TargetInvocationException e) { Log?.Invoke("handler failed: " + e.InnerException); return Error(req.Cmd, "Lỗi máy chủ"); }
             }
         }
 

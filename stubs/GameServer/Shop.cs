@@ -30,10 +30,9 @@ namespace GameServer
         public void PayPurchase(string productId) { lock (state) paidPurchases.Add(productId); }
 
         /// <summary>96: a scratch card; a paid one adds the diamonds of its value's card pack, once.</summary>
-        [Command(96)]
+        [Command(96, SignedIn = true)]
         Reply TopUpCard(Request r)
         {
-            if (r.Player == null) return Error(96, "Bạn chưa đăng nhập");
             var card = (r["a"], r["b"], r.Int("c"));
             if (!paidCards.Remove(card, out var value)) return Error(96, "Thẻ không hợp lệ hoặc chưa được thanh toán.");
             var gems = CardPacks.FirstOrDefault(p => p.Money == value).Gems;
@@ -50,11 +49,10 @@ namespace GameServer
         };
 
         /// <summary>83: a reward for its price in diamonds; a phone card is then owed to the player (85).</summary>
-        [Command(83)]
+        [Command(83, SignedIn = true)]
         Reply CashOut(Request r)
         {
             var item = CashOutItems.FirstOrDefault(i => i.Id == r.Int("7"));
-            if (r.Player == null) return Error(83, "Bạn chưa đăng nhập");
             if (item.Id == 0) return Error(83, "Phần thưởng không tồn tại");
             if (r.Player.Diamon < item.Price) return Error(83, $"Bạn không đủ GEM để đổi {item.Name}.");
             r.Player.Diamon -= item.Price;
@@ -65,11 +63,10 @@ namespace GameServer
         List<long> OwedCards(Player p) => owedCards.TryGetValue(p.Id, out var l) ? l : owedCards[p.Id] = new List<long>();
 
         /// <summary>85: the owed phone card of value "6" for carrier "c", with its code and serial.</summary>
-        [Command(85)]
+        [Command(85, SignedIn = true)]
         Reply LuckyCard(Request r)
         {
             long value = (long)r.Num("6");
-            if (r.Player == null) return Error(85, "Bạn chưa đăng nhập");
             if (!OwedCards(r.Player).Remove(value)) return Error(85, $"Bạn không có thẻ {value}đ để nhận.");
             return new Reply(85) { ["2"] = $"Thẻ {Carriers[r.Int("c", 1)]} {value}đ: mã {Random.Shared.NextInt64(1000000000000, 9999999999999)}, serial {Random.Shared.NextInt64(10000000000, 99999999999)}" };
         }
@@ -94,7 +91,7 @@ namespace GameServer
         Reply VerifyIap(Request r)
         {
             var pack = IapPacks.FirstOrDefault(p => p.Id.ToString() == r["7"]);
-            Players.TryGetValue(r.Int("3"), out var player);
+            var player = Named(r);
             receipts.TryGetValue(r["a"] ?? "", out var bill);
             string msg = null;
             if (pack.Id == 0) msg = "Gói nạp không tồn tại";

@@ -44,7 +44,7 @@ namespace GameServer
             ["f"] = ProfileOf(of).Friends.Contains(p.Id) ? 1 : 0,
         };
 
-        /// <summary>The player an HTTP request names in "3".</summary>
+        /// <summary>The player a request names in "3".</summary>
         Player Named(Request r) => Players.TryGetValue(r.Int("3"), out var p) ? p : null;
 
         List<Dictionary<string, object>> Page(Request r, Player me, IEnumerable<int> ids) =>
@@ -86,8 +86,8 @@ namespace GameServer
         [Command(74)]
         Reply Friendship(Request r)
         {
-            var me = r.Player;
-            if (me == null || !Players.TryGetValue(r.Int("3"), out var other) || other == me) return Error(74, "Không tìm thấy người chơi");
+            Player me = r.Player, other = Named(r);
+            if (me == null || other == null || other == me) return Error(74, "Không tìm thấy người chơi");
             Profile mine = ProfileOf(me), theirs = ProfileOf(other);
             if (mine.Friends.Contains(other.Id)) return Error(74, "Bạn và " + other.Name + " đã là bạn bè.");
             switch (r.Int("b"))
@@ -111,7 +111,8 @@ namespace GameServer
         [Command(66)]
         Reply SendMsg(Request r)
         {
-            if (r.Player == null || !Players.TryGetValue(r.Int("3"), out var to)) return Error(66, "Không tìm thấy người nhận");
+            var to = Named(r);
+            if (r.Player == null || to == null) return Error(66, "Không tìm thấy người nhận");
             if (string.IsNullOrWhiteSpace(r["a"])) return Error(66, "Tin nhắn trống");
             ProfileOf(to).Inbox.Add(new Msg { Id = ++lastMsgId, From = r.Player, Content = r["a"], Time = DateTime.Now.ToString("dd/MM/yyyy HH:mm") });
             to.Unread++;
@@ -119,10 +120,9 @@ namespace GameServer
         }
 
         /// <summary>67: the player's messages, newest first.</summary>
-        [Command(67)]
+        [Command(67, SignedIn = true)]
         Reply MsgList(Request r)
         {
-            if (r.Player == null) return Error(67, "Bạn chưa đăng nhập");
             return new Reply(67)
             {
                 ["e"] = ProfileOf(r.Player).Inbox.AsEnumerable().Reverse().Select(m => new Dictionary<string, object>
@@ -208,10 +208,9 @@ namespace GameServer
         }
 
         /// <summary>35: a new password (b) when the old one (a) matches.</summary>
-        [Command(35)]
+        [Command(35, SignedIn = true)]
         Reply ChangePassword(Request r)
         {
-            if (r.Player == null) return Error(35, "Bạn chưa đăng nhập");
             var f = ProfileOf(r.Player);
             if (r["a"] != f.Password) return Error(35, "Mật khẩu cũ không đúng.");
             if ((r["b"] ?? "").Length < 6 || r["b"].Length > 20) return Error(35, "Mật khẩu phải từ 6 đến 20 ký tự.");
@@ -220,11 +219,10 @@ namespace GameServer
         }
 
         /// <summary>75: a whole number of diamonds (a) to gold at the config's rate.</summary>
-        [Command(75)]
+        [Command(75, SignedIn = true)]
         Reply TradeDiamon(Request r)
         {
             var p = r.Player;
-            if (p == null) return Error(75, "Bạn chưa đăng nhập");
             var n = r.Num("a");
             if (n <= 0 || n != Math.Floor(n)) return Error(75, "Số GEM không hợp lệ.");
             if (n > p.Diamon) return Error(75, "Bạn không đủ GEM để đổi.");

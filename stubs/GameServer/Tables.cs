@@ -143,8 +143,18 @@ namespace GameServer
 
         void ToTable(Table t, Reply reply, Player except = null)
         {
+            var bytes = Bytes(reply);
             foreach (var s in t.Taken.ToList())
-                if (s.Player != except) Send(s.Player.Endpoint, reply);
+                if (s.Player != except) Send(s.Player.Endpoint, bytes);
+        }
+
+        /// <summary>Tells the table the next maps (5) once the first wave is over, once; false when it is not time.</summary>
+        bool TellNext(Table t, double elapsed)
+        {
+            if (t.NextTold || elapsed < Table.WaveTime) return false;
+            t.NextTold = true;
+            ToTable(t, new Reply(5) { ["a"] = string.Join("#", t.Next) });
+            return true;
         }
 
         static string Number(double x) => x.ToString(CultureInfo.InvariantCulture);
@@ -169,11 +179,10 @@ namespace GameServer
 
         /// <summary>90: a seat. Back to the player's own table (88), else a free seat at a table (88, the others get
         /// 87), else a new table at seat 1 (90), whose fish start when the ticker tells it the rotation (16).</summary>
-        [Command(90)]
+        [Command(90, SignedIn = true)]
         Reply QuickPlay(Request r)
         {
             var p = r.Player;
-            if (p == null) return Error(90, "Bạn chưa đăng nhập");
             if (TableOf(p) != null) return JoinReply(88, TableOf(p), p);
             var t = tables.Values.FirstOrDefault(x => x.Taken.Count() < 4);
             if (t == null)
@@ -207,11 +216,7 @@ namespace GameServer
                         Send(s.Player.Endpoint, new Reply(16) { ["a"] = string.Join("#", t.Rotation) });
                     }
                 }
-                if (!t.NextTold && t.Elapsed(now) >= Table.WaveTime)
-                {
-                    t.NextTold = true;
-                    ToTable(t, new Reply(5) { ["a"] = string.Join("#", t.Next) });
-                }
+                TellNext(t, t.Elapsed(now));
             }
             ArenaTick(now);
         }
@@ -329,11 +334,10 @@ namespace GameServer
 
         /// <summary>89: the player leaves the table; the others are told who, the player also its money ("6"; an
         /// arena room's player its diamonds).</summary>
-        [Command(89)]
+        [Command(89, SignedIn = true)]
         Reply LeaveTable(Request r)
         {
             var p = r.Player;
-            if (p == null) return Error(89, "Bạn chưa đăng nhập");
             var t = TableOf(p);
             if (t != null)
             {
