@@ -4,7 +4,6 @@
 using System;
 using System.Collections;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
 
@@ -48,9 +47,7 @@ namespace AssetBundles
         {
             if (!AssetBundleManager.IsDoneAsset()) return null;
             if (typeof(GameObject).IsAssignableFrom(type)) return Engine.LoadPrefab(bundle + "/" + asset) as T;
-            var dir = Path.Combine(AssetBundleManager.BundlesPath, bundle);
-            var file = Directory.Exists(dir) ? Directory.GetFiles(dir, asset + ".*").FirstOrDefault() : null;
-            return file == null ? null : new TextAsset(File.ReadAllText(file)) { name = asset } as T;
+            return Engine.LoadDataFile(Path.Combine(AssetBundleManager.BundlesPath, bundle), asset) as T;
         }
     }
 

@@ -36,14 +36,6 @@ public class JSONObject
     public void AddField(string name, long value) => AddField(name, Create(value));
     public void AddField(string name, float value) => AddField(name, Create(value));
     public void AddField(string name, double value) => AddField(name, Create(value));
-    public void AddField(string name, bool value) => AddField(name, Create(value));
-    public void Add(JSONObject value)
-    {
-        type = Type.ARRAY;
-        list.Add(value);
-    }
-
-    public JSONObject this[string name] { get { var k = keys.IndexOf(name); return k < 0 ? null : list[k]; } }
 
     /// <summary>The value alone, as a query string would carry it: a string without quotes, a number as written.</summary>
     public string Value() => type == Type.STRING ? str : ToString();

@@ -18,8 +18,6 @@ namespace UIWidgets
             set => this.value = Mathf.Clamp(value, 0, Max);
         }
 
-        public bool IsAnimationRun => target.HasValue;
-
         public void Animate(int? targetValue = null)
         {
             target = Mathf.Clamp(targetValue ?? Max, 0, Max);

@@ -20,7 +20,6 @@ namespace UnityEngine
         public static float time => Engine.time;
         public static float deltaTime => Engine.deltaTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime => Engine.fixedTime;
         public static float realtimeSinceStartup => Engine.realtime;
         public static float timeScale { get; set; } = 1;
     }
@@ -65,7 +64,6 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
@@ -157,7 +155,6 @@ namespace UnityEngine
     }
     public class Sprite : Object
     {
-        public Texture2D texture;
         public Rect rect = new Rect(0, 0, 100, 100);
         public Bounds bounds => new Bounds(Vector3.zero, Vector3.one);
     }
@@ -169,12 +166,8 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
-        static string DataFile(string path)
-        {
-            var dir = Path.Combine(Application.dataPath, "Resources", Path.GetDirectoryName(path) ?? "");
-            var name = Path.GetFileName(path);
-            return Directory.Exists(dir) ? Directory.GetFiles(dir, name + ".*").FirstOrDefault() : null;
-        }
+        static TextAsset DataFile(string path) =>
+            Engine.LoadDataFile(Path.Combine(Application.dataPath, "Resources", Path.GetDirectoryName(path) ?? ""), Path.GetFileName(path));
 
         public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
@@ -184,9 +177,8 @@ namespace UnityEngine
             {
                 var key = type.Name + ":" + path;
                 if (loaded.TryGetValue(key, out var o) && !Object.IsNull(o)) return o;
-                var file = DataFile(path);
-                if (file != null && type.IsAssignableFrom(typeof(TextAsset)))
-                    o = new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
+                if (type.IsAssignableFrom(typeof(TextAsset)) && DataFile(path) is TextAsset text)
+                    o = text;
                 else if (type == typeof(Object) || type == typeof(GameObject))
                     o = Engine.LoadPrefab(path);
                 else if (typeof(Sprite).IsAssignableFrom(type) || typeof(AudioClip).IsAssignableFrom(type) || typeof(Texture).IsAssignableFrom(type))
@@ -221,7 +213,6 @@ namespace UnityEngine
         public bool isDone => finished;
         public float progress => finished ? 1 : 0;
         public override bool keepWaiting => !finished;
-        public Texture2D texture => new Texture2D(1, 1);
 
         public WWW(string url)
         {
@@ -258,7 +249,6 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = !mute && clip != null;
         public void Stop() => isPlaying = false;
-        public void Pause() => isPlaying = false;
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
     }
 
@@ -324,7 +314,6 @@ namespace UnityEngine
         static Camera mainCamera;
         public float orthographicSize = 5.4f;
         public float aspect = 16f / 9f;
-        public bool orthographic = true;
 
         public static Camera main
         {
@@ -332,10 +321,7 @@ namespace UnityEngine
             {
                 if (Object.IsNull(mainCamera))
                 {
-                    GameObject g;
-                    Engine.assetDepth++;
-                    try { g = new GameObject("Main Camera") { tag = "MainCamera" }; }
-                    finally { Engine.assetDepth--; }
+                    var g = Engine.BuildAsset(() => new GameObject("Main Camera") { tag = "MainCamera" });
                     g.transform.position = new Vector3(0, 0, -10);
                     mainCamera = g.AddComponent<Camera>();
                 }

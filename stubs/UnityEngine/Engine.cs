@@ -5,6 +5,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 
@@ -28,9 +29,8 @@ namespace UnityEngine.StandIn
         static double lastReal;
         internal static float time, deltaTime, fixedTime, realtime;
         internal static Vector3? tapAt;
-        internal static bool mouseDown, mouseHeld;
+        internal static bool mouseDown;
         internal static Vector3 mousePosition;
-        internal static int sceneHandle;
 
         /// <summary>Where each printed line goes (standard output unless the host says otherwise).</summary>
         public static Action<string> Output = Console.WriteLine;
@@ -39,7 +39,6 @@ namespace UnityEngine.StandIn
         /// <summary>Prefabs the host builds for a Resources path or a bundle asset; null leaves a blank placeholder.</summary>
         public static Func<string, GameObject> Prefabs = _ => null;
         public static string ActiveScene { get; private set; } = "";
-        public static int Frame => frame;
 
         public static void Print(string line) { lock (Output) Output(line); }
 
@@ -155,8 +154,7 @@ namespace UnityEngine.StandIn
                 return copy;
             }
             var map = new Dictionary<Object, Object>();
-            var wasBuilding = building;
-            building = new List<GameObject>();
+            var wasBuilding = BeginNestedBuild();
             GameObject clone;
             try
             {
@@ -167,13 +165,7 @@ namespace UnityEngine.StandIn
                 if (rotation.HasValue) clone.transform.rotation = rotation.Value;
                 foreach (var pair in map) if (pair.Key is Component) CopyFields(pair.Key, pair.Value, map);
             }
-            finally
-            {
-                var made = building;
-                building = wasBuilding;
-                if (wasBuilding != null) wasBuilding.AddRange(made);
-                else foreach (var g in made) foreach (var b in g.components.OfType<MonoBehaviour>().ToList()) Awaken(b);
-            }
+            finally { EndNestedBuild(wasBuilding, true); }
             return original is GameObject ? clone : map[original];
         }
 
@@ -207,12 +199,26 @@ namespace UnityEngine.StandIn
         /// pointing references inside the copied hierarchy at their copies.</summary>
         static void CopyFields(Object from, Object to, Dictionary<Object, Object> map)
         {
-            foreach (var f in AllFields(from.GetType()))
+            foreach (var f in CopiedFields(from.GetType())) f.SetValue(to, Remap(f.GetValue(from), map));
+        }
+
+        static readonly Dictionary<Type, FieldInfo[]> copiedFields = new Dictionary<Type, FieldInfo[]>();
+
+        /// <summary>The fields CopyFields copies for a type, found once per type.</summary>
+        static FieldInfo[] CopiedFields(Type type)
+        {
+            lock (copiedFields)
             {
-                var dt = f.DeclaringType;
-                if (dt == typeof(Object) || dt == typeof(Component) || dt == typeof(Behaviour) || dt == typeof(MonoBehaviour) || typeof(Transform).IsAssignableFrom(dt)) continue;
-                if (dt.Assembly != typeof(Object).Assembly && (!Serialized(f) || typeof(IDictionary).IsAssignableFrom(f.FieldType))) continue;
-                f.SetValue(to, Remap(f.GetValue(from), map));
+                if (copiedFields.TryGetValue(type, out var fields)) return fields;
+                fields = AllFields(type).Where(f =>
+                {
+                    var dt = f.DeclaringType;
+                    if (dt == typeof(Object) || dt == typeof(Component) || dt == typeof(Behaviour) || dt == typeof(MonoBehaviour) || typeof(Transform).IsAssignableFrom(dt)) return false;
+                    if (dt.Assembly != typeof(Object).Assembly && (!Serialized(f) || typeof(IDictionary).IsAssignableFrom(f.FieldType))) return false;
+                    return true;
+                }).ToArray();
+                copiedFields[type] = fields;
+                return fields;
             }
         }
 
@@ -300,6 +306,28 @@ namespace UnityEngine.StandIn
             var made = building;
             building = null;
             foreach (var g in made.ToList()) foreach (var c in g.components.ToList()) Fill(c, 0);
+            WakeAll(made);
+        }
+
+        /// <summary>Starts a build inside whatever build is going on (returned, null when none).</summary>
+        static List<GameObject> BeginNestedBuild()
+        {
+            var outer = building;
+            building = new List<GameObject>();
+            return outer;
+        }
+
+        /// <summary>Ends a build begun by BeginNestedBuild: what it made joins the outer build, else wakes now if wake is set.</summary>
+        static void EndNestedBuild(List<GameObject> outer, bool wake)
+        {
+            var made = building;
+            building = outer;
+            if (outer != null) outer.AddRange(made);
+            else if (wake) WakeAll(made);
+        }
+
+        static void WakeAll(List<GameObject> made)
+        {
             foreach (var g in made) foreach (var b in g.components.OfType<MonoBehaviour>().ToList()) Awaken(b);
         }
 
@@ -365,21 +393,14 @@ namespace UnityEngine.StandIn
         internal static Component AddPlaceholderComponent(GameObject g, Type type)
         {
             if (!Fillable(type) || !typeof(Component).IsAssignableFrom(type)) return null;
-            var outer = building;
-            building = new List<GameObject>();
+            var outer = BeginNestedBuild();
             assetDepth += g.isAsset ? 1 : 0;
             Component c;
             try { c = AddComponent(g, type); Fill(c, 0); }
             finally
             {
                 assetDepth -= g.isAsset ? 1 : 0;
-                var made = building;
-                building = outer;
-                if (outer != null) outer.AddRange(made);
-                else if (!g.isAsset)
-                {
-                    foreach (var x in made) foreach (var b in x.components.OfType<MonoBehaviour>().ToList()) Awaken(b);
-                }
+                EndNestedBuild(outer, !g.isAsset);
             }
             if (outer == null && c is MonoBehaviour mb) Awaken(mb);
             return c;
@@ -395,6 +416,13 @@ namespace UnityEngine.StandIn
                 prefabs[path] = p;
                 return p;
             }
+        }
+
+        /// <summary>A data file of a folder (the first named name.*, any extension) as a TextAsset named name; null when there is none.</summary>
+        public static TextAsset LoadDataFile(string dir, string name)
+        {
+            var file = Directory.Exists(dir) ? Directory.GetFiles(dir, name + ".*").FirstOrDefault() : null;
+            return file == null ? null : new TextAsset(File.ReadAllText(file)) { name = name };
         }
 
         // ---------------------------------------------------------------- messages
@@ -554,10 +582,8 @@ namespace UnityEngine.StandIn
                 return;
             }
             foreach (var g in RootObjects().Where(g => !g.dontDestroy)) DestroyNow(g);
-            foreach (var op in sceneOps) op.dropped = true;
             sceneOps.Clear();
             lock (destroyQueue) destroyQueue.RemoveAll(d => Object.IsNull(d.obj));
-            sceneHandle++;
             ActiveScene = key;
             Print("scene: " + key);
             BeginBuild();
@@ -589,12 +615,11 @@ namespace UnityEngine.StandIn
             if (tapAt.HasValue)
             {
                 mousePosition = tapAt.Value;
-                mouseDown = mouseHeld = true;
+                mouseDown = true;
                 tapAt = null;
                 var hit = Physics2D.ColliderAtScreen(mousePosition);
                 if (hit != null) SendMessage(hit.gameObject, "OnMouseDown", Array.Empty<object>());
             }
-            else mouseHeld = false;
             Tick("Update");
             StepCoroutines();
             Tick("LateUpdate");
@@ -668,7 +693,7 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal string sceneName;
-        internal bool done, dropped;
+        internal bool done;
         public bool allowSceneActivation { get; set; } = true;
         public float progress { get; internal set; }
         public virtual bool isDone => done;

@@ -79,7 +79,7 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             if (active == value || destroyed) return;
-            var before = Engine.Behaviours(this, true).Where(b => b.gameObject.activeInHierarchy).ToList();
+            var before = value ? null : Engine.Behaviours(this, true).Where(b => b.gameObject.activeInHierarchy).ToList();
             active = value;
             if (value) Engine.Activated(this);
             else foreach (var b in before) Engine.Deactivated(b);

@@ -17,13 +17,23 @@ namespace UnityEngine
         internal virtual float? Radius => null;
         public bool OverlapPoint(Vector2 p) => Radius is float r ? ((Vector2)Center - p).magnitude <= r : bounds.Contains(p);
 
-        internal bool Overlaps(Collider2D o)
+        /// <summary>A collider's radius (circles only), centre and bounds, worked out once for a step's overlap tests.</summary>
+        internal readonly struct Shape
         {
-            if (Radius is float r1 && o.Radius is float r2)
-                return ((Vector2)Center - (Vector2)o.Center).sqrMagnitude <= (r1 + r2) * (r1 + r2);
-            if (Radius is float r) return CircleBox(Center, r, o.bounds);
-            if (o.Radius is float ro) return CircleBox(o.Center, ro, bounds);
-            return bounds.Intersects(o.bounds);
+            readonly float? radius;
+            readonly Vector3 center;
+            readonly Bounds bounds;
+
+            internal Shape(Collider2D c) { radius = c.Radius; center = c.Center; bounds = c.bounds; }
+
+            internal bool Overlaps(Shape o)
+            {
+                if (radius is float r1 && o.radius is float r2)
+                    return ((Vector2)center - (Vector2)o.center).sqrMagnitude <= (r1 + r2) * (r1 + r2);
+                if (radius is float r) return CircleBox(center, r, o.bounds);
+                if (o.radius is float ro) return CircleBox(o.center, ro, bounds);
+                return bounds.Intersects(o.bounds);
+            }
         }
 
         internal static bool CircleBox(Vector3 c, float r, Bounds b)
@@ -67,12 +77,13 @@ namespace UnityEngine
         internal static void Step(HashSet<(Collider2D, Collider2D)> touching)
         {
             var all = Active();
+            var shapes = all.Select(c => new Collider2D.Shape(c)).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     Collider2D a = all[i], b = all[j];
-                    if (a.gameObject == b.gameObject || !(a.isTrigger || b.isTrigger) || !a.Overlaps(b)) continue;
+                    if (a.gameObject == b.gameObject || !(a.isTrigger || b.isTrigger) || !shapes[i].Overlaps(shapes[j])) continue;
                     now.Add((a, b));
                 }
             foreach (var (a, b) in now)
@@ -89,9 +100,9 @@ namespace UnityEngine
         static void Send(Collider2D a, Collider2D b, string message)
         {
             if (a.destroyed || b.destroyed) return;
-            foreach (var s in Engine.Behaviours(a.gameObject, false)) Engine.Message(s, message, b);
+            Engine.SendMessage(a.gameObject, message, new object[] { b });
             if (a.destroyed || b.destroyed) return;
-            foreach (var s in Engine.Behaviours(b.gameObject, false)) Engine.Message(s, message, a);
+            Engine.SendMessage(b.gameObject, message, new object[] { a });
         }
 
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = -1) =>

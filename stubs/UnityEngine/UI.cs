@@ -28,7 +28,6 @@ namespace UnityEngine.Events
 
         /// <summary>A call the scene wires: the method on the target, with the event's arguments or with the ones given here.</summary>
         public void AddPersistentListener(Object target, string method, params object[] args) => persistent.Add((target, method, args.Length > 0 ? args : null));
-        public void RemoveAllListeners() => listeners.Clear();
 
         internal UnityEventBase CloneFor(Dictionary<Object, Object> map)
         {
@@ -44,8 +43,8 @@ namespace UnityEngine.Events
             {
                 if (Object.IsNull(target)) continue;
                 var args = given ?? eventArgs;
-                var m = target.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length)
-                        ?? target.GetType().GetMethods().First(x => x.Name == method && x.GetParameters().Length == 0);
+                var m = StandIn.Engine.FindMethod(target.GetType(), method, args.Length)
+                        ?? throw new InvalidOperationException("Sequence contains no matching element");
                 try { m.Invoke(target, m.GetParameters().Length == 0 ? null : args); }
                 catch (Exception e) { StandIn.Engine.LogException(e); }
             }
@@ -87,12 +86,7 @@ namespace UnityEngine.EventSystems
         {
             get
             {
-                if (IsNull(instance))
-                {
-                    StandIn.Engine.assetDepth++;
-                    try { instance = new GameObject("EventSystem").AddComponent<EventSystem>(); }
-                    finally { StandIn.Engine.assetDepth--; }
-                }
+                if (IsNull(instance)) instance = StandIn.Engine.BuildAsset(() => new GameObject("EventSystem")).AddComponent<EventSystem>();
                 return instance;
             }
         }
@@ -199,7 +193,6 @@ namespace UnityEngine.UI
         public class ScrollRectEvent : UnityEvent<Vector2> { }
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
         public RectTransform content;
-        public bool horizontal, vertical = true;
         Vector2 normalized = new Vector2(0, 1);
         public Vector2 normalizedPosition { get => normalized; set { normalized = value; onValueChanged.Invoke(value); } }
         public float verticalNormalizedPosition { get => normalized.y; set => normalizedPosition = new Vector2(normalized.x, value); }
