@@ -26,8 +26,7 @@ namespace Play
             };
             // an object on line 1, as the code that gives a FollowPath its line does
             Engine.Scenes["FollowPath"] = () => Drawn(null, "mover").AddComponent<FollowPath>().setLinePath(1);
-            var others = Engine.Prefabs;
-            Engine.Prefabs = path => path == "prefab/Line1" ? Line(new Vector3(0, 0, 0), new Vector3(1, 1, 0), new Vector3(2, 0, 0)) : others(path);
+            AddPrefabs(path => path == "prefab/Line1" ? Line(new Vector3(0, 0, 0), new Vector3(1, 1, 0), new Vector3(2, 0, 0)) : null);
         }
 
         /// <summary>The map name's input field, tagged MAP, beside the tool.</summary>

@@ -14,15 +14,29 @@ namespace Play
         static void Offline()
         {
             var play = Controller<PlayOffline>("Offline");
+            OfflineItems(play, Board(play)[3]);
+        }
+
+        /// <summary>A table's board, seats 1 to 4 returned: the controller's sound and tap surface, MyPlace, the four
+        /// borders and the seats. fields sets what the scene holds between MyPlace and the borders; seated furnishes
+        /// each seat as soon as it is made.</summary>
+        static GameObject[] Board(BaseGameController play, Action fields = null, Action<GameObject, int> seated = null)
+        {
             play.gameObject.AddComponent<AudioSource>();
             play.gameObject.AddComponent<TouchScreenController>();
-            play.MyPlace = new List<GameObject> { null, null, null, null };
-            play.borderTop = Border("borderTop", 0, 5.9f, 21.2f, 1);
-            play.borderBottom = Border("borderBottom", 0, -5.9f, 21.2f, 1);
-            play.borderLeft = Border("borderLeft", -10.1f, 0, 1, 11.8f);
-            play.borderRight = Border("borderRight", 10.1f, 0, 1, 11.8f);
-            for (int i = 1; i <= 4; i++) Seat(i);
-            OfflineItems(play);
+            Set(play, "MyPlace", new List<GameObject> { null, null, null, null });
+            fields?.Invoke();
+            Set(play, "borderTop", Border("borderTop", 0, 5.9f, 21.2f, 1));
+            Set(play, "borderBottom", Border("borderBottom", 0, -5.9f, 21.2f, 1));
+            Set(play, "borderLeft", Border("borderLeft", -10.1f, 0, 1, 11.8f));
+            Set(play, "borderRight", Border("borderRight", 10.1f, 0, 1, 11.8f));
+            var seats = new GameObject[4];
+            for (int i = 1; i <= 4; i++)
+            {
+                seats[i - 1] = Seat(i);
+                seated?.Invoke(seats[i - 1], i);
+            }
+            return seats;
         }
 
         static GameObject Border(string name, float x, float y, float width, float height)
@@ -36,7 +50,7 @@ namespace Play
         }
 
         /// <summary>Seats 1 and 2 at the top, 3 and 4 at the bottom; the gun, a child, has its muzzle "Bullet".</summary>
-        static void Seat(int i)
+        static GameObject Seat(int i)
         {
             var seat = new GameObject("Seat" + i) { tag = "GUN_CONTAIN_" + i };
             seat.transform.position = new Vector3(i % 2 == 1 ? -4.8f : 4.8f, i <= 2 ? 4.9f : -4.9f, 0);
@@ -47,13 +61,10 @@ namespace Play
             muzzle.transform.localPosition = new Vector3(0, 0.8f, 0);
             gun.AddComponent<GunController>().Bullet = muzzle;
             seat.AddComponent<PlayerController>().Gun = gun;
+            return seat;
         }
 
-        static void PlayPrefabs()
-        {
-            var others = Engine.Prefabs;
-            Engine.Prefabs = path => Prefab(path) ?? others(path);
-        }
+        static void PlayPrefabs() => AddPrefabs(Prefab);
 
         /// <summary>The play scenes' prefab for a Resources path or a bundle asset, or null.</summary>
         static GameObject Prefab(string path)

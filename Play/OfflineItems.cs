@@ -10,9 +10,8 @@ namespace Play
 {
     public static partial class Scenes
     {
-        static void OfflineItems(PlayOffline play)
+        static void OfflineItems(PlayOffline play, GameObject seat)
         {
-            var seat = GameObject.FindGameObjectWithTag("GUN_CONTAIN_4");
             var gun = seat.GetComponent<PlayerController>().Gun;
             gun.layer = LayerMask.NameToLayer("UI");
             play.btnChangeGun = new[] { GunButton(seat, "btnGunDown", -1), GunButton(seat, "btnGunUp", 1) };

@@ -15,22 +15,12 @@ namespace Play
         static T Table<T>(string name) where T : BaseGameController
         {
             var play = Controller<T>(name);
-            play.gameObject.AddComponent<AudioSource>();
-            play.gameObject.AddComponent<TouchScreenController>();
-            Set(play, "MyPlace", new List<GameObject> { null, null, null, null });
-            Set(play, "fishMap", Empty(new GameObject("fishMap").AddComponent<RandomFishMap>()));
-            Set(play, "borderTop", Border("borderTop", 0, 5.9f, 21.2f, 1));
-            Set(play, "borderBottom", Border("borderBottom", 0, -5.9f, 21.2f, 1));
-            Set(play, "borderLeft", Border("borderLeft", -10.1f, 0, 1, 11.8f));
-            Set(play, "borderRight", Border("borderRight", 10.1f, 0, 1, 11.8f));
             var icons = new List<GameObject>();
-            for (int i = 1; i <= 4; i++)
+            Board(play, () => Set(play, "fishMap", Empty(new GameObject("fishMap").AddComponent<RandomFishMap>())), (seat, i) =>
             {
-                Seat(i);
-                var seat = GameObject.FindGameObjectWithTag("GUN_CONTAIN_" + i);
                 icons.AddRange(GunPicker(seat, i));
                 seat.GetComponent<PlayerController>().Profile = Empty(new GameObject("Profile"));
-            }
+            });
             Set(play, "btnChangeGun", icons.ToArray());
             var chat = Child(play.gameObject, "DialogChat");
             chat.AddComponent<DialogManager>();

@@ -10,8 +10,7 @@ namespace Play
     {
         static void HomePrefabs()
         {
-            var others = Engine.Prefabs;
-            Engine.Prefabs = path =>
+            AddPrefabs(path =>
             {
                 switch (path)
                 {
@@ -20,8 +19,8 @@ namespace Play
                     case "UI/PopupLoginSolrenex": return Popup<LoginVip68Controller>("PopupLoginSolrenex");
                     case "UI/PopupRegisterSolrenex": return Popup<LoginVip68Controller>("PopupRegisterSolrenex");
                 }
-                return others(path);
-            };
+                return null;
+            });
         }
 
         /// <summary>Home's missions popup, hidden until MissionAction shows it.</summary>

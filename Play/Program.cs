@@ -30,15 +30,12 @@ namespace Play
             host.Start("Splash");
             while (true)
             {
-                if (!host.Waiting)
+                while (!host.Waiting && lines.TryTake(out var line))
+                    if (!host.Run(line)) return 0;
+                if (!host.Waiting && lines.IsCompleted)
                 {
-                    while (!host.Waiting && lines.TryTake(out var line))
-                        if (!host.Run(line)) return 0;
-                    if (!host.Waiting && lines.IsCompleted)
-                    {
-                        host.Run("quit");
-                        return 0;
-                    }
+                    host.Run("quit");
+                    return 0;
                 }
                 host.Frame();
                 Thread.Sleep(15);

@@ -14,8 +14,7 @@ namespace Play
         static void Shop()
         {
             Engine.Scenes["CashOutScene"] = CashOut;
-            var others = Engine.Prefabs;
-            Engine.Prefabs = path =>
+            AddPrefabs(path =>
             {
                 switch (path)
                 {
@@ -25,8 +24,8 @@ namespace Play
                         Label(row, "Text", "");
                         return row;
                 }
-                return others(path);
-            };
+                return null;
+            });
         }
 
         static GameObject PopupMoney()
