@@ -161,7 +161,8 @@ namespace Tests
                 "wait 1", "show Player/Money").End();
             Assert.Contains("Seat2/UserName = Guest2", lines);
             Assert.DoesNotContain(lines.Skip(lines.LastIndexOf("Seat1/UserName = Guest1")), l => l.StartsWith("Seat2/"));
-            Assert.Equal("Home/Player/Money = 49,999", lines.Last(l => l.StartsWith("Home/")));
+            // the bullet may still catch a fish (a one-blood fish pays 1) before the quit
+            Assert.Equal(FormattableString.Invariant($"Home/Player/Money = {run.Server.Players[1].Money:#,0}"), lines.Last(l => l.StartsWith("Home/")));
             Assert.Null(run.Server.TableOf(run.Server.Players[1]));
         }
 

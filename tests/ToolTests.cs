@@ -56,9 +56,11 @@ namespace Tests
         public void FollowPathGoesThroughTheLinesMiddlePointToItsEnd()
         {
             using var run = new PlayRun();
-            var path = Positions(run.Run(Open("FollowPath", "wait 0.4", "show mover", "wait 2", "show mover")), "mover");
-            Assert.InRange(path[0].y, 0.6f, 1);
-            Assert.Equal((2f, 0f), path[1]);
+            // sampled every 0.2 s, so a slow frame cannot step over the middle
+            var samples = Enumerable.Repeat(new[] { "show mover", "wait 0.2" }, 12).SelectMany(c => c);
+            var path = Positions(run.Run(Open("FollowPath", samples.Concat(new[] { "wait 2", "show mover" }).ToArray())), "mover");
+            Assert.Contains(path, p => p.y > 0.6f && p.y <= 1);
+            Assert.Equal((2f, 0f), path[^1]);
         }
 
         [Fact]
