@@ -49,12 +49,14 @@ namespace Play
             return g;
         }
 
-        /// <summary>Seats 1 and 2 at the top, 3 and 4 at the bottom; the gun, a child, has its muzzle "Bullet".</summary>
+        /// <summary>Seats 1 and 2 at the top, 3 and 4 at the bottom; the gun, a child on layer UI (a tap on it is no
+        /// shot), has its muzzle "Bullet".</summary>
         static GameObject Seat(int i)
         {
             var seat = new GameObject("Seat" + i) { tag = "GUN_CONTAIN_" + i };
             seat.transform.position = new Vector3(i % 2 == 1 ? -4.8f : 4.8f, i <= 2 ? 4.9f : -4.9f, 0);
             var gun = Child(seat, "Gun");
+            gun.layer = LayerMask.NameToLayer("UI");
             gun.AddComponent<SpriteRenderer>();
             gun.AddComponent<BoxCollider2D>();
             var muzzle = Child(gun, "Bullet");

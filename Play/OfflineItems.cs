@@ -13,7 +13,6 @@ namespace Play
         static void OfflineItems(PlayOffline play, GameObject seat)
         {
             var gun = seat.GetComponent<PlayerController>().Gun;
-            gun.layer = LayerMask.NameToLayer("UI");
             play.btnChangeGun = new[] { GunButton(seat, "btnGunDown", -1), GunButton(seat, "btnGunUp", 1) };
             var picker = Child(seat, "ChangeGun").AddComponent<ChangeGun>();
             picker.Angle = new Vector2(0, 180);

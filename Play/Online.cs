@@ -50,7 +50,7 @@ namespace Play
         }
 
         /// <summary>A seat's gun picker: one icon a gun, fanned out over the table (below the top seats, above the
-        /// bottom ones), in front of the fish.</summary>
+        /// bottom ones), in front of the fish, on layer UI.</summary>
         static List<GameObject> GunPicker(GameObject seat, int pos)
         {
             var picker = Child(seat, "ChangeGun");
@@ -59,6 +59,7 @@ namespace Play
             for (int gun = 1; gun <= 6; gun++)
             {
                 var icon = Child(picker, "gun" + gun);
+                icon.layer = LayerMask.NameToLayer("UI");
                 icon.AddComponent<SpriteRenderer>();
                 icon.AddComponent<BoxCollider2D>();
                 var c = icon.AddComponent<ChangeGunController>();

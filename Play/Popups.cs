@@ -1,5 +1,5 @@
 // The start: the Home popups' content as their prefabs and the Home scene would hold it (free gold, missions, partner
-// account). Only what the code looks up is here; every other serialized field gets a blank placeholder.
+// account, gem transfer). Only what the code looks up is here; every other serialized field gets a blank placeholder.
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -18,6 +18,7 @@ namespace Play
                     case "UI/PopupSyncIxvetro": return Popup<Vip68Component>("PopupSyncIxvetro");
                     case "UI/PopupLoginSolrenex": return Popup<LoginVip68Controller>("PopupLoginSolrenex");
                     case "UI/PopupRegisterSolrenex": return Popup<LoginVip68Controller>("PopupRegisterSolrenex");
+                    case "UI/Popupbai68": return ChuyenGem();
                 }
                 return null;
             });
@@ -40,6 +41,19 @@ namespace Play
             dialog.AddComponent<DialogManager>();
             dialog.AddComponent<T>();
             root.AddComponent<CanvasManager>().Dialog = dialog;
+            return root;
+        }
+
+        /// <summary>The gem transfer popup: ChuyenGemComponent on its root, and its dialog with the three labels it fills.</summary>
+        static GameObject ChuyenGem()
+        {
+            var root = new GameObject("Popupbai68");
+            var dialog = Child(root, "Dialog");
+            dialog.AddComponent<DialogManager>();
+            root.AddComponent<CanvasManager>().Dialog = dialog;
+            var gem = root.AddComponent<ChuyenGemComponent>();
+            foreach (var label in new[] { "txtUserName", "txtMoney", "txtJoinDay" })
+                Set(gem, label, Label(dialog, label, "").GetComponent<Text>());
             return root;
         }
 

@@ -79,7 +79,7 @@ namespace Play
                 return cell;
             }));
             Child(cashOut.gameObject, "LuckyCard").AddComponent<LuckyCardController>();
-            Child(cashOut.gameObject, "CapCha").AddComponent<CapChaController>();
+            Set(cashOut, "CapCha", Child(cashOut.gameObject, "CapCha").AddComponent<CapChaController>());
         }
     }
 }

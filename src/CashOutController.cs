@@ -43,6 +43,8 @@ public class CashOutController : BaseGameController {
 	private GameObject TabItemHotUI;
 	[SerializeField]
 	private GameObject CashOutCell;
+	[SerializeField]
+	private CapChaController CapCha;
 	/// <summary>
 	/// 1 is cards, 2 is items and 3 is hot items. Both reply parsing and the rebuilding of the list
 	/// use this value.
@@ -206,7 +208,7 @@ public class CashOutController : BaseGameController {
 		if (status == 0) {
 			return;
 		}
-		// 84 is a list reply and 83 is a redemption reply.
+		// 84 is a list reply, 83 is a redemption reply and 81 a new captcha.
 		switch (int.Parse (cmdId)) {
 		case 84:
 			// Parsing runs on a worker thread. Unity calls such as StartCoroutine are queued back
@@ -248,6 +250,12 @@ public class CashOutController : BaseGameController {
 					showNotificationmsg(msg);
 				});
 			}, 0);
+			break;
+		case 81:
+			// Field "a" carries the captcha to show.
+			UnityMainThreadDispatcher.Instance().Enqueue(() => {
+				CapCha.LblCapCha.text = response["a"].ToString();
+			});
 			break;
 		}
 	}

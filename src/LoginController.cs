@@ -12,6 +12,7 @@ public class LoginController : BaseGameController
 	{
 		if (_playOffline) {
 			myPlayer = appConfig.GetPlayerOfflineData ();
+			myPlayer.matchID = 0;
 			goToScecen ("Home");
 			return;
 		}

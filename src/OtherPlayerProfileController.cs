@@ -40,7 +40,6 @@ public class OtherPlayerProfileController : MonoBehaviour {
         double diamon = double.Parse(response["m"].ToString());
 
         numbDiamond.text = MPHelper.FormatMoney3(diamon);
-        Money.text = MPHelper.FormatMoney(diamon);
         
         Level.text = "Level: " + level;
         if (sex != null)

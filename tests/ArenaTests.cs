@@ -126,6 +126,10 @@ namespace Tests
             Assert.Contains("ArenaGamePlayScene/ListPointUI/row1/lblName = Guest1", lines);
             Assert.Contains("Seat1/UserName = Guest1", lines);
             Assert.Equal(3, Room1(run).Status);
+
+            run.Server.Dispose();
+            lines = run.Run("?scene: Login", Login, "?scene: Home", "wait 1");
+            Assert.DoesNotContain("dialog: Vào bàn...", lines);
         }
 
         [Fact]
@@ -214,6 +218,7 @@ namespace Tests
             Assert.Contains("PopupPlayer(Clone)/UserName = Guest2", lines);
             Assert.Contains("Seat1/Gun = gun3", lines);
             Assert.Equal(3, Room1(run).Table.Seats[0].Gun);
+            Assert.Equal(Server.ArenaFire, Room1(run).Table.Seats[0].Fire);
         }
 
         /// <summary>The cycle: a countdown once two sit, play, results paying only those who played (a late joiner

@@ -67,17 +67,17 @@ namespace Tests
                 "type txtUserName abc", "type txtPass secret1", "type txtRepass secret1", "call LoginVip68Controller.registerAction", "wait 0.3",
                 "type txtUserName player68", "call LoginVip68Controller.registerAction", "wait 1", "show Popupbai68(Clone)");
             Assert.Contains("dialog: Tên đăng nhập phải bao gồm từ 5 đến 32 ký tự.", lines);
-            Assert.Contains("Popupbai68(Clone)/txtUserName = player68", lines);
-            Assert.Contains("Popupbai68(Clone)/txtMoney = +0 GEM", lines);
+            Assert.Contains("Popupbai68(Clone)/Dialog/txtUserName = player68", lines);
+            Assert.Contains("Popupbai68(Clone)/Dialog/txtMoney = +0 GEM", lines);
             Assert.Single(run.Requests, r => r.StartsWith("request 37"));
 
             File.Delete(Path.Combine(run.DataDir, "device-id"));
             lines = run.Run("?scene: Login", Login, "wait 1.5", "call HomeController.Bai68Action", "wait 1", "call Vip68Component.LoginAction",
                 "type txtUserName player68", "type txtPass secret2", "call LoginVip68Controller.LoginAction", "wait 1",
-                "type txtPass secret1", "call LoginVip68Controller.LoginAction", "wait 1", "show Popupbai68(Clone)/txtUserName",
-                "call ChuyenGemComponent.OpenGameSolrenex", "call ChuyenGemComponent.ChuyenGemAction", "wait 0.2");
+                "type txtPass secret1", "call LoginVip68Controller.LoginAction", "wait 1", "show Popupbai68(Clone)/Dialog/txtUserName",
+                "call ChuyenGemComponent.OpenGameSolrenex", "call HomeController.ChuyenGemAction", "wait 0.2", "call ChuyenGemComponent.ChuyenGemAction", "wait 0.2");
             Assert.Contains("dialog: Tên đăng nhập hoặc mật khẩu không đúng", lines);
-            Assert.Contains("Popupbai68(Clone)/txtUserName = player68", lines);
+            Assert.Contains("Popupbai68(Clone)/Dialog/txtUserName = player68", lines);
             Assert.Contains($"url: http://{run.Address}/partner?client=1", lines);
             Assert.Contains("dialog: Chuyển gem chỉ được thực hiện trên phiên bản web.", lines);
             Assert.Equal(2, run.Server.Players.Count);

@@ -96,9 +96,10 @@ namespace Tests
             using var run = new PlayRun();
             var lines = Play(run, TapUpLeft, "wait 0.3", "call PlayOffline.Exit", "wait 1", "show Player/Money");
             Assert.Equal("Home/Player/Money = 49,999", lines.Last(l => l.StartsWith("Home/")));
+            run.Server.Players[1].Money -= 3; // spent at an online table after the offline play began
             lines = run.Run("?scene: Login", Login, "wait 2", "show Player/Money");
-            Assert.Equal("Home/Player/Money = 49,999", lines.Last(l => l.StartsWith("Home/")));
-            Assert.Equal(49999, run.Server.Players[1].Money);
+            Assert.Equal("Home/Player/Money = 49,996", lines.Last(l => l.StartsWith("Home/")));
+            Assert.Equal(49996, run.Server.Players[1].Money);
             run.Run("?scene: Login", Login, "wait 2");
             Assert.Single(run.Requests, r => r.StartsWith("request 76"));
         }

@@ -101,6 +101,7 @@ namespace Tests
             Assert.Contains("Seat2/Gun = gun3", b.End());
             Assert.Contains("Seat2/Gun = gun3", a.End());
             Assert.Equal(3, run.Server.TableOf(run.Server.Players[2]).Seats[1].Gun);
+            Assert.Equal(50000, run.Server.Players[2].Money);
         }
 
         [Fact]
@@ -132,6 +133,7 @@ namespace Tests
                 "call DialogManager.CloseAction", "wait 1", "call GameLayerController.ClickPlayer 2", "wait 1").End();
             Assert.Contains("PopupPlayer(Clone)/UserName = Guest2", lines);
             Assert.Contains("PopupPlayer(Clone)/numbGold = 50,000", lines);
+            Assert.Contains("PopupPlayer(Clone)/Money = 50,000", lines);
             Assert.Contains("PopupPlayer(Clone)/numbDiamond = 7", lines);
             Assert.Equal(2, run.Requests.Count(r => r.StartsWith("request 94")));
         }

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Tests
@@ -109,8 +110,9 @@ namespace Tests
         {
             using var run = new PlayRun();
             var lines = run.Run(Then(Home, "call HomeController.goToScecen CashOutScene", "wait 0.5",
-                "type TxtCapCha 1234", "call CapChaController.ReloadCapChaAction", "wait 0.5", "show TxtCapCha"));
+                "type TxtCapCha 1234", "call CapChaController.ReloadCapChaAction", "wait 0.5", "show CapCha"));
             Assert.Contains("CashOut/CapCha/TxtCapCha = ", lines);
+            Assert.Contains(lines, l => Regex.IsMatch(l, @"^CashOut/CapCha/LblCapCha = \d{4}$"));
             Assert.Contains(run.Requests, r => r.StartsWith("request 81"));
         }
     }
