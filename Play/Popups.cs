@@ -36,10 +36,17 @@ namespace Play
         /// <summary>A popup root (CanvasManager) whose Dialog carries the DialogManager and T.</summary>
         static GameObject Popup<T>(string name) where T : Component
         {
+            var root = Popup(name);
+            root.GetComponent<CanvasManager>().Dialog.AddComponent<T>();
+            return root;
+        }
+
+        /// <summary>A popup root (CanvasManager) whose Dialog carries the DialogManager.</summary>
+        static GameObject Popup(string name)
+        {
             var root = new GameObject(name);
             var dialog = Child(root, "Dialog");
             dialog.AddComponent<DialogManager>();
-            dialog.AddComponent<T>();
             root.AddComponent<CanvasManager>().Dialog = dialog;
             return root;
         }
@@ -47,13 +54,10 @@ namespace Play
         /// <summary>The gem transfer popup: ChuyenGemComponent on its root, and its dialog with the three labels it fills.</summary>
         static GameObject ChuyenGem()
         {
-            var root = new GameObject("Popupbai68");
-            var dialog = Child(root, "Dialog");
-            dialog.AddComponent<DialogManager>();
-            root.AddComponent<CanvasManager>().Dialog = dialog;
+            var root = Popup("Popupbai68");
             var gem = root.AddComponent<ChuyenGemComponent>();
             foreach (var label in new[] { "txtUserName", "txtMoney", "txtJoinDay" })
-                Set(gem, label, Label(dialog, label, "").GetComponent<Text>());
+                Set(gem, label, Label(root.GetComponent<CanvasManager>().Dialog, label, "").GetComponent<Text>());
             return root;
         }
 
