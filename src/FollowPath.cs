@@ -85,8 +85,7 @@ public class FollowPath : MonoBehaviour
         }
         else if (type == FollowType.lerp)
         {
-            transform.position = Vector3.Lerp(transform.position, targetPoint + spacePath, Time.fixedDeltaTime * speed);
-            transform.position = movePath + spacePath;
+            transform.position = Vector3.Lerp(transform.position, targetPoint, Time.fixedDeltaTime * speed);
         }
         // The rotation follows this step's movement. A step with no movement gives an angle of 0.
         Vector3 dir = transform.position - preoldPointPostion;

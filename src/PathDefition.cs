@@ -11,11 +11,11 @@ public class PathDefition : MonoBehaviour
 
 	/// <summary>
 	/// Yields points back and forth forever, for example 0, 1, 2, 1, 0, 1 with three points. A null
-	/// array or a single point yields nothing.
+	/// or empty array or a single point yields nothing.
 	/// </summary>
 	public IEnumerator<Transform> GetPathsEnumerator()
 	{
-		if (Points == null || Points.Length == 1) {
+		if (Points == null || Points.Length <= 1) {
 			yield break;
 		}
 		

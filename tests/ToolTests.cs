@@ -64,6 +64,22 @@ namespace Tests
         }
 
         [Fact]
+        public void AFollowerOnLerpClosesOnItsLineFromWhereItStartsAndAPathOfNoPointsYieldsNone()
+        {
+            var line = new GameObject("line").AddComponent<Bezier>();
+            line.bezierPoint = new List<Vector3> { new Vector3(0, 0, 0), new Vector3(1, 1, 0) };
+            var mover = new GameObject("mover").AddComponent<FollowPath>();
+            (mover.type, mover.curvePath, mover.transform.position) = (FollowPath.FollowType.lerp, line, new Vector3(2, 0, 0));
+            mover.Start();
+            for (int i = 0; i < 300; i++) mover.FixedUpdate();
+            Assert.InRange(mover.transform.position.x, 2.9f, 3f);
+            Assert.InRange(mover.transform.position.y, 0.9f, 1f);
+            var path = new GameObject("path").AddComponent<PathDefition>();
+            path.Points = new Transform[0];
+            Assert.False(path.GetPathsEnumerator().MoveNext());
+        }
+
+        [Fact]
         public void ASpinHistoryRowShowsTheDayTheTimeOnTheDaysClockTheUserAndThePrize()
         {
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
