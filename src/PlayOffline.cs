@@ -452,7 +452,7 @@ public class PlayOffline : BaseGameController{
 		FireModel fireModel = new FireModel ();
 
 		fireModel.point_x = position.x;
-		fireModel.point_x = position.y;
+		fireModel.point_y = position.y;
 		fireModel.uid = myPlayer.userId;
 		fireModel.pos = myPlayer.postion;
 		fireModel.gunId = myPlayer.gunID;
@@ -854,7 +854,7 @@ public class PlayOffline : BaseGameController{
 
 	public IEnumerator FishShot(FishShotModel fish){
 		yield return new WaitForSeconds (0.01f);
-		Task.Run (() => {
+		UnityMainThreadDispatcher.Instance().Enqueue(() => {
 			int pos = fish.pos;
 			GameObject fishShot;
 			// The payout is scaled by the rate field, which Start sets to "2.0", and then rounded.
@@ -881,7 +881,7 @@ public class PlayOffline : BaseGameController{
 				}
 			}
 
-		}, 0);
+		});
 	}
 
 	private void PlayerFire2 (IDictionary response)
@@ -932,7 +932,7 @@ public class PlayOffline : BaseGameController{
 		if (playerMoney.Length > 0) {
 			for (int i = 0; i < playerMoney.Length; i++) {
 				string data = playerMoney [i];
-				if (float.Parse(data) > 0 && i < listUIPlayer.Count) {
+				if (data.Length > 0 && float.Parse(data) > 0 && i < listUIPlayer.Count) {
 					GameObject guner = listUIPlayer [i + 1];
 
 					PlayerController controller = guner.GetComponent<PlayerController> ();
@@ -1093,7 +1093,10 @@ public class PlayOffline : BaseGameController{
 			int uid = Convert.ToInt32 (response ["3"].ToString ());
 			int pos = getPlayerPosFromID (uid);
 			OtherPlayerProfileController profile;
-			GameObject gunner = listGunner[pos];
+			GameObject gunner;
+			if (!listGunner.TryGetValue (pos, out gunner)) {
+				return;
+			}
 			UnityMainThreadDispatcher.Instance().Enqueue(() =>
 				{
 					profile = gunner.transform.parent.GetComponent<PlayerController>().Profile.GetComponent<OtherPlayerProfileController>();
@@ -1117,7 +1120,8 @@ public class PlayOffline : BaseGameController{
 		Task.Run (() => {
 			int uid = Convert.ToInt32 (response ["3"].ToString ());
 			int pos = getPlayerPosFromID (uid);
-			GameObject gunner = listGunner[pos];
+			GameObject gunner;
+			listGunner.TryGetValue (pos, out gunner);
 			UnityMainThreadDispatcher.Instance().Enqueue(() =>
 				{
 					if(gunner!=null){
@@ -1249,7 +1253,7 @@ public class PlayOffline : BaseGameController{
 
 				case 16:
 					{
-						Task.Run (() => {
+						UnityMainThreadDispatcher.Instance ().Enqueue (() => {
 							// The fish list is cleared before loading so fish from the old map are
 							// not kept. The new map starts at time 0.
 							if (fishMap.listFish != null) {
@@ -1258,7 +1262,7 @@ public class PlayOffline : BaseGameController{
 							string map_id = response ["a"].ToString ();
 							serverTime = 0;
 							fishMap.loadMap (map_id, serverTime);
-						}, 0);
+						});
 						break;
 					}
 
