@@ -36,7 +36,7 @@ public class CreateMap : MonoBehaviour {
 			fishController.gameObject.transform.position = fishModel.startPoint;
 			fish.transform.localScale = new Vector3(fishModel.scale, fishModel.scale, gameObject.transform.localScale.z);
 			float oldZRotation = fishController.transform.rotation.eulerAngles.z;
-			fishController.transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2((float)fishModel.velocity.y, (float)fishModel.velocity.x-1) * Mathf.Rad2Deg + oldZRotation));
+			fishController.transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2((float)fishModel.velocity.y, (float)fishModel.velocity.x) * Mathf.Rad2Deg + oldZRotation));
 		}
 		
 	}

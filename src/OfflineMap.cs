@@ -112,7 +112,7 @@ public class OfflineMap : MonoBehaviour
             float zRotation = fishController.transform.rotation.eulerAngles.z;
             // Atan2 returns radians; 57.29578 is 180 / pi, turning them into degrees that are
             // added to the prefab's own z angle.
-            fishController.transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(fishModel.velocity.y, fishModel.velocity.x-1) * 57.29578f + zRotation));
+            fishController.transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(fishModel.velocity.y, fishModel.velocity.x) * 57.29578f + zRotation));
             // A repeated id replaces the stored object. The earlier one is only dropped from the
             // dictionary, not destroyed here.
             if (!listFish.ContainsKey(fishModel.fishID))
@@ -506,6 +506,7 @@ public class OfflineMap : MonoBehaviour
             WWW www = new WWW(filePath);
             yield return www;
             result = www.text;
+            www.Dispose();
         }
         else
         {

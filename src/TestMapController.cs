@@ -41,8 +41,8 @@ public class TestMapController : MonoBehaviour {
 			fishController.gameObject.transform.position = fishModel.startPoint;
 			float oldZRotation = fishController.transform.rotation.eulerAngles.z;
 			// Adds the velocity heading to the prefab's own z rotation; velocity (1, 1) gives
-			// Atan2(1, 0) = 90 degrees.
-			fishController.transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2((float)fishModel.velocity.y, (float)fishModel.velocity.x-1) * Mathf.Rad2Deg + oldZRotation));
+			// Atan2(1, 1) = 45 degrees.
+			fishController.transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2((float)fishModel.velocity.y, (float)fishModel.velocity.x) * Mathf.Rad2Deg + oldZRotation));
 			fish.transform.localScale = new Vector3(fishModel.scale, fishModel.scale, gameObject.transform.localScale.z);
 		}
 		
@@ -57,8 +57,11 @@ public class TestMapController : MonoBehaviour {
 			return;
 		}
 		// Same path that CreateMap.saveMap writes to, without the .txt extension; a missing file
-		// leaves textAsset null and the next line throws.
+		// leaves textAsset null and nothing loads.
 		TextAsset textAsset = (TextAsset)Resources.Load ("Map/map" + mapName.text,typeof(TextAsset));
+		if (textAsset == null) {
+			return;
+		}
 		string jsonString = textAsset.text;
 		IDictionary dataFish = (IDictionary)MiniJSON.Json.Deserialize(jsonString);
 		IList fishList = (IList)dataFish ["list_fish"];
