@@ -24,7 +24,7 @@ public class Fish : MonoBehaviour
             // A zero dX would divide by zero in Atan's argument.
             if (boid.dX == 0)
             {
-                theta = 90;
+                theta = boid.dY < 0 ? -90 : 90;
             }
             else
             {

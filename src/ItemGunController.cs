@@ -22,7 +22,7 @@ public class ItemGunController : MonoBehaviour
     public void Activate(bool isActive)
     {
         gunModel.isActive = isActive;
-        GetComponent<SpriteRenderer>().color = !isActive ? new Color(0, 0, 71) : new Color(255, 255, 255);
+        GetComponent<SpriteRenderer>().color = !isActive ? new Color(0, 0, 71 / 255f) : new Color(1, 1, 1);
     }
 
     private void OnMouseDown()
