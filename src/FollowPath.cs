@@ -85,7 +85,8 @@ public class FollowPath : MonoBehaviour
         }
         else if (type == FollowType.lerp)
         {
-            transform.position = Vector3.Lerp(transform.position, targetPoint, Time.fixedDeltaTime * speed);
+            movePath = Vector3.Lerp(movePath, _currentPoints.Current, Time.fixedDeltaTime * speed);
+            transform.position = movePath + spacePath;
         }
         // The rotation follows this step's movement. A step with no movement gives an angle of 0.
         Vector3 dir = transform.position - preoldPointPostion;

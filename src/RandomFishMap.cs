@@ -78,7 +78,7 @@ public class RandomFishMap : MonoBehaviour {
             fishController.isFree = true;
             fishController.gameObject.transform.position = fishModel.startPoint;
             float zRotation = fishController.transform.rotation.eulerAngles.z;
-            fishController.transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(fishModel.velocity.y, fishModel.velocity.x - 1) * 57.29578f + zRotation));
+            fishController.transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(fishModel.velocity.y, fishModel.velocity.x) * 57.29578f + zRotation));
 
             if (!listFish.ContainsKey(fishModel.fishID))
             {
@@ -123,7 +123,7 @@ public class RandomFishMap : MonoBehaviour {
             float zRotation = fishController.transform.rotation.eulerAngles.z;
             // 57.29578 is 180 / pi, converting the Atan2 radians to degrees that are added to the
             // prefab's z angle.
-            fishController.transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(fishModel.velocity.y, fishModel.velocity.x - 1) * 57.29578f + zRotation));
+            fishController.transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(fishModel.velocity.y, fishModel.velocity.x) * 57.29578f + zRotation));
 
             // A repeated id replaces the stored object without destroying the earlier one here.
             if (!listFish.ContainsKey(fishModel.fishID))
