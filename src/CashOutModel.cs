@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// A reward of the cash-out screen (reply 84): its price is in diamonds.
 /// </summary>
-[SerializeField]
+[Serializable]
 public class CashOutModel
 {
     [SerializeField]

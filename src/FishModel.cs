@@ -4,7 +4,7 @@ using UnityEngine;
 /// Holds one fish's spawn data; the createFish methods divide the given coordinates by 10 before
 /// storing them.
 /// </summary>
-[SerializeField]
+[System.Serializable]
 public class FishModel
 {
 		public int fishType;

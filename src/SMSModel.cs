@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Fields default to empty strings, so a new instance holds no nulls.
 /// </summary>
-[SerializeField]
+[Serializable]
 public class SMSModel
 {
     [SerializeField]
