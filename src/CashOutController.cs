@@ -10,8 +10,8 @@ using UnityEngine.EventSystems;
 
 
 /// <summary>
-/// The rewards screen. Each tab's list is fetched once, when it is first empty. currentTag decides
-/// which list a server reply fills.
+/// The rewards screen. Each tab's list is fetched once, when it is first empty. A server reply fills
+/// the list of the type it was asked for, in the order asked.
 /// </summary>
 public class CashOutController : BaseGameController {
 	public GameObject currentTab;
@@ -46,10 +46,11 @@ public class CashOutController : BaseGameController {
 	[SerializeField]
 	private CapChaController CapCha;
 	/// <summary>
-	/// 1 is cards, 2 is items and 3 is hot items. Both reply parsing and the rebuilding of the list
-	/// use this value.
+	/// 1 is cards, 2 is items and 3 is hot items.
 	/// </summary>
 	private int	currentTag = 1;
+	// the types asked for by LoadCashOut, whose replies have not come yet
+	private Queue<int> requestedTypes = new Queue<int>();
 
 
 	// Use this for initialization
@@ -141,11 +142,12 @@ public class CashOutController : BaseGameController {
 	}
 	IEnumerator LoadCashOut(int type){
 		topController.showProgressLoading ("Đang tải dữ liệu...");
+		requestedTypes.Enqueue(type);
 		yield return new WaitForSeconds(0.1f);
 		StartCoroutine(topController.WaitForHttpRequest(GetCashOutList(type)));
 	}
-	IEnumerator LoadListCashOutUI(){
-		if (currentTag == 1) {
+	IEnumerator LoadListCashOutUI(int type){
+		if (type == 1) {
 			foreach (Transform child in ListCardUI.transform) {
 				GameObject.Destroy(child.gameObject);
 			}
@@ -162,7 +164,7 @@ public class CashOutController : BaseGameController {
 				tempButton.onClick.AddListener(() => { SelectItemList();});
 			}
 		}
-		if (currentTag == 2) {
+		if (type == 2) {
 			foreach (Transform child in ListItemUI.transform) {
 				GameObject.Destroy(child.gameObject);
 			}
@@ -211,20 +213,18 @@ public class CashOutController : BaseGameController {
 		// 84 is a list reply, 83 is a redemption reply and 81 a new captcha.
 		switch (int.Parse (cmdId)) {
 		case 84:
-			// Parsing runs on a worker thread. Unity calls such as StartCoroutine are queued back
-			// to the main thread.
-			Task.Run (() => {
+			int type = requestedTypes.Dequeue();
+			// Parsing runs on the main thread, so the lists are not read while they are filled.
+			UnityMainThreadDispatcher.Instance().Enqueue(() => {
 				IList data = (IList)(response["e"]);
 				for(int i = 0; i < data.Count;i++){
 					IDictionary item = (IDictionary)data[i];
 					CashOutModel cashOut = new CashOutModel();
 					cashOut.PasterDataInGame(item);
-					// The target list follows currentTag at parse time, not the type that was
-					// requested.
-					if(currentTag == 1){
+					if(type == 1){
 						this.ListCashOutCard.Add(cashOut);					
 					}
-					else if(currentTag == 2){
+					else if(type == 2){
 						this.ListCashOutItem.Add(cashOut);					
 					}else{
 						this.ListItemHot.Add(cashOut);	
@@ -236,9 +236,9 @@ public class CashOutController : BaseGameController {
 				this.ListCashOutItem = this.ListCashOutItem.OrderBy(go => go.Price).ToList();
 				this.ListItemHot = this.ListItemHot.OrderBy(go => go.Price).ToList();
 				UnityMainThreadDispatcher.Instance().Enqueue(() => {
-					StartCoroutine(LoadListCashOutUI());
+					StartCoroutine(LoadListCashOutUI(type));
 				});
-			}, 0);
+			});
 			break;
 		case 83:
 			Task.Run (() => {

@@ -93,6 +93,11 @@ namespace Tests
             Assert.Contains("dialog: Đổi Áo thun thành công.", lines);
             Assert.Contains("dialog: Bạn không đủ GEM để đổi Điện thoại.", lines);
             Assert.Contains("Home/Player/LblDiamon = 5", lines);
+            // a tab chosen before the card list comes: each list gets its own type
+            lines = run.Run(Then(Home, "call HomeController.goToScecen CashOutScene", "?scene: CashOutScene", "click Vat Pham", "wait 1",
+                "show TabItemUI", "click The Cao", "wait 1", "show TabCardUI"));
+            Assert.Equal(new[] { "Áo thun", "Tai nghe" }, Values(lines, "ListItemUI/CashOutCell(Clone)/Name"));
+            Assert.Equal(new[] { "Thẻ cào 10K", "Thẻ cào 50K" }, Values(lines, "ListCardUI/CashOutCell(Clone)/Name"));
         }
 
         [Fact]
