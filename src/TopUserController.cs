@@ -21,6 +21,8 @@ public class TopUserController : BaseGameController {
 	public List<GameObject> listTab = new List<GameObject> ();
 
     private TopUserType _topType = TopUserType.TopMoney;
+    // the types asked for, whose replies have not come yet
+    private Queue<TopUserType> _requestedTypes = new Queue<TopUserType>();
 
 	protected override void Start()
 	{
@@ -111,7 +113,8 @@ public class TopUserController : BaseGameController {
 				}
 		}
 
-		// PasterDataTopUser reads _topType when the reply arrives, not when the request was sent.
+		// PasterDataTopUser fills the tab of the type asked for, whichever tab shows when it comes.
+		_requestedTypes.Enqueue(_topType);
 		sendDataToSever (RequestDataModel.getTopUser((int)_topType));
 		Loading.SetActive (true);
 	}
@@ -119,14 +122,15 @@ public class TopUserController : BaseGameController {
 	 IEnumerator PasterDataTopUser(IDictionary response){
 		// Key "d" holds a list of player dictionaries, and each one becomes one cell.
 		IList listPlayer = (IList)response ["d"];
+		TopUserType requestedType = _requestedTypes.Dequeue();
 		for(int i = 0; i < listPlayer.Count ; i++){
 			IDictionary playerData =( IDictionary)listPlayer[i];
 			TopUserModel _topUserData = new TopUserModel();
 			_topUserData.PasterRespone(playerData);
 			GameObject _topCell = (GameObject) Instantiate(TopCell);
-            _topUserData.topType = _topType;
+            _topUserData.topType = requestedType;
             _topCell.GetComponent<TopUserCell>().setData(_topUserData);
-            switch (_topType)
+            switch (requestedType)
             {
                 case TopUserType.TopMoney:
                     _topCell.transform.SetParent(listTab[0].GetComponent<TabCustom>().list.transform);

@@ -146,12 +146,13 @@ namespace Tests
             rich.Send(75, ("a", "10"));
             run.Server.ProfileOf(hunter.Player).KillBoss = 3;
             var lines = run.Run("?scene: Login", FriendTests.Login, "wait 1.5", "call HomeController.goToScecen TopUserScene", "wait 1",
-                "show page0", "click Cao Thủ", "wait 0.5", "show page1", "click Diệt Boss", "wait 0.5", "show page2", "click Đấu Trường", "wait 0.5", "show page3");
+                "show page0", "click Cao Thủ", "click Diệt Boss", "wait 0.5", "show page2", "click Cao Thủ", "wait 0.5", "show page1", "click Đấu Trường", "wait 0.5", "show page3");
             for (int page = 0; page < 4; page++) Assert.Equal(3, lines.Count(l => l.StartsWith($"TopUser/page{page}/list/TopCell(Clone)/UserName")));
             Assert.Equal("TopUser/page0/list/TopCell(Clone)/UserName = Guest1", lines.First(l => l.Contains("page0/list/TopCell(Clone)/UserName")));
             Assert.Equal("TopUser/page0/list/TopCell(Clone)/Money = 60,000", lines.First(l => l.Contains("page0/list/TopCell(Clone)/Money")));
             Assert.Equal("TopUser/page2/list/TopCell(Clone)/UserName = Guest2", lines.First(l => l.Contains("page2/list/TopCell(Clone)/UserName")));
             Assert.Contains("TopUser/page2/list/TopCell(Clone)/Level = BOSS: 3", lines);
+            Assert.Equal(4, run.Requests.Count(r => r.StartsWith("request 93")));
         }
     }
 
