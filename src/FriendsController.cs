@@ -27,6 +27,8 @@ public class FriendsController : BaseGameController {
 	int curPageOnline = 1;
 	int curPageRequest = 1;
 	bool isLoadingPage = false;
+	// for each list asked for (73) whose reply has not come yet, whether it is the online list
+	Queue<bool> _pagesOnline = new Queue<bool>();
 	// Use this for initialization
 	protected override void Start () {
 		base.Start ();
@@ -41,11 +43,13 @@ public class FriendsController : BaseGameController {
 	IEnumerator getListFriend(int curPageFriend){
 		yield return new WaitForSeconds (0.1f);
 		showProgressLoading ("Đang tải dữ liệu...");
+		_pagesOnline.Enqueue (false);
 		StartCoroutine (WaitForHttpRequest (RequestDataModel.GetListFriends (curPageFriend,false)));
 	}
 	IEnumerator getListFriendOnline(){
 		yield return new WaitForSeconds (0.1f);
 		showProgressLoading ("Đang tải dữ liệu...");
+		_pagesOnline.Enqueue (true);
 		StartCoroutine (WaitForHttpRequest (RequestDataModel.GetListFriends (curPageOnline,true)));
 	}
 	IEnumerator getListFriendRequest(){
@@ -55,38 +59,44 @@ public class FriendsController : BaseGameController {
 	}
 	public override void pasterDataResponse (System.Collections.IDictionary response) {
 		base.pasterDataResponse (response);
-		// A response without a status is ignored, and so is status 0.
+		// A response without a status is ignored, and so is status 0 (a failed page can be asked again).
 		if (response ["1"] == null) {
 			return;
 		}
 		string key = response["0"].ToString();
 		int status = System.Convert.ToInt32(response["1"].ToString());
 		if (status == 0) {
+			if (int.Parse(key) == 73) {
+				_pagesOnline.Dequeue();
+				isLoadingPage = false;
+			}
 			return;
 		}
 		switch(int.Parse(key)){
 
 		case 73:
 			{
+				bool online = _pagesOnline.Dequeue();
 				Task.Run(new System.Action(() =>
 					{
 						System.Collections.IList _listPlayer = (System.Collections.IList)response ["e"];
-						_listTemd.Clear();
+						List<FriendModel> _listPage = new List<FriendModel>();
 						for (int i = 0; i < ((System.Collections.ICollection)_listPlayer).Count; i++) {
 							FriendModel modelPlayer = new FriendModel ();
 							modelPlayer.PasterDataFriend ((System.Collections.IDictionary)_listPlayer [i]);
-							_listTemd.Add (modelPlayer);
+							_listPage.Add (modelPlayer);
 						}
 						// Cells are Unity objects, so building them is queued to the main thread
-						// while the parsing stays on the worker.
+						// while the parsing stays on the worker, in a list of its own.
 						UnityMainThreadDispatcher.Instance().Enqueue(new System.Action(()=> {
 
-							UpdateListFriendUI ();
+							_listTemd = _listPage;
+							UpdateListFriendUI (online);
 							// An empty page means the end was passed, so the page number steps
 							// back and the next scroll asks for the same page again. Example: page
 							// 3 comes back empty, curPageFriend returns to 2, and the next load
 							// asks for 3.
-							if (isLoadingPage) {
+							if (isLoadingPage && !online) {
 								isLoadingPage = false;
 								if (_listPlayer != null && ((System.Collections.ICollection)_listPlayer).Count == 0) {
 									curPageFriend = curPageFriend - 1;
@@ -103,14 +113,15 @@ public class FriendsController : BaseGameController {
 					{
 
 						System.Collections.IList _listPlayer = (System.Collections.IList)response ["e"];
-						_listTemd.Clear();
+						List<FriendModel> _listPage = new List<FriendModel>();
 						for (int i = 0; i < ((System.Collections.ICollection)_listPlayer).Count; i++) {
 							FriendModel modelPlayer = new FriendModel ();
 							modelPlayer.PasterDataFriend ((System.Collections.IDictionary)_listPlayer [i]);
-							_listTemd.Add (modelPlayer);
+							_listPage.Add (modelPlayer);
 						}
 						UnityMainThreadDispatcher.Instance().Enqueue(new System.Action(()=> {
 
+							_listTemd = _listPage;
 							// Only a search that finds nobody shows a message; an empty request
 							// list shows nothing.
 							if (_listTemd.Count > 0) {
@@ -135,13 +146,14 @@ public class FriendsController : BaseGameController {
 					{
 						System.Collections.IList _listPlayer = (System.Collections.IList)response ["f"];
 						Debug.Log("FIND_FRIEND "+ ((System.Collections.ICollection)_listPlayer).Count);
-						_listTemd.Clear();
+						List<FriendModel> _listPage = new List<FriendModel>();
 						for (int i = 0; i < ((System.Collections.ICollection)_listPlayer).Count; i++) {
 							FriendModel modelPlayer = new FriendModel ();
 							modelPlayer.PasterDataFriend ((System.Collections.IDictionary)_listPlayer [i]);
-							_listTemd.Add (modelPlayer);
+							_listPage.Add (modelPlayer);
 						}
 						UnityMainThreadDispatcher.Instance().Enqueue(new System.Action(()=> {
+							_listTemd = _listPage;
 							if (_listTemd.Count > 0) {
 								UpdateListRequest ();
 							}
@@ -183,12 +195,11 @@ public class FriendsController : BaseGameController {
 			_frCell.GetComponent<FriendComponent> ().btnClick.onClick.AddListener (() => SelectFriend(_frCell.GetComponent<FriendComponent> ().btnClick.name));
 		}
 	}
-	void UpdateListFriendUI(){
+	void UpdateListFriendUI(bool online){
 		for (int i = 0; i < _listTemd.Count; i++) {
 			GameObject _frCell = (GameObject)Instantiate (friendCellInstance);
-			// The tab is read when the response is applied, not when it was requested; any tab
-			// other than tabFriend puts the cells in the online list.
-			if (curTab == FriendsTab.tabFriend) {
+			// The cells go to the list that was asked for, whichever tab shows when the reply comes.
+			if (!online) {
 				_frCell.transform.SetParent (listFriendUI.transform); 
 				_listFriend.Add (_listTemd [i]);
 			} else {
@@ -283,7 +294,8 @@ public class FriendsController : BaseGameController {
 			// load more
 			if (isLoadingPage == false) {
 				isLoadingPage = true;
-				// This always pages the friend list, whichever tab is showing.
+				// This always pages the friend list, whichever tab is showing; the page goes to
+				// the friend list.
 				curPageFriend = curPageFriend + 1;
 				StartCoroutine (getListFriend (curPageFriend));
 			}

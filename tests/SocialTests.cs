@@ -96,6 +96,10 @@ namespace Tests
             Assert.Equal(10 + 11, lines.Count(l => l.Contains("/listFriend/") && l.EndsWith("lblLevel = Level 1")));
             Assert.Equal(new[] { "1", "2", "3", "3" }, run.Requests.Where(r => r.StartsWith("request 73")).Select(r => r.Split("\"a\":\"")[1][..1]).Take(4));
             Assert.Equal("Friends/tab2/listOnline/friendCellInstance(Clone)/lblUsername = Guest2", lines.Single(l => l.Contains("/listOnline/") && l.Contains("lblUsername")));
+            // the online tab chosen before the next friend page comes: the page goes to the friend list
+            lines = run.Run("?scene: Login", Login, "wait 1.5", Friends, "wait 1", "drag tab1 960 1000", "click Dang Online", "wait 1", "show listOnline", "click Ban Be", "show listFriend");
+            Assert.Equal("Friends/tab2/listOnline/friendCellInstance(Clone)/lblUsername = Guest2", lines.Single(l => l.Contains("/listOnline/") && l.Contains("lblUsername")));
+            Assert.Equal(11, lines.Count(l => l.Contains("/listFriend/") && l.EndsWith("lblLevel = Level 1")));
         }
     }
 
