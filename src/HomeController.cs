@@ -156,11 +156,12 @@ public class HomeController : BaseGameController
         base.Update();
     }
     /// <summary>
-    /// Tries the Facebook app link first. If the parameterless OnApplicationPause has set leftApp
+    /// Tries the Facebook app link first. If the app goes to the background (LeftApp sets leftApp)
     /// within one second, the app is taken to have opened. Otherwise it falls back to the web page.
     /// </summary>
     private IEnumerator OpenFacebookPage()
     {
+        leftApp = false;
         Application.OpenURL("fb://page/" + appConfig.gameConFig.FbFanPage);
         yield return new WaitForSeconds(1);
         if (leftApp)
@@ -175,7 +176,7 @@ public class HomeController : BaseGameController
     }
 
     private bool leftApp = false;
-    void OnApplicationPause()
+    void LeftApp()
     {
         leftApp = true;
     }
@@ -184,12 +185,13 @@ public class HomeController : BaseGameController
         StartCoroutine(OpenFacebookPage());
     }
     /// <summary>
-    /// When the app goes to the background, a ping is sent 0.5 s later.
+    /// When the app goes to the background, leftApp is set and a ping is sent 0.5 s later.
     /// </summary>
     void OnApplicationPause(bool pauseStatus)
     {
         if (pauseStatus == true)
         {
+            LeftApp();
             StartCoroutine(pingToServer());
         }
     }

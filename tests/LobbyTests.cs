@@ -59,10 +59,12 @@ namespace Tests
         public void MiniGameAndFanPageOpenTheirLinks()
         {
             using var run = new PlayRun();
-            var lines = run.Run("?scene: Login", Login, "wait 1", "call MiniGameComponent.gamebaiAction", "call HomeController.FanPageAction", "wait 1.5");
+            var lines = run.Run("?scene: Login", Login, "wait 1", "call MiniGameComponent.gamebaiAction", "call HomeController.FanPageAction", "wait 1.5",
+                "call HomeController.FanPageAction", "wait 0.3", "pause", "resume", "wait 1.2");
             Assert.Contains($"url: http://{run.Address}/gamebai?type=1", lines);
-            Assert.Contains("url: fb://page/100000000000000", lines);
-            Assert.Contains("url: https://www.facebook.com/100000000000000", lines);
+            Assert.Equal(2, lines.Count(l => l == "url: fb://page/100000000000000"));
+            // the second time the app went to the background, so the page opened in it: no web page
+            Assert.Single(lines, "url: https://www.facebook.com/100000000000000");
         }
     }
 }
