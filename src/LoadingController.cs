@@ -122,10 +122,10 @@ public class LoadingController : BaseGameController
 		string mid = response["0"].ToString();
 		int code = Convert.ToInt32(response["1"].ToString());
 		// The bar is filled and stopped whatever the result. The scene switches to Home only for
-		// code 0 with ID 1100.
+		// a good login: code 1 with ID 99.
 		bar.Value = bar.Max;
 		bar.Stop ();
-		if (code == 0 && int.Parse(mid) == 1100) {
+		if (code == 1 && int.Parse(mid) == 99) {
 
 			goToScecen("Home");
 		}
