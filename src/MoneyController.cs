@@ -32,7 +32,7 @@ public class MoneyController : BaseController {
         Sprite s = Resources.Load<Sprite>("Image/gold_number_win");
         number.GetComponent<SpriteRenderer>().sprite = s;
         number.transform.SetParent(gameObject.transform);
-        setMoney(value.ToString());
+        setMoney(value.ToString("0"));
         StartCoroutine(DestroyMoney(2f));
     }
 
