@@ -15,8 +15,7 @@ public class NewsController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Each 92 reply appends to arrNewsModel and nothing clears it, so repeated replies show
-	/// repeated entries.
+	/// Each 92 reply replaces the list in arrNewsModel.
 	/// </summary>
 	public void PasterDataRespone(System.Collections.IDictionary response){
 		if(response["1"] == null){
@@ -31,6 +30,7 @@ public class NewsController : MonoBehaviour {
 		case 92:
 			// "c" must be a list whose items are dictionaries.
 			System.Collections.IList demoDict = (System.Collections.IList)response["c"];
+			arrNewsModel.Clear();
 			for (int i = 0; i < demoDict.Count; i++)
 			{
 				NewsModel _tempObject = new NewsModel();

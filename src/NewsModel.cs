@@ -20,7 +20,7 @@ public class NewsModel : MonoBehaviour
 	public void pasterData (System.Collections.IDictionary respone)
 	{
 		if (respone ["7"] != null) {
-			idNews = short.Parse (respone ["7"].ToString ());
+			idNews = int.Parse (respone ["7"].ToString ());
 		}
 
 		if (respone ["a"] != null) {
