@@ -83,7 +83,7 @@ public class MissionController : MonoBehaviour {
 
     /// <summary>
     /// Does nothing once the account is linked. When the SDK is not yet initialised, this call only
-    /// runs FB.Init. InitCallback takes no step for this action, so login starts on a later tap.
+    /// runs FB.Init, and InitCallback starts the login.
     /// </summary>
     public void SyncFbAccount()
     {
@@ -168,6 +168,7 @@ public class MissionController : MonoBehaviour {
             {
                 
                 case FBAction.SyncFbAction:
+                    FB.LogInWithReadPermissions(new List<string>() { "public_profile" }, LoginWithFBCallBack);
                     break;
                 case FBAction.InvitedAction:
                     FB.Mobile.AppInvite(new System.Uri("https://fb.me/000000000000000"), new System.Uri("http://i.imgur.com/zkYlB.jpg"), AppInviteCallback);
