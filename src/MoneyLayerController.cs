@@ -268,9 +268,10 @@ public class MoneyLayerController : MonoBehaviour
 	{
 		if (diamon.text.Length > 0)
 		{
-			// double.Parse throws on non-numeric text. The number pad set in Start only limits
-			// what touch keyboards can type.
-			double numbKc = double.Parse(diamon.text);
+			// Non-numeric text (the number pad set in Start only limits what touch keyboards can
+			// type) reads as 0.
+			double numbKc;
+			double.TryParse(diamon.text, out numbKc);
 			// Zero or negative amounts are dropped without any message.
 			if (numbKc <= 0) {
 				return;
@@ -294,7 +295,8 @@ public class MoneyLayerController : MonoBehaviour
 			return;
 		}
 
-		double diamonN = double.Parse (diamon.text);
+		double diamonN;
+		double.TryParse (diamon.text, out diamonN);
 
 		if (diamonN <= 0)
 		{

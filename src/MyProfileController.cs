@@ -155,9 +155,10 @@ public class MyProfileController : BaseGameController
 	{
 		if (diamon.text.Length > 0)
 		{
-			double numbKc = double.Parse(diamon.text);
+			double numbKc;
+			double.TryParse(diamon.text, out numbKc);
 			if (numbKc <= 0) {
-				// Zero or negative amounts get a message instead of a confirmation popup.
+				// Zero, negative or non-numeric amounts get a message instead of a confirmation popup.
 				showNotificationmsg("Bạn không đủ "+BaseGameController.appConfig.gameConFig.MAIN_CURRENCY+" để đổi");
 				return;
 			}
@@ -189,7 +190,8 @@ public class MyProfileController : BaseGameController
 			return;
 		}
 		
-		double diamonN = double.Parse (diamon.text);
+		double diamonN;
+		double.TryParse (diamon.text, out diamonN);
 		
 		if (diamonN <= 0)
 		{
