@@ -52,16 +52,17 @@ class FreeGoldController : BaseGameController
 	}
 
 	/// <summary>
-	/// Destroy is deferred to the end of the frame, so the wait lets old cells go before new ones
-	/// are added. A cell counts as passed when its id is at most maxDay.
+	/// The old cells are destroyed after the wait, just before the new ones are added, so a second
+	/// refresh started meanwhile also destroys the first one's cells (the lock does not keep out a
+	/// coroutine of the same thread). A cell counts as passed when its id is at most maxDay.
 	/// </summary>
 	private IEnumerator getListDay()
 	{
 		lock (listDayUI)
 		{
-			DestroyChildren(listDayUI);
-
 			yield return new WaitForSeconds(0.1f);
+
+			DestroyChildren(listDayUI);
 
 			for (int i = 0; i < appConfig._listFreeDay.Count; i++)
 			{
@@ -81,9 +82,9 @@ class FreeGoldController : BaseGameController
 	{
 		lock (listGioUI)
 		{
-			DestroyChildren(listGioUI);
-
 			yield return new WaitForSeconds(0.1f);
+
+			DestroyChildren(listGioUI);
 
 			for (int i = 0; i < appConfig._listFreeGio.Count; i++)
 			{
