@@ -920,12 +920,12 @@ public class ArenaGamePlayController : BaseGameController
             {
                 string item = pointList[i];
 
-                if (item.Length > 0 && float.Parse(item) > 0 && i < listUIPlayer.Count)
+                if (item.Length > 0 && float.Parse(item, System.Globalization.CultureInfo.InvariantCulture) > 0 && i < listUIPlayer.Count)
                 {
                     GameObject gunContain = listUIPlayer[i + 1];
                     PlayerController playerController = gunContain.GetComponent<PlayerController>();
                     Text _Money = playerController.Money.GetComponent<Text>();
-                    _Money.text = MPHelper.FormatMoney(float.Parse(item));
+                    _Money.text = MPHelper.FormatMoney(float.Parse(item, System.Globalization.CultureInfo.InvariantCulture));
                 }
                 else
                 if (item.Length == 0)
@@ -1186,7 +1186,7 @@ public class ArenaGamePlayController : BaseGameController
     /// </summary>
     private IEnumerator PaserDataChat(IDictionary response)
     {
-        BeardedManStudios.Threading.Task.Run(() =>
+        UnityMainThreadDispatcher.Instance().Enqueue(() =>
         {
             ChatModel _chatModel = new ChatModel();
             int uid = Convert.ToInt32(response["3"].ToString());
@@ -1241,7 +1241,7 @@ public class ArenaGamePlayController : BaseGameController
                     DialogChat.GetComponent<ChatController>().UpdateChat(_chatModel);
                 }
             });
-        }, 0);
+        });
         
         yield return null;
     }
@@ -1464,6 +1464,10 @@ public class ArenaGamePlayController : BaseGameController
                 {
                     User joinPlayer = new User();
                     joinPlayer.userId = Convert.ToInt32(response["3"].ToString());
+                    if (getPlayerFromID(joinPlayer.userId) != null)
+                    {
+                        break;
+                    }
                     joinPlayer.level = Convert.ToInt16(response["a"].ToString());
                     joinPlayer.Avatar = response["b"].ToString();
                     joinPlayer.UserName = response["4"].ToString();

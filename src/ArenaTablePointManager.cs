@@ -25,14 +25,16 @@ public class ArenaTablePointManager : MonoBehaviour
     [SerializeField]
     private List<GameObject> players;
 
+    private Coroutine counter;
+
     public void StartCounterGameTime(int time)
     {
-        if (playingTime > 0)
+        if (counter != null)
         {
-            playingTime = 0;
+            StopCoroutine(counter);
         }
         playingTime = time;
-        StartCoroutine(counterTime());
+        counter = StartCoroutine(counterTime());
     }
 
     /// <summary>

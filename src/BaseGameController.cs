@@ -180,6 +180,7 @@ public class BaseGameController : MonoBehaviour {
             var diaLog = popupLoading.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>();
             diaLog.showDialog(false);
             Destroy(popupLoading, 0.5f);
+            popupLoading = null;
         }
         if (response["2"] != null) {
             showNotificationmsg(response["2"].ToString());
@@ -192,6 +193,7 @@ public class BaseGameController : MonoBehaviour {
             var diaLog = popupLoading.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>();
             diaLog.showDialog(false);
             Destroy(popupLoading, 0.5f);
+            popupLoading = null;
         }
         yield return null;
     }
@@ -620,6 +622,7 @@ public class BaseGameController : MonoBehaviour {
             var diaLog = popupLoading.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>();
             diaLog.showDialog(false);
             Destroy(popupLoading, 0.5f);
+            popupLoading = null;
         }
     }
 
@@ -629,6 +632,7 @@ public class BaseGameController : MonoBehaviour {
             var diaLog = popupLoading.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>();
             diaLog.showDialog(false);
             Destroy(popupLoading, 0.5f);
+            popupLoading = null;
         }
     }
 
@@ -663,7 +667,7 @@ public class BaseGameController : MonoBehaviour {
             x *= magnitude * damper;
             y *= magnitude * damper;
 
-            Camera.main.transform.position = new Vector3(x, y, originalCamPos.z);
+            Camera.main.transform.position = new Vector3(originalCamPos.x + x, originalCamPos.y + y, originalCamPos.z);
 
             yield return null;
         }

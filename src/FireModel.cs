@@ -39,7 +39,7 @@ public class FireModel : BaseResponse
 			this.point_y = float.Parse(rpSplit[2],CultureInfo.InvariantCulture.NumberFormat);
 			this.pos = Int16.Parse (rpSplit[0]);
 			this.gunId = Int16.Parse (rpSplit[3]);
-			this.money = Double.Parse (rpSplit[4]);
+			this.money = Double.Parse (rpSplit[4], CultureInfo.InvariantCulture.NumberFormat);
 		}
 	}
 }

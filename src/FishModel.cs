@@ -33,7 +33,7 @@ public class FishModel
 				float _y = startY / 10;
 				float _vx = 0;
 				float _vy = 0;
-				if (_x < 0 && _y < 0 && _y > (_x * -5.4 / 9.6f)) {
+				if (_x < 0 && _y > 0 && _y > (_x * -5.4 / 9.6f)) {
 						this.direction = direction % 5;
 						
 				} else if (_x > 0 && _y > 0 && _y >= (_x * 5.4f / 9.6f)) {
@@ -51,7 +51,7 @@ public class FishModel
 				} else if (_x < 0 && _y < (_x * 5.4f / 9.6f)) {
 						this.direction = (direction % 5) + 50;
 
-				} else if (_x < 0 && _y > (_x * 5.4f / 9.6f)) {
+				} else if (_x < 0 && _y < 0 && _y > (_x * 5.4f / 9.6f)) {
 						this.direction = (direction % 5) + 60;
 
 				} else if (_x < 0 && _y <= (_x * -5.4f / 9.6f)) {

@@ -707,10 +707,12 @@ public class GameLayerController : BaseGameController
 
 	private int getPlayerPosFromID (int uidPlayer)
 	{	
-		for (int i = 0; i < listPlayer.Count; i++) {
-			User player = listPlayer [i];
-			if (player.userId == uidPlayer) {
-				return player.postion;
+		lock (listPlayer) {
+			for (int i = 0; i < listPlayer.Count; i++) {
+				User player = listPlayer [i];
+				if (player.userId == uidPlayer) {
+					return player.postion;
+				}
 			}
 		}
 		return -1;
@@ -718,11 +720,13 @@ public class GameLayerController : BaseGameController
 
 	private User getPlayerFromID (int uidPlayer)
 	{	
-		for (int i = 0; i < listPlayer.Count; i++) {
-			User player = listPlayer [i];
-			if (player.userId == uidPlayer) {
-				return player;
+		lock (listPlayer) {
+			for (int i = 0; i < listPlayer.Count; i++) {
+				User player = listPlayer [i];
+				if (player.userId == uidPlayer) {
+					return player;
 				
+				}
 			}
 		}
 		return null;
@@ -731,11 +735,13 @@ public class GameLayerController : BaseGameController
 
 	private User getPlayerFromPos (int pos)
 	{	
-		for (int i = 0; i < listPlayer.Count; i++) {
-			User player = listPlayer [i];
-			if (player.postion == pos) {
-				return player;
+		lock (listPlayer) {
+			for (int i = 0; i < listPlayer.Count; i++) {
+				User player = listPlayer [i];
+				if (player.postion == pos) {
+					return player;
 				
+				}
 			}
 		}
 		return null;
@@ -763,6 +769,7 @@ public class GameLayerController : BaseGameController
 				User currPlayer = getPlayerFromPos (pos);
 				UnityMainThreadDispatcher.Instance ().Enqueue (() => {
 					if (currPlayer.gunID != fire.gunId) {
+						StartCoroutine (ResetBulletPool (pos, fire.gunId));
 						playerChangeGun (fire.gunId, pos);
 					}
 					Vector3 firePos = new Vector3 ((float)fire.point_x, (float)fire.point_y, 0);
@@ -786,7 +793,7 @@ public class GameLayerController : BaseGameController
 
 		yield return new WaitForSeconds (0.01f);
 
-		Task.Run (() => {
+		UnityMainThreadDispatcher.Instance ().Enqueue (() => {
 			GameObject fishShot;
 			int pos = fish.pos;
 			if (fishMap.listFish.TryGetValue (fish.fish_id, out fishShot)) {
@@ -795,8 +802,8 @@ public class GameLayerController : BaseGameController
 					lock (fishShot) {
 						MPHelper.DebugLog ("fishShot: " + fish.fish_id);
 						UnityMainThreadDispatcher.Instance ().Enqueue (() => {
-							TakeCoin (fishShot, pos, fish);
 							if (fishMap.listFish.ContainsKey (fish.fish_id)) {
+								TakeCoin (fishShot, pos, fish);
 								fishMap.listFish.Remove (fish.fish_id);
 							}
 						});
@@ -858,17 +865,19 @@ public class GameLayerController : BaseGameController
 			for (int i = 0; i < mArray.Length; i++) {
 				string money = mArray [i];
 
-				if (money.Length > 0 && (float.Parse (money)) > 0 && i < listUIPlayer.Count) {
+				if (money.Length > 0 && (float.Parse (money, System.Globalization.CultureInfo.InvariantCulture)) > 0 && i < listUIPlayer.Count) {
 
 					GameObject gunContain = listUIPlayer [i + 1];
 					PlayerController player = gunContain.GetComponent<PlayerController> ();
-					player.SyncMoney ((float.Parse (money)));
+					player.SyncMoney ((float.Parse (money, System.Globalization.CultureInfo.InvariantCulture)));
 				} else if (money.Length == 0) {
 					User playerQuit = getPlayerFromPos (i + 1);
 					if (playerQuit != null) {
 						ShowNotification ("Người chơi " + playerQuit.UserName + " thoát khỏi bàn chơi.");
 						GameObject gunContain = listUIPlayer [playerQuit.postion];
-						listPlayer.Remove (playerQuit);
+						lock (listPlayer) {
+							listPlayer.Remove (playerQuit);
+						}
 						gunContain.SetActive (false);
 						PlayerController player = gunContain.GetComponent<PlayerController> ();
 						player.setUser (null);
@@ -953,7 +962,7 @@ public class GameLayerController : BaseGameController
 	/// </summary>
 	IEnumerator PasterDataServerTime (System.Collections.IDictionary response)
 	{	
-		Task.Run (() => {
+		UnityMainThreadDispatcher.Instance ().Enqueue (() => {
 			float serverTime = System.Convert.ToInt32 (response ["a"].ToString ()) / 100.0f;
 			fishMap.updateSeverTime (serverTime);
 			string map = response ["b"].ToString ();
@@ -985,7 +994,9 @@ public class GameLayerController : BaseGameController
 					} else {
 						ShowNotification ("Người chơi " + quitPlayer.UserName + " thoát khỏi bàn chơi.");
 						GameObject gunContain = listUIPlayer [quitPlayer.postion];
-						listPlayer.Remove (quitPlayer);
+						lock (listPlayer) {
+							listPlayer.Remove (quitPlayer);
+						}
 						gunContain.SetActive (false);
 						PlayerController player = gunContain.GetComponent<PlayerController> ();
 						player.setUser (null);
@@ -1015,7 +1026,9 @@ public class GameLayerController : BaseGameController
 						ShowNotification ("Người chơi " + quitPlayer.UserName + " thoát khỏi bàn chơi.");
 						GameObject gunContain = listUIPlayer [quitPlayer.postion];
 						gunContain.SetActive (false);
-						listPlayer.Remove (quitPlayer);
+						lock (listPlayer) {
+							listPlayer.Remove (quitPlayer);
+						}
 						PlayerController player = gunContain.GetComponent<PlayerController> ();
 						player.setUser (null);
 						RemoveBulletPool (quitPlayer.postion);
@@ -1180,16 +1193,18 @@ public class GameLayerController : BaseGameController
 			Task.Run (() => {
 				User joinPlayer = new User ();
 				joinPlayer.userId = int.Parse (response ["3"].ToString ());
-				if (getPlayerFromID (joinPlayer.userId) != null) {
-					return;	
-				}
 				joinPlayer.Money = int.Parse (response ["5"].ToString ());
 				joinPlayer.level = int.Parse (response ["a"].ToString ());
 				joinPlayer.UserName = response ["4"].ToString ();
 				joinPlayer.Avatar = response ["b"].ToString ();
 				joinPlayer.postion = System.Convert.ToInt32 (response ["d"].ToString ());
 				joinPlayer.gunID = System.Convert.ToInt32 (response ["c"].ToString ());
-				listPlayer.Add (joinPlayer);
+				lock (listPlayer) {
+					if (getPlayerFromID (joinPlayer.userId) != null) {
+						return;	
+					}
+					listPlayer.Add (joinPlayer);
+				}
 				UnityMainThreadDispatcher.Instance ().Enqueue (() => {
 					StartCoroutine (PasterMatchJoined (joinPlayer));
 				});
@@ -1198,7 +1213,7 @@ public class GameLayerController : BaseGameController
 		// Drops all tracked fish and loads the new map from time 0.
 		case 16:
 
-			Task.Run (() => {
+			UnityMainThreadDispatcher.Instance ().Enqueue (() => {
 				if (fishMap.listFish != null) {
 					fishMap.listFish.Clear ();
 				}
@@ -1265,7 +1280,12 @@ public class GameLayerController : BaseGameController
 				joinPlayer.postion = System.Convert.ToInt32 (response ["c"].ToString ());
 				joinPlayer.gunID = System.Convert.ToInt32 (response ["d"].ToString ());
 				joinPlayer.Money = double.Parse (response ["6"].ToString ());
-				listPlayer.Add (joinPlayer);
+				lock (listPlayer) {
+					if (getPlayerFromID (joinPlayer.userId) != null) {
+						return;
+					}
+					listPlayer.Add (joinPlayer);
+				}
 				UnityMainThreadDispatcher.Instance ().Enqueue (() => {
 					StartCoroutine (PasterDataPlayerInfoPos (joinPlayer));
 				});

@@ -35,7 +35,7 @@ public class JoinGameArenaModel
 	/// </summary>
 	public void PasterRespone (System.Collections.IDictionary response)
 	{
-		matchID = Int16.Parse (response ["8"].ToString ());
+		matchID = int.Parse (response ["8"].ToString ());
 		status = Int16.Parse (response ["l"].ToString ());
 		map_id = response ["k"].ToString ();
 		time_start = float.Parse (response ["i"].ToString ());

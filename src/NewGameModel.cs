@@ -16,11 +16,10 @@ public class NewGameModel
 	}
 
 	/// <summary>
-	/// Only roomOwnerID and matchID are read, both through Int16.Parse, so values above 32767
-	/// throw.
+	/// Only roomOwnerID and matchID are read.
 	/// </summary>
 	public void PasterRespone(System.Collections.IDictionary response){
-					roomOwnerID = Int16.Parse (response ["3"].ToString ());				
-					matchID = Int16.Parse (response ["8"].ToString ());
+					roomOwnerID = int.Parse (response ["3"].ToString ());				
+					matchID = int.Parse (response ["8"].ToString ());
 	}
 }

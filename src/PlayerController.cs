@@ -64,20 +64,20 @@ public class PlayerController : MonoBehaviour {
 		// _money is a signed delta. The balance is clamped at zero before it is drawn, so the
 		// label never shows a negative amount.
 		player.Money += _money;
-		if (player.userId == BaseGameController.myPlayer.userId) {
-			BaseGameController.myPlayer.Money = player.Money;
-		}
 		if (player.Money < 0) {
 			player.Money = 0;
+		}
+		if (player.userId == BaseGameController.myPlayer.userId) {
+			BaseGameController.myPlayer.Money = player.Money;
 		}
 		Text money = Money.GetComponent<Text> ();
 		money.text = MPHelper.FormatMoney(player.Money);
 	}
 	public void SyncMoney(double _money){
+		player.Money = _money;
 		if (player.userId == BaseGameController.myPlayer.userId) {
 			BaseGameController.myPlayer.Money = player.Money;
 		}
-		player.Money = _money;
 		Text money = Money.GetComponent<Text> ();
 		money.text = MPHelper.FormatMoney(player.Money);
 	}

@@ -10,17 +10,18 @@ public class PopupStartArenaController : MonoBehaviour {
 	[SerializeField]
 	private Text CounterTime;
 	private int _counterTime;
+	private Coroutine counter;
 
 	/// <summary>
 	/// Shows time as a count of seconds such as "5s" and starts ticking it down.
 	/// </summary>
 	public void CounterToGameStart(int time){
-		if (_counterTime > 0) {
-			_counterTime = -1;
+		if (counter != null) {
+			StopCoroutine (counter);
 		}
 		_counterTime = time;
 		CounterTime.text = _counterTime.ToString() + "s";
-		StartCoroutine (counterTime ());
+		counter = StartCoroutine (counterTime ());
 	}
 
 	IEnumerator counterTime()

@@ -29,8 +29,8 @@ public class RoomModel
 
 		string[] rpSplit = response.Split (new string[]{"|"}, StringSplitOptions.None);
 		if (rpSplit.Length == 4) {
-			roomID = Int16.Parse(rpSplit [0]);
-			roomBet = Double.Parse (rpSplit [1]);
+			roomID = int.Parse(rpSplit [0]);
+			roomBet = Double.Parse (rpSplit [1], System.Globalization.CultureInfo.InvariantCulture);
 			numbPlayer = Int16.Parse (rpSplit [2]);
 			isPlaying = Int16.Parse (rpSplit [3]) == 1;
 		}

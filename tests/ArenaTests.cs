@@ -100,10 +100,18 @@ namespace Tests
         {
             using var run = Arena();
             run.Server.ArenaPlay = 4;
+            run.Server.ArenaSync = 60;
             var (a, b) = Match(run);
             Room1(run).Table.Seats[1].Point = 7;
             Until(() => Room1(run).Status == 1);
-            foreach (var lines in new[] { a.Send("wait 1", "show MatchDetailUI").End(), b.Send("wait 1", "show MatchDetailUI").End() })
+            a.Send("wait 1", "show MatchDetailUI");
+            b.Send("wait 1", "show MatchDetailUI");
+            // the next match's clock counts down alone, while the last match's would still run
+            Until(() => Room1(run).Status == 3);
+            var clock = a.Send("wait 1", Ranking, "wait 3", Ranking).End()
+                .Where(l => l.StartsWith("ArenaGamePlayScene/ListPointUI/txtTime = ")).Select(l => TimeSpan.Parse("0:" + l.Split(" = ")[1]).TotalSeconds).ToList();
+            Assert.InRange(clock[^2] - clock[^1], 2, 4);
+            foreach (var lines in new[] { a.Lines, b.End() })
             {
                 Assert.Contains("ArenaGamePlayScene/MatchDetailUI/player1/lblName = Guest2", lines);
                 Assert.Contains("ArenaGamePlayScene/MatchDetailUI/player1/lblPoint = +7", lines);
@@ -176,6 +184,22 @@ namespace Tests
         }
 
         [Fact]
+        public void ACountdownStartedAgainCountsBySeconds()
+        {
+            using var run = Arena();
+            run.Server.ArenaCountdown = 30;
+            var a = Done(InRoom(run));
+            var other = new Device(run, 2);
+            other.Send(18, ("8", "1"));
+            a.Send("?dialog: 30s");
+            other.Send(89);
+            Until(() => Room1(run).Status == 0);
+            other.Send(18, ("8", "1"));
+            var lines = a.Send("?dialog: 30s", "wait 1.3", "show PopupMatchStart").End();
+            Assert.Equal("ArenaGamePlayScene/PopupMatchStart/CounterTime = 29s", lines.Last(l => l.Contains("/CounterTime = ")));
+        }
+
+        [Fact]
         public void TheSyncSetsTheRankingAndTheSeatsBudgets()
         {
             using var run = Arena();
@@ -199,10 +223,21 @@ namespace Tests
             run.Server.Sit(third.Player, Room1(run).Table);
             Room1(run).Table.Seats[2].Fire = 10;
             third.Send(1, ("a", "0"), ("b", "0"));
+            third.Send(1, ("a", "0"), ("b", "0"));
             var lines = a.Send("wait 1", "show Seat3", Ranking).End();
             Assert.Contains(run.Requests, r => r.StartsWith("request 10 "));
             Assert.Contains("Seat3/UserName = Guest3", lines);
-            Assert.Contains(lines, l => l.StartsWith("ArenaGamePlayScene/ListPointUI/row") && l.EndsWith("/lblName = Guest3"));
+            // both shots ask; the player is ranked once
+            Assert.Single(lines, l => l.StartsWith("ArenaGamePlayScene/ListPointUI/row") && l.EndsWith("/lblName = Guest3"));
+        }
+
+        [Fact]
+        public void ARoomWithAnIdPast32767IsListedAndJoined()
+        {
+            using var run = Arena();
+            Room1(run).Id = 40000;
+            var lines = AtRooms(run).Send("call ArenaListRoomController.TaDienSelect", "wait 1", "click 40000", "wait 2", "scene").End();
+            Assert.Contains("scene: ArenaGamePlayScene", lines);
         }
 
         [Fact]

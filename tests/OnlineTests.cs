@@ -146,9 +146,15 @@ namespace Tests
             var other = new Device(run, 2);
             run.Server.Sit(other.Player, run.Server.TableOf(run.Server.Players[1]));
             other.Send(1, ("a", "4.8"), ("b", "0"));
+            other.Send(1, ("a", "4.8"), ("b", "0"));
+            Done(a.Send("wait 1", "show Seat2"));
+            // both shots ask; the player is seated once, so leaving and coming back shows the seat again
+            other.Send(89);
+            Done(a.Send("wait 1"));
+            other.Send(90);
             var lines = a.Send("wait 1", "show Seat2").End();
             Assert.Contains(run.Requests, r => r.StartsWith("request 10 "));
-            Assert.Contains("Seat2/UserName = Guest2", lines);
+            Assert.Equal(2, lines.Count(l => l == "Seat2/UserName = Guest2"));
         }
 
         [Fact]
