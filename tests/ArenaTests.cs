@@ -108,7 +108,7 @@ namespace Tests
             b.Send("wait 1", "show MatchDetailUI");
             // the next match's clock counts down alone, while the last match's would still run
             Until(() => Room1(run).Status == 3);
-            var clock = a.Send("wait 1", Ranking, "wait 3", Ranking).End()
+            var clock = a.Send("wait 2", Ranking, "wait 3", Ranking).End()
                 .Where(l => l.StartsWith("ArenaGamePlayScene/ListPointUI/txtTime = ")).Select(l => TimeSpan.Parse("0:" + l.Split(" = ")[1]).TotalSeconds).ToList();
             Assert.InRange(clock[^2] - clock[^1], 2, 4);
             foreach (var lines in new[] { a.Lines, b.End() })
