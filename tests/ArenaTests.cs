@@ -53,6 +53,16 @@ namespace Tests
             return (Done(a.Send("wait 1")), other);
         }
 
+        /// <summary>The game in room 1 with another device's player beside it (seat 2), a 30 s countdown begun.</summary>
+        static (PlayRun.Game a, Device other) InCountdown(PlayRun run)
+        {
+            run.Server.ArenaCountdown = 30;
+            var a = Done(InRoom(run));
+            var other = new Device(run, 2);
+            other.Send(18, ("8", "1"));
+            return (a.Send("?dialog: 30s"), other);
+        }
+
         [Fact]
         public void TwoGamesSeeTheRoomsByTabJoinOneAndGetTheCountdownAndTheStart()
         {
@@ -167,11 +177,8 @@ namespace Tests
         public void APlayerLeavingTheCountdownShowsAndWaitingReturnsThenQuittingGoesToTheRooms()
         {
             using var run = Arena();
-            run.Server.ArenaCountdown = 30;
-            var a = Done(InRoom(run));
-            var other = new Device(run, 2);
-            other.Send(18, ("8", "1"));
-            a.Send("?dialog: 30s", "wait 0.5");
+            var (a, other) = InCountdown(run);
+            a.Send("wait 0.5");
             other.Send(89);
             var lines = a.Send("wait 1", "show canvans", "wait 3", "show", "call ArenaGamePlayController.QuitAction", "call ArenaGamePlayController.YesQuitDialogAction",
                 "?scene: ArenaRoomScene", "wait 1", "show Player").End();
@@ -187,11 +194,7 @@ namespace Tests
         public void ACountdownStartedAgainCountsBySeconds()
         {
             using var run = Arena();
-            run.Server.ArenaCountdown = 30;
-            var a = Done(InRoom(run));
-            var other = new Device(run, 2);
-            other.Send(18, ("8", "1"));
-            a.Send("?dialog: 30s");
+            var (a, other) = InCountdown(run);
             other.Send(89);
             Until(() => Room1(run).Status == 0);
             other.Send(18, ("8", "1"));
