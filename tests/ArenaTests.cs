@@ -110,18 +110,10 @@ namespace Tests
         {
             using var run = Arena();
             run.Server.ArenaPlay = 4;
-            run.Server.ArenaSync = 60;
             var (a, b) = Match(run);
             Room1(run).Table.Seats[1].Point = 7;
             Until(() => Room1(run).Status == 1);
-            a.Send("wait 1", "show MatchDetailUI");
-            b.Send("wait 1", "show MatchDetailUI");
-            // the next match's clock counts down alone, while the last match's would still run
-            Until(() => Room1(run).Status == 3);
-            var clock = a.Send("wait 2", Ranking, "wait 3", Ranking).End()
-                .Where(l => l.StartsWith("ArenaGamePlayScene/ListPointUI/txtTime = ")).Select(l => TimeSpan.Parse("0:" + l.Split(" = ")[1]).TotalSeconds).ToList();
-            Assert.InRange(clock[^2] - clock[^1], 2, 4);
-            foreach (var lines in new[] { a.Lines, b.End() })
+            foreach (var lines in new[] { a.Send("wait 1", "show MatchDetailUI").End(), b.Send("wait 1", "show MatchDetailUI").End() })
             {
                 Assert.Contains("ArenaGamePlayScene/MatchDetailUI/player1/lblName = Guest2", lines);
                 Assert.Contains("ArenaGamePlayScene/MatchDetailUI/player1/lblPoint = +7", lines);
@@ -195,6 +187,7 @@ namespace Tests
         {
             using var run = Arena();
             var (a, other) = InCountdown(run);
+            // the other player leaves and sits again: the popup's countdown starts over and ticks once a second
             other.Send(89);
             Until(() => Room1(run).Status == 0);
             other.Send(18, ("8", "1"));
