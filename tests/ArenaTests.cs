@@ -53,16 +53,6 @@ namespace Tests
             return (Done(a.Send("wait 1")), other);
         }
 
-        /// <summary>The game in room 1 with another device's player beside it (seat 2), a 30 s countdown begun.</summary>
-        static (PlayRun.Game a, Device other) InCountdown(PlayRun run)
-        {
-            run.Server.ArenaCountdown = 30;
-            var a = Done(InRoom(run));
-            var other = new Device(run, 2);
-            other.Send(18, ("8", "1"));
-            return (a.Send("?dialog: 30s"), other);
-        }
-
         [Fact]
         public void TwoGamesSeeTheRoomsByTabJoinOneAndGetTheCountdownAndTheStart()
         {
@@ -169,8 +159,11 @@ namespace Tests
         public void APlayerLeavingTheCountdownShowsAndWaitingReturnsThenQuittingGoesToTheRooms()
         {
             using var run = Arena();
-            var (a, other) = InCountdown(run);
-            a.Send("wait 0.5");
+            run.Server.ArenaCountdown = 30;
+            var a = Done(InRoom(run));
+            var other = new Device(run, 2);
+            other.Send(18, ("8", "1"));
+            a.Send("?dialog: 30s", "wait 0.5");
             other.Send(89);
             var lines = a.Send("wait 1", "show canvans", "wait 3", "show", "call ArenaGamePlayController.QuitAction", "call ArenaGamePlayController.YesQuitDialogAction",
                 "?scene: ArenaRoomScene", "wait 1", "show Player").End();
@@ -186,11 +179,19 @@ namespace Tests
         public void ACountdownStartedAgainCountsBySeconds()
         {
             using var run = Arena();
-            var (a, other) = InCountdown(run);
+            run.Server.ArenaCountdown = 30;
+            var clock = DateTime.UtcNow;
+            run.Server.Now = () => clock;
+            var a = Done(InRoom(run));
+            var other = new Device(run, 2);
+            other.Send(18, ("8", "1"));
+            clock = clock.AddSeconds(1.1);
+            Done(a.Send("?dialog: 30s", "wait 1.5"));
             // the other player leaves and sits again: the popup's countdown starts over and ticks once a second
             other.Send(89);
             Until(() => Room1(run).Status == 0);
             other.Send(18, ("8", "1"));
+            clock = clock.AddSeconds(1.1);
             var lines = a.Send("?dialog: 30s", "wait 1.3", "show PopupMatchStart").End();
             Assert.Equal("ArenaGamePlayScene/PopupMatchStart/CounterTime = 29s", lines.Last(l => l.Contains("/CounterTime = ")));
         }
