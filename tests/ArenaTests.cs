@@ -176,6 +176,27 @@ namespace Tests
         }
 
         [Fact]
+        public void ACountdownStartedAgainCountsBySeconds()
+        {
+            using var run = Arena();
+            run.Server.ArenaCountdown = 30;
+            var clock = DateTime.UtcNow;
+            run.Server.Now = () => clock;
+            var a = Done(InRoom(run));
+            var other = new Device(run, 2);
+            other.Send(18, ("8", "1"));
+            clock = clock.AddSeconds(1.1);
+            Done(a.Send("?dialog: 30s", "wait 1.5"));
+            // the other player leaves and sits again: the popup's countdown starts over and ticks once a second
+            other.Send(89);
+            Until(() => Room1(run).Status == 0);
+            other.Send(18, ("8", "1"));
+            clock = clock.AddSeconds(1.1);
+            var lines = a.Send("?dialog: 30s", "wait 1.3", "show PopupMatchStart").End();
+            Assert.Equal("ArenaGamePlayScene/PopupMatchStart/CounterTime = 29s", lines.Last(l => l.Contains("/CounterTime = ")));
+        }
+
+        [Fact]
         public void TheSyncSetsTheRankingAndTheSeatsBudgets()
         {
             using var run = Arena();
@@ -199,10 +220,21 @@ namespace Tests
             run.Server.Sit(third.Player, Room1(run).Table);
             Room1(run).Table.Seats[2].Fire = 10;
             third.Send(1, ("a", "0"), ("b", "0"));
+            third.Send(1, ("a", "0"), ("b", "0"));
             var lines = a.Send("wait 1", "show Seat3", Ranking).End();
             Assert.Contains(run.Requests, r => r.StartsWith("request 10 "));
             Assert.Contains("Seat3/UserName = Guest3", lines);
-            Assert.Contains(lines, l => l.StartsWith("ArenaGamePlayScene/ListPointUI/row") && l.EndsWith("/lblName = Guest3"));
+            // both shots ask; the player is ranked once
+            Assert.Single(lines, l => l.StartsWith("ArenaGamePlayScene/ListPointUI/row") && l.EndsWith("/lblName = Guest3"));
+        }
+
+        [Fact]
+        public void ARoomWithAnIdPast32767IsListedAndJoined()
+        {
+            using var run = Arena();
+            Room1(run).Id = 40000;
+            var lines = AtRooms(run).Send("call ArenaListRoomController.TaDienSelect", "wait 1", "click 40000", "wait 2", "scene").End();
+            Assert.Contains("scene: ArenaGamePlayScene", lines);
         }
 
         [Fact]
