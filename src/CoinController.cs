@@ -64,7 +64,7 @@ public class CoinController : MonoBehaviour
         Vector3 tarGetPosition1 = new Vector3(gameObject.transform.position.x,
             gameObject.transform.position.y - 0.1f, gameObject.transform.position.z);
         TweenPosition tPosition1 = TweenPosition.Begin(gameObject, 0.1f, tarGetPosition1);
-
+        tPosition1.onFinished.Clear();
         EventDelegate.Add(tPosition1.onFinished, animationCoin2);
     }
 
@@ -75,7 +75,7 @@ public class CoinController : MonoBehaviour
         Vector3 tarGetPosition1 = new Vector3(gameObject.transform.position.x,
             gameObject.transform.position.y + 0.1f, gameObject.transform.position.z);
         TweenPosition tPosition1 = TweenPosition.Begin(gameObject, 0.1f, tarGetPosition1);
-
+        tPosition1.onFinished.Clear();
         EventDelegate.Add(tPosition1.onFinished, animationCoin);
     }
 
