@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using AssemblyCSharp;
 using BeardedManStudios.Threading;
-using MiniJSON;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -5,9 +5,7 @@ using UnityEngine.EventSystems;
 using System.Collections;
 using System.Collections.Generic;
 using Telledex.ObjectPooling;
-using System.Security.Cryptography;
 using BeardedManStudios.Threading;
-using AssemblyCSharp;
 
 public class GameLayerController : BaseGameController
 {

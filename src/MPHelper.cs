@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Text.RegularExpressions;
 using System.Linq;
-using System.Xml.Serialization;
 using System;
 
 public class MPHelper : MonoBehaviour
