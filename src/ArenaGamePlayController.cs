@@ -228,7 +228,7 @@ public class ArenaGamePlayController : BaseGameController
             GameObject gun = playerCtrl.Gun;
 
             listUIPlayer.Add(i, player);
-            GunController gunCtrl = gun.GetComponent(typeof(GunController)) as GunController;
+            GunController gunCtrl = gun.GetComponent<GunController>();
             gunCtrl.Init(i);
             listGunner.Add(i, gun);
             // Every slot starts hidden with no user and is shown only if a player in listPlayer
@@ -258,8 +258,7 @@ public class ArenaGamePlayController : BaseGameController
                         CoverScreen.SetActive(true);
                         StartCoroutine(hideCoverScreen());
 
-                        string path = "prefab/PlayerBuble";
-                        GameObject playerBuble = Resources.Load(path) as GameObject;
+                        GameObject playerBuble = Resources.Load("prefab/PlayerBuble") as GameObject;
                         Instantiate(playerBuble, gun.transform.position, Quaternion.identity);
                     }
                 }
@@ -396,7 +395,7 @@ public class ArenaGamePlayController : BaseGameController
             gap = 0.9f;
         }
         float delta = 0;
-        GunController gunCtrl = gunner.GetComponent(typeof(GunController)) as GunController;
+        GunController gunCtrl = gunner.GetComponent<GunController>();
         GameObject bulletGun = gunCtrl.Bullet;
 
         // With an odd count the middle bullet sits on the aim line and the others alternate sides
@@ -553,13 +552,13 @@ public class ArenaGamePlayController : BaseGameController
         {
             for (int i = 0; i < 6; i++)
             {
-                GameObject coin = (GameObject)Instantiate(BulletInstance.GetCoin(), fish.transform.position, Quaternion.identity);
+                GameObject coin = Instantiate(BulletInstance.GetCoin(), fish.transform.position, Quaternion.identity);
                 coin.GetComponent<CoinController>().Init(fish.transform.position, tarGetPosition, i);
             }
 
             for (int i = 0; i < 6; i++)
             {
-                GameObject coin = (GameObject)Instantiate(BulletInstance.GetCoin(), fish.transform.position, Quaternion.identity);
+                GameObject coin = Instantiate(BulletInstance.GetCoin(), fish.transform.position, Quaternion.identity);
                 coin.GetComponent<CoinController>().Init(new Vector3(fish.transform.position.x, fish.transform.position.y - 1, fish.transform.position.z), tarGetPosition, i);
             }
             if (fishData.fishType >= 100)
@@ -583,7 +582,7 @@ public class ArenaGamePlayController : BaseGameController
                 {
                     vec.x = tarGetPosition.x - 3;
                 }
-                GameObject bigPointObject = (GameObject)Instantiate(BigPoint, vec, Quaternion.identity);
+                GameObject bigPointObject = Instantiate(BigPoint, vec, Quaternion.identity);
                 string money = fishMoney.money.ToString();
                 Debug.Log("------Money: " + money + " fish ID:" + fishMoney.fish_id + " fish type: " + fishData.fishType);
                 Debug.Log("Respone: " + checkResopone);
@@ -604,7 +603,7 @@ public class ArenaGamePlayController : BaseGameController
         {
             for (int i = 0; i < 4; i++)
             {
-                GameObject coin = (GameObject)Instantiate(BulletInstance.GetCoin(), fish.transform.position, Quaternion.identity);
+                GameObject coin = Instantiate(BulletInstance.GetCoin(), fish.transform.position, Quaternion.identity);
                 coin.GetComponent<CoinController>().Init(fish.transform.position, tarGetPosition, i);
             }
         }
@@ -641,9 +640,8 @@ public class ArenaGamePlayController : BaseGameController
 
     public void ShowMoney(GameObject fish, int fishMoney)
     {
-        string path = "prefab/money_text";
-        GameObject money = Resources.Load(path) as GameObject;
-        GameObject moneyText = (GameObject)Instantiate(money, fish.transform.position, Quaternion.identity);
+        GameObject money = Resources.Load("prefab/money_text") as GameObject;
+        GameObject moneyText = Instantiate(money, fish.transform.position, Quaternion.identity);
         moneyText.name = "money_text";
         moneyText.GetComponent<MoneyController>().Init(fishMoney);
     }
@@ -654,7 +652,7 @@ public class ArenaGamePlayController : BaseGameController
     /// </summary>
     public void ChangeGun(int gunID, GameObject gunObject)
     {
-        GameObject ani = (GameObject)Instantiate(gunObject.GetComponent<GunController>().ChangeAnimation, gunObject.transform.position, Quaternion.identity);
+        GameObject ani = Instantiate(gunObject.GetComponent<GunController>().ChangeAnimation, gunObject.transform.position, Quaternion.identity);
         Destroy(ani, 2);
         gunObject.GetComponent<GunController>().gunID = gunID;
         StartCoroutine(LoadSpriteGunFromTexture(gunID, gunObject));
@@ -751,7 +749,7 @@ public class ArenaGamePlayController : BaseGameController
     /// </summary>
     public void ShowNotification(string content)
     {
-        GameObject note = (GameObject)Instantiate(notification, notification.transform.position, Quaternion.identity);
+        GameObject note = Instantiate(notification, notification.transform.position, Quaternion.identity);
         note.SetActive(true);
         note.transform.SetParent(canvans.transform);
         note.transform.localScale = new Vector3(1, 1, 1);
@@ -997,8 +995,7 @@ public class ArenaGamePlayController : BaseGameController
             playerController.setUser(joinPlayer);
             gunner.SetActive(true);
             playerChangeGun(joinPlayer.gunID, joinPlayer.postion);
-            GameObject gunshot = playerController.Gun;
-            GunController gunController = gunshot.GetComponent(typeof(GunController)) as GunController;
+            GunController gunController = playerController.Gun.GetComponent<GunController>();
             gunController.uidPlayer = joinPlayer.userId;
             ShowNotification("Người chơi " + joinPlayer.UserName + " tham gia bàn chơi.");
         }
@@ -1223,12 +1220,12 @@ public class ArenaGamePlayController : BaseGameController
                         // Among seats 1-4 only seat 1 uses the top bubble.
                         if (pos < 2)
                         {
-                            GameObject emotion = (GameObject)Instantiate(BulletInstance.GetChatTop(), vec2, Quaternion.identity);
+                            GameObject emotion = Instantiate(BulletInstance.GetChatTop(), vec2, Quaternion.identity);
                             emotion.GetComponent<ChatInGame>().setChatData(pos, chat);
                         }
                         else
                         {
-                            GameObject emotionBottom = (GameObject)Instantiate(BulletInstance.GetChatBottom(), vec2, Quaternion.identity);
+                            GameObject emotionBottom = Instantiate(BulletInstance.GetChatBottom(), vec2, Quaternion.identity);
                             emotionBottom.GetComponent<ChatInGame>().setChatData(pos, chat);
                         }
                     }
@@ -1252,8 +1249,7 @@ public class ArenaGamePlayController : BaseGameController
         playerController.setUser(joinPlayer);
         gunner.SetActive(true);
         playerChangeGun(joinPlayer.gunID, joinPlayer.postion);
-        GameObject gunshot = playerController.Gun;
-        GunController gunController = gunshot.GetComponent(typeof(GunController)) as GunController;
+        GunController gunController = playerController.Gun.GetComponent<GunController>();
         gunController.uidPlayer = joinPlayer.userId;
         ShowNotification("Người chơi " + joinPlayer.UserName + " tham gia bàn chơi.");
         ListPointUI.GetComponent<ArenaTablePointManager>().updatePlayerInPos(joinPlayer);
@@ -1353,7 +1349,7 @@ public class ArenaGamePlayController : BaseGameController
         }
         // short.Parse throws on an id that is not numeric or is outside -32768..32767.
         short Mid = short.Parse(mid);
-        switch ((int)Mid)
+        switch (Mid)
         {
             case 1:
                 {

@@ -68,7 +68,7 @@ public class GameLayerController : BaseGameController
 		Camera.main.aspect = 16.0f / 9.0f;
 		// fishMap must exist before LoadDataUser, whose join path updates and loads the map.
 		// LoadDataUser must also run before InitGun and InitBullet, which read listPlayer.
-		fishMap = gameObject.AddComponent (typeof(RandomFishMap)) as RandomFishMap;
+		fishMap = gameObject.AddComponent<RandomFishMap> ();
 		fishMap.SetGameController (this);
 		LoadDataUser ();
 		StartCoroutine (InitGun ());
@@ -273,7 +273,7 @@ public class GameLayerController : BaseGameController
 			PlayerController playerController = gunContain.GetComponent<PlayerController> ();
 			GameObject gunner = playerController.Gun;
 			listUIPlayer.Add (i, gunContain);
-			GunController gunController = gunner.GetComponent (typeof(GunController)) as GunController;
+			GunController gunController = gunner.GetComponent<GunController> ();
 			gunController.Init (i);
 			listGunner.Add (i, gunner);
 			gunContain.SetActive (false);
@@ -298,8 +298,7 @@ public class GameLayerController : BaseGameController
 						CoverScreen.SetActive (true);
 						StartCoroutine(hideCoverScreen());
 
-						String pathtBallEffectPref = "prefab/PlayerBuble";
-						GameObject ballEffectPref = Resources.Load (pathtBallEffectPref) as GameObject;
+						GameObject ballEffectPref = Resources.Load ("prefab/PlayerBuble") as GameObject;
 						Instantiate (ballEffectPref, gunner.transform.position, Quaternion.identity);
 					}
 				}
@@ -413,7 +412,7 @@ public class GameLayerController : BaseGameController
 			d = 0.9f;
 		}
 		float length = 0;
-		GunController currGunner = gunner.GetComponent (typeof(GunController)) as GunController;
+		GunController currGunner = gunner.GetComponent<GunController> ();
 		GameObject spawnPos = currGunner.Bullet;
 		if (so_nong % 2 != 0) {
 			for (int i = 0; i < so_nong; i++) {
@@ -539,13 +538,13 @@ public class GameLayerController : BaseGameController
 			FishModel mFfish = fishMap.listFish [fishMoney.fish_id].GetComponent<FishController> ().fishData;
 			if (mFfish.fishType >= 100) {
 				for (int i = 0; i < 6; i++) {				
-					GameObject coin = (GameObject)Instantiate (BulletInstance.GetCoin (), fish.transform.position, Quaternion.identity);
+					GameObject coin = Instantiate (BulletInstance.GetCoin (), fish.transform.position, Quaternion.identity);
 					coin.GetComponent<CoinController> ().Init (fish.transform.position, tarGetPosition, i);
 					
 				}
 				
 				for (int i = 0; i < 6; i++) {				
-					GameObject coin = (GameObject)Instantiate (BulletInstance.GetCoin (), fish.transform.position, Quaternion.identity);
+					GameObject coin = Instantiate (BulletInstance.GetCoin (), fish.transform.position, Quaternion.identity);
 					coin.GetComponent<CoinController> ().Init (new Vector3 (fish.transform.position.x, fish.transform.position.y - 1f, fish.transform.position.z), tarGetPosition, i);
 				}
 				
@@ -562,7 +561,7 @@ public class GameLayerController : BaseGameController
 						bigPointMoneyPos.x = tarGetPosition.x + 3;
 					} else
 						bigPointMoneyPos.x = tarGetPosition.x - 3;
-					GameObject bigPointMoney = (GameObject)Instantiate (BigPoint, bigPointMoneyPos, Quaternion.identity);
+					GameObject bigPointMoney = Instantiate (BigPoint, bigPointMoneyPos, Quaternion.identity);
 					string moneyText = fishMoney.money.ToString ();
 					
 					Debug.Log (("------Money: " + moneyText + " fish ID:" + fishMoney.fish_id + " fish type: " + mFfish.fishType));
@@ -587,7 +586,7 @@ public class GameLayerController : BaseGameController
 				}                                                                                                    
 			} else
 			for (int i = 0; i < 4; i++) {				
-				GameObject coin = (GameObject)Instantiate (BulletInstance.GetCoin (), fish.transform.position, Quaternion.identity);
+				GameObject coin = Instantiate (BulletInstance.GetCoin (), fish.transform.position, Quaternion.identity);
 				coin.GetComponent<CoinController> ().Init (fish.transform.position, tarGetPosition, i);
 			}
 		}
@@ -629,16 +628,15 @@ public class GameLayerController : BaseGameController
 
 	public void ShowMoney (GameObject fish, int fishMoney)
 	{
-		string moneyPaterText = "prefab/money_text";
-		GameObject moneyText = Resources.Load (moneyPaterText) as GameObject;	
-		GameObject newObject = (GameObject)Instantiate (moneyText, fish.transform.position, Quaternion.identity);
+		GameObject moneyText = Resources.Load ("prefab/money_text") as GameObject;	
+		GameObject newObject = Instantiate (moneyText, fish.transform.position, Quaternion.identity);
 		newObject.name = "money_text";
 		newObject.GetComponent<MoneyController> ().Init (fishMoney);
 	}
 
 	public void ChangeGun (int gunID, GameObject gunObject)
 	{
-		GameObject explosion = (GameObject)Instantiate (gunObject.GetComponent<GunController> ().ChangeAnimation, gunObject.transform.position, Quaternion.identity);
+		GameObject explosion = Instantiate (gunObject.GetComponent<GunController> ().ChangeAnimation, gunObject.transform.position, Quaternion.identity);
 		Destroy (explosion, 2);
 		gunObject.GetComponent<GunController> ().gunID = gunID;
 		StartCoroutine (LoadSpriteGunFromTexture (gunID, gunObject));
@@ -689,7 +687,7 @@ public class GameLayerController : BaseGameController
 	{
 		// Clones the template under the canvas. Scale is reset because SetParent keeps world scale
 		// by default.
-		GameObject ob = GameObject.Instantiate (notification, notification.transform.position, Quaternion.identity) as GameObject;
+		GameObject ob = GameObject.Instantiate (notification, notification.transform.position, Quaternion.identity);
 		ob.SetActive (true);
 		ob.transform.SetParent (canvans.transform);
 		ob.transform.localScale = new Vector3 (1, 1, 1);
@@ -918,8 +916,7 @@ public class GameLayerController : BaseGameController
 		playerController.setUser (joinPlayer);
 		gunner.SetActive (true);
 		playerChangeGun (joinPlayer.gunID, joinPlayer.postion);
-		GameObject gunshot = playerController.Gun;
-		GunController gunController = gunshot.GetComponent (typeof(GunController)) as GunController;
+		GunController gunController = playerController.Gun.GetComponent<GunController> ();
 		gunController.uidPlayer = joinPlayer.userId;
 		ShowNotification ("Người chơi " + joinPlayer.UserName + " tham gia bàn chơi.");
 		yield return null;
@@ -1097,10 +1094,10 @@ public class GameLayerController : BaseGameController
 						}
 						if(pos < 2){
 
-							GameObject emotionObject = (GameObject)Instantiate(BulletInstance.GetChatTop() , end, Quaternion.identity);
+							GameObject emotionObject = Instantiate(BulletInstance.GetChatTop() , end, Quaternion.identity);
 							emotionObject.GetComponent<ChatInGame>().setChatData(pos, msg);
 						} else {
-							GameObject emotionObject = (GameObject)Instantiate(BulletInstance.GetChatBottom() , end, Quaternion.identity);
+							GameObject emotionObject = Instantiate(BulletInstance.GetChatBottom() , end, Quaternion.identity);
 							emotionObject.GetComponent<ChatInGame>().setChatData(pos, msg);
 							
 						}
@@ -1123,8 +1120,7 @@ public class GameLayerController : BaseGameController
 		playerController.setUser (joinPlayer);
 		gunner.SetActive (true);
 		playerChangeGun (joinPlayer.gunID, joinPlayer.postion);
-		GameObject gunshot = playerController.Gun;
-		GunController gunController = gunshot.GetComponent (typeof(GunController)) as GunController;
+		GunController gunController = playerController.Gun.GetComponent<GunController> ();
 		gunController.uidPlayer = joinPlayer.userId;
 		ShowNotification ("Người chơi " + joinPlayer.UserName + " tham gia bàn chơi.");
 		yield return null;

@@ -97,7 +97,7 @@ public class PlayerController : MonoBehaviour {
 	{
 		// Each bubble is a copy of the ChatMsg template, placed at its position under the same
 		// parent. The template itself is left as it is.
-		GameObject ObjChat = (GameObject)Instantiate(ChatMsg, ChatMsg.transform.position, Quaternion.identity);
+		GameObject ObjChat = Instantiate(ChatMsg, ChatMsg.transform.position, Quaternion.identity);
 		ObjChat.SetActive (true);
 		ObjChat.transform.SetParent (ChatMsg.transform.parent);
 		ObjChat.GetComponent<ChatItemConponent> ().ShowChatMsg(_chatData);

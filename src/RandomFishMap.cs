@@ -72,12 +72,12 @@ public class RandomFishMap : MonoBehaviour {
         if (fishModel != null && !arenaResetMap)
         {
             GameObject fish = Instantiate<GameObject>(FishInstance.GetFish(fishModel.fishType));
-            FishController fishController = fish.GetComponent(typeof(FishController)) as FishController;
+            FishController fishController = fish.GetComponent<FishController>();
             fishController.setFishData(fishModel);
             fishController.isFree = true;
             fishController.gameObject.transform.position = fishModel.startPoint;
             float zRotation = fishController.transform.rotation.eulerAngles.z;
-            fishController.transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(fishModel.velocity.y, fishModel.velocity.x) * 57.29578f + zRotation));
+            fishController.transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(fishModel.velocity.y, fishModel.velocity.x) * Mathf.Rad2Deg + zRotation));
 
             if (!listFish.ContainsKey(fishModel.fishID))
             {
@@ -112,17 +112,15 @@ public class RandomFishMap : MonoBehaviour {
             {
                 // The key must exist; loadFishMap awaits InstantiateFishAsync for the type before
                 // starting this coroutine.
-                GameObject fishs = listFishAsset["fish" + fishModel.fishType];
-                fish = Instantiate<GameObject>(fishs);
+                fish = Instantiate<GameObject>(listFishAsset["fish" + fishModel.fishType]);
             }
-            FishController fishController = fish.GetComponent(typeof(FishController)) as FishController;
+            FishController fishController = fish.GetComponent<FishController>();
             fishController.setFishData(fishModel);
             fishController.isFree = true;
             fishController.gameObject.transform.position = fishModel.startPoint;
             float zRotation = fishController.transform.rotation.eulerAngles.z;
-            // 57.29578 is 180 / pi, converting the Atan2 radians to degrees that are added to the
-            // prefab's z angle.
-            fishController.transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(fishModel.velocity.y, fishModel.velocity.x) * 57.29578f + zRotation));
+            // The Atan2 radians, turned into degrees, are added to the prefab's z angle.
+            fishController.transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(fishModel.velocity.y, fishModel.velocity.x) * Mathf.Rad2Deg + zRotation));
 
             // A repeated id replaces the stored object without destroying the earlier one here.
             if (!listFish.ContainsKey(fishModel.fishID))
@@ -234,8 +232,7 @@ public class RandomFishMap : MonoBehaviour {
                 // The background changes only at the start of a rotation.
                 if (mapCount == 0)
                 {
-                    BaseGameController home = gameController as BaseGameController;
-                    home.changeBackground();
+                    gameController.changeBackground();
                 }
                 // mapID must be an integer string. Ids of 100 or more clear every live fish whose
                 // isFire is false.
@@ -250,9 +247,7 @@ public class RandomFishMap : MonoBehaviour {
                         }
                     }
                 }
-                var txt = request;
-                string content = txt.text;
-                IDictionary mapData = (IDictionary)MiniJSON.Json.Deserialize(content);
+                IDictionary mapData = (IDictionary)MiniJSON.Json.Deserialize(request.text);
                 IList listMap = (IList)mapData["list_fish"];
                 counter = mapCount * 200;
                 for (int i = 0; i < listMap.Count; i++)
@@ -279,8 +274,7 @@ public class RandomFishMap : MonoBehaviour {
                     // of later fish.
                     fish.serverTime = this.serverTime;
                     fish.createFish2(point_x, point_y, fish.direction);
-                    bool check = checkFishDie(fish.fishID);
-                    if (!check)
+                    if (!checkFishDie(fish.fishID))
                     {
                         if (!listFishAsset.ContainsKey("fish" + type))
                         {
