@@ -362,17 +362,17 @@ public class ArenaGamePlayController : BaseGameController
     /// <summary>
     /// Money on the firing seat is set from the fire message.
     /// </summary>
-    private void UserFire(Vector3 dir, FireModel postion)
+    private void UserFire(Vector3 dir, FireModel fire)
     {
-        GameObject gunner = listGunner[postion.pos];
-        gunPosition = postion.pos;
+        GameObject gunner = listGunner[fire.pos];
+        gunPosition = fire.pos;
         if (gunner)
         {
             gunner.GetComponent<GunController>().GunShot(dir);
             ShowBulletOfGun(dir, gunner);
 
             PlayerController playerController = gunner.transform.parent.GetComponent<PlayerController>();
-            playerController.SyncMoney2(postion.money);
+            playerController.SyncMoney2(fire.money);
         }
     }
 
@@ -563,26 +563,26 @@ public class ArenaGamePlayController : BaseGameController
             }
             if (fishData.fishType >= 100)
             {
-                Vector3 vec = tarGetPosition;
+                Vector3 bigPointMoneyPos = tarGetPosition;
                 // The label is offset 3 units from the gun by seat: seats 1 and 2 go down, 3 and 4
                 // up; seats 1 and 3 go right, 2 and 4 left.
                 if (fishMoney.pos == 1 || fishMoney.pos == 2)
                 {
-                    vec.y = tarGetPosition.y - 3;
+                    bigPointMoneyPos.y = tarGetPosition.y - 3;
                 }
                 else
                 {
-                    vec.y = tarGetPosition.y + 3;
+                    bigPointMoneyPos.y = tarGetPosition.y + 3;
                 }
                 if (fishMoney.pos == 1 || fishMoney.pos == 3)
                 {
-                    vec.x = tarGetPosition.x + 3;
+                    bigPointMoneyPos.x = tarGetPosition.x + 3;
                 }
                 else
                 {
-                    vec.x = tarGetPosition.x - 3;
+                    bigPointMoneyPos.x = tarGetPosition.x - 3;
                 }
-                GameObject bigPointObject = Instantiate(BigPoint, vec, Quaternion.identity);
+                GameObject bigPointObject = Instantiate(BigPoint, bigPointMoneyPos, Quaternion.identity);
                 string money = fishMoney.money.ToString();
                 Debug.Log("------Money: " + money + " fish ID:" + fishMoney.fish_id + " fish type: " + fishData.fishType);
                 Debug.Log("Respone: " + checkResopone);
@@ -619,9 +619,9 @@ public class ArenaGamePlayController : BaseGameController
         {
             GameObject gunner = listGunner[pos]; // find position to make coin animation
             Vector3 tarGetPosition = gunner.transform.position;
-            PlayerController player = gunner.transform.parent.GetComponent<PlayerController>();
-            User item = player.getPlayer();
-            if (item.userId == myPlayer.userId)
+            PlayerController playerController = gunner.transform.parent.GetComponent<PlayerController>();
+            User player = playerController.getPlayer();
+            if (player.userId == myPlayer.userId)
             {
             }
             makeCoinAnimation(fishMoney, tarGetPosition, fish);
@@ -1048,9 +1048,9 @@ public class ArenaGamePlayController : BaseGameController
         ListPointUI.GetComponent<ArenaTablePointManager>().StartCounterGameTime(90);
         // Every seat's money label is reset to ArenaFire, including empty seats, since
         // listUIPlayer always holds keys 1-4.
-        foreach (int post in listUIPlayer.Keys)
+        foreach (int pos in listUIPlayer.Keys)
         {
-            GameObject gunContain = listUIPlayer[post];
+            GameObject gunContain = listUIPlayer[pos];
             if (gunContain != null)
             {
                 PlayerController playerController = gunContain.GetComponent<PlayerController>();
@@ -1199,33 +1199,33 @@ public class ArenaGamePlayController : BaseGameController
                     _chatModel.msg = chat;
                     if (chat.Contains("emotion"))
                     {
-                        Vector3 vec = gunner.transform.position;
-                        Vector3 vec2 = vec;
+                        Vector3 start = gunner.transform.position;
+                        Vector3 end = start;
                         if (pos == 1 || pos == 2)
                         {
-                            vec2.y += -3;
+                            end.y += -3;
                         }
                         else
                         {
-                            vec2.y += 3;
+                            end.y += 3;
                         }
                         if (pos == 1 || pos == 3)
                         {
-                            vec2.x += 3;
+                            end.x += 3;
                         }
                         else
                         {
-                            vec2.x += -3;
+                            end.x += -3;
                         }
                         // Among seats 1-4 only seat 1 uses the top bubble.
                         if (pos < 2)
                         {
-                            GameObject emotion = Instantiate(BulletInstance.GetChatTop(), vec2, Quaternion.identity);
+                            GameObject emotion = Instantiate(BulletInstance.GetChatTop(), end, Quaternion.identity);
                             emotion.GetComponent<ChatInGame>().setChatData(pos, chat);
                         }
                         else
                         {
-                            GameObject emotionBottom = Instantiate(BulletInstance.GetChatBottom(), vec2, Quaternion.identity);
+                            GameObject emotionBottom = Instantiate(BulletInstance.GetChatBottom(), end, Quaternion.identity);
                             emotionBottom.GetComponent<ChatInGame>().setChatData(pos, chat);
                         }
                     }

@@ -67,19 +67,19 @@ public class ArenaTablePointManager : MonoBehaviour
         {
             if (i < listUser.Count)
             {
-                User tmp = listUser[i];
-                if (tmp.watch != true)
+                User user = listUser[i];
+                if (user.watch != true)
                 {
-                    PlayerPointModel player_tmp = new PlayerPointModel();
-                    player_tmp.name = tmp.UserName;
-                    player_tmp.point = tmp.point;
+                    PlayerPointModel playerPoint = new PlayerPointModel();
+                    playerPoint.name = user.UserName;
+                    playerPoint.point = user.point;
                     // This rank is seat order (i + 1), not score order; the sort below decides the
                     // displayed order.
-                    player_tmp.rank = i + 1;
-                    player_tmp.uid = tmp.userId;
-                    player_tmp.pos = tmp.postion;
-                    _listPlayerPoints.Add(player_tmp);
-                    PlayerPoints[i].GetComponent<PlayerPointController>().LoadPlayerPoint(player_tmp);
+                    playerPoint.rank = i + 1;
+                    playerPoint.uid = user.userId;
+                    playerPoint.pos = user.postion;
+                    _listPlayerPoints.Add(playerPoint);
+                    PlayerPoints[i].GetComponent<PlayerPointController>().LoadPlayerPoint(playerPoint);
                 }
                 else
                 {
@@ -108,20 +108,20 @@ public class ArenaTablePointManager : MonoBehaviour
     public void updatePlayerInPos(User player)
     {
         //SortRank (add player)
-        PlayerPointModel player_tmp = new PlayerPointModel();
-        player_tmp.name = player.UserName;
-        player_tmp.point = player.point;
-        player_tmp.rank = -1;
-        player_tmp.uid = player.userId;
-        player_tmp.pos = player.postion;
-        _listPlayerPoints.Add(player_tmp);
+        PlayerPointModel playerPoint = new PlayerPointModel();
+        playerPoint.name = player.UserName;
+        playerPoint.point = player.point;
+        playerPoint.rank = -1;
+        playerPoint.uid = player.userId;
+        playerPoint.pos = player.postion;
+        _listPlayerPoints.Add(playerPoint);
         for (int i = 0; i < PlayerPoints.Count; i++)
         {
             // Fills the first inactive row. If every row is active, the player is still added to
             // _listPlayerPoints but no row shows them.
             if (!PlayerPoints[i].GetComponent<PlayerPointController>().gameObject.activeSelf)
             {
-                PlayerPoints[i].GetComponent<PlayerPointController>().LoadPlayerPoint(player_tmp);
+                PlayerPoints[i].GetComponent<PlayerPointController>().LoadPlayerPoint(playerPoint);
                 break;
             }
         }
@@ -141,10 +141,10 @@ public class ArenaTablePointManager : MonoBehaviour
     {
         for (int i = 0; i < PlayerPoints.Count; i++)
         {
-            GameObject tmp = PlayerPoints[i];
-            if (tmp.GetComponent<PlayerPointController>().posPlayer == posPlayer)
+            GameObject row = PlayerPoints[i];
+            if (row.GetComponent<PlayerPointController>().posPlayer == posPlayer)
             {
-                tmp.GetComponent<PlayerPointController>().updatePoint(point);
+                row.GetComponent<PlayerPointController>().updatePoint(point);
                 break;
             }
         }

@@ -496,19 +496,19 @@ public class BaseGameController : MonoBehaviour {
                         UnityMainThreadDispatcher.Instance().Enqueue(() =>
                         {
 
-                            var hashMap = appConfig.getMatchOfflineData();
-                            hashMap.StartMoney = -1;
-                            hashMap.LastMoney = -1;
-                            hashMap.TotalMoney = 0;
-                            hashMap.TotalBoss = 0;
-                            hashMap.FireMoney = 0;
-                            hashMap.HashKeySync = MPHelper.RandomString(5);
-                            appConfig.SaveMatchOfflineData(hashMap);
+                            var offlineMatch = appConfig.getMatchOfflineData();
+                            offlineMatch.StartMoney = -1;
+                            offlineMatch.LastMoney = -1;
+                            offlineMatch.TotalMoney = 0;
+                            offlineMatch.TotalBoss = 0;
+                            offlineMatch.FireMoney = 0;
+                            offlineMatch.HashKeySync = MPHelper.RandomString(5);
+                            appConfig.SaveMatchOfflineData(offlineMatch);
                             appConfig.SavePlayerOfflineData(myPlayer); // offline play goes on from the money the server took
                             var user = GameObject.FindGameObjectWithTag("Player");
                             if (user != null) {
-                                var hera = user.GetComponent<HomePlayerController>();
-                                hera.updateData(myPlayer);
+                                var homePlayer = user.GetComponent<HomePlayerController>();
+                                homePlayer.updateData(myPlayer);
                             }
                         });
                     }); 
@@ -528,8 +528,8 @@ public class BaseGameController : MonoBehaviour {
                         {
                             var user = GameObject.FindGameObjectWithTag("Player");
                             if (user != null) {
-                                var hera = user.GetComponent<HomePlayerController>();
-                                hera.updateData(myPlayer);
+                                var homePlayer = user.GetComponent<HomePlayerController>();
+                                homePlayer.updateData(myPlayer);
                             }
 
                             if (response["2"] != null) {
@@ -551,9 +551,9 @@ public class BaseGameController : MonoBehaviour {
                             //  cap nhat tien user
                             var user = GameObject.FindGameObjectWithTag("Player");
                             if (user != null) {
-                                var hera = user.GetComponent<HomePlayerController>();
-                                hera.Money.GetComponent<Text>().text = MPHelper.FormatMoney(myPlayer.Money);
-                                hera.LblDiamon.GetComponent<Text>().text = MPHelper.FormatMoney(myPlayer.diamon);
+                                var homePlayer = user.GetComponent<HomePlayerController>();
+                                homePlayer.Money.GetComponent<Text>().text = MPHelper.FormatMoney(myPlayer.Money);
+                                homePlayer.LblDiamon.GetComponent<Text>().text = MPHelper.FormatMoney(myPlayer.diamon);
                             }
 
                             showNotificationmsg("Bạn đã nhận được " + MPHelper.FormatMoney(MoneyAdd) + " " + appConfig.gameConFig.MAIN_CURRENCY + ". Số dư hiện tại là " + MPHelper.FormatMoney(diamon) + " " + appConfig.gameConFig.MAIN_CURRENCY);
@@ -605,11 +605,10 @@ public class BaseGameController : MonoBehaviour {
             return;
         }
         
-        GameObject notification = (GameObject)Resources.Load("UI/PopUpLoading");
-        popupLoading = Instantiate(notification);
-        var popUpLoading = popupLoading.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>();
-        popUpLoading.showDialog(true);
-        popUpLoading.contentText.text = msg;
+        popupLoading = Instantiate((GameObject)Resources.Load("UI/PopUpLoading"));
+        var diaLog = popupLoading.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>();
+        diaLog.showDialog(true);
+        diaLog.contentText.text = msg;
     }
 
     public void hideProgressLoading() {
@@ -640,8 +639,7 @@ public class BaseGameController : MonoBehaviour {
     }
 
     public void showLevelUp(string level) {
-        GameObject notification = (GameObject)Resources.Load("UI/LevelUp");
-        var obj = Instantiate(notification);
+        var obj = Instantiate((GameObject)Resources.Load("UI/LevelUp"));
 
         var diaLog = obj.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>();
         diaLog.contentText.text = level;

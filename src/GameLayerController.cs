@@ -169,13 +169,13 @@ public class GameLayerController : BaseGameController
 	private GameObject GetBullet (int postion, int id)
 	{	
 		// When the pool yields nothing, a fresh bullet is instantiated outside the pool.
-		GameObject ob = ObjectPoolingManager.Instance.objectPools.@GetObject ("p" + postion);
-		if (ob == null) {
-			ob = GameObject.Instantiate(this.BulletInstance.GetBullet (id)) ;
+		GameObject bullet = ObjectPoolingManager.Instance.objectPools.@GetObject ("p" + postion);
+		if (bullet == null) {
+			bullet = GameObject.Instantiate(this.BulletInstance.GetBullet (id)) ;
 		} else {
-			ObjectPoolingManager.Instance.objectPools.GetPool ("p" + postion).@ActivateObject (ob, true);
+			ObjectPoolingManager.Instance.objectPools.GetPool ("p" + postion).@ActivateObject (bullet, true);
 		}
-		return ob;
+		return bullet;
 	}
 
 	/// <summary>
@@ -382,16 +382,16 @@ public class GameLayerController : BaseGameController
 		return a * 180 / Mathf.PI;
 	}
 
-	private void UserFire (Vector3 dir, FireModel postion)
+	private void UserFire (Vector3 dir, FireModel fire)
 	{
-		GameObject gunner = listGunner [postion.pos];
+		GameObject gunner = listGunner [fire.pos];
 		// Must be set before ShowBulletOfGun, which reads gunPosition to pick the move direction.
-		gunPosition = postion.pos;
+		gunPosition = fire.pos;
 		if (gunner) {
 			gunner.GetComponent<GunController> ().GunShot (dir);
 			ShowBulletOfGun (dir, gunner);
 			PlayerController playerController = gunner.transform.parent.GetComponent<PlayerController> ();
-			playerController.SyncMoney (postion.money);
+			playerController.SyncMoney (fire.money);
 		}
 	}
 
@@ -535,8 +535,8 @@ public class GameLayerController : BaseGameController
 	void makeCoinAnimation(FishShotModel fishMoney,Vector3 tarGetPosition,GameObject fish){
 
 		if (fishMap.listFish.ContainsKey (fishMoney.fish_id)) {
-			FishModel mFfish = fishMap.listFish [fishMoney.fish_id].GetComponent<FishController> ().fishData;
-			if (mFfish.fishType >= 100) {
+			FishModel fishData = fishMap.listFish [fishMoney.fish_id].GetComponent<FishController> ().fishData;
+			if (fishData.fishType >= 100) {
 				for (int i = 0; i < 6; i++) {				
 					GameObject coin = Instantiate (BulletInstance.GetCoin (), fish.transform.position, Quaternion.identity);
 					coin.GetComponent<CoinController> ().Init (fish.transform.position, tarGetPosition, i);
@@ -548,7 +548,7 @@ public class GameLayerController : BaseGameController
 					coin.GetComponent<CoinController> ().Init (new Vector3 (fish.transform.position.x, fish.transform.position.y - 1f, fish.transform.position.z), tarGetPosition, i);
 				}
 				
-				if (mFfish.fishType >= 100) {
+				if (fishData.fishType >= 100) {
 					Vector3 bigPointMoneyPos = tarGetPosition;
 					// Offsets the label 3 units from the gun: down for seats 1 and 2, up for 3 and
 					// 4, right for 1 and 3, left for 2 and 4.
@@ -564,13 +564,13 @@ public class GameLayerController : BaseGameController
 					GameObject bigPointMoney = Instantiate (BigPoint, bigPointMoneyPos, Quaternion.identity);
 					string moneyText = fishMoney.money.ToString ();
 					
-					Debug.Log (("------Money: " + moneyText + " fish ID:" + fishMoney.fish_id + " fish type: " + mFfish.fishType));
+					Debug.Log (("------Money: " + moneyText + " fish ID:" + fishMoney.fish_id + " fish type: " + fishData.fishType));
 					Debug.Log ("Respone: " + checkResopone);
 					// The server's fish type disagrees with the local fish under that id. The
 					// client asks to rejoin the match and leaves the label without money.
 					// isReloadScene is never cleared here, so only the first mismatch of this
 					// controller triggers a rejoin.
-					if(fishMoney.fishType != mFfish.fishType && !isReloadScene){
+					if(fishMoney.fishType != fishData.fishType && !isReloadScene){
 						isReloadScene = true;
 						showProgressLoading ("ResumeGame");
 						sendDataToSever (RequestDataModel.RejoinMatch (match.matchID));
@@ -579,7 +579,7 @@ public class GameLayerController : BaseGameController
 					bigPointMoney.GetComponent<BigPointController> ().setMoney (moneyText);
 					// Only types 102, 121 and 140 or higher shake the screen, and only when
 					// vibration is enabled.
-					if (mFfish.fishType == 102 ||mFfish.fishType == 121 ||mFfish.fishType >= 140 ) {
+					if (fishData.fishType == 102 ||fishData.fishType == 121 ||fishData.fishType >= 140 ) {
 						if(appConfig.Vibrate)
 							StartCoroutine (Shake ());
 					}
@@ -687,11 +687,11 @@ public class GameLayerController : BaseGameController
 	{
 		// Clones the template under the canvas. Scale is reset because SetParent keeps world scale
 		// by default.
-		GameObject ob = GameObject.Instantiate (notification, notification.transform.position, Quaternion.identity);
-		ob.SetActive (true);
-		ob.transform.SetParent (canvans.transform);
-		ob.transform.localScale = new Vector3 (1, 1, 1);
-		ob.GetComponent<NotificationController> ().ChangeContent (content);
+		GameObject note = GameObject.Instantiate (notification, notification.transform.position, Quaternion.identity);
+		note.SetActive (true);
+		note.transform.SetParent (canvans.transform);
+		note.transform.localScale = new Vector3 (1, 1, 1);
+		note.GetComponent<NotificationController> ().ChangeContent (content);
 	}
 
 	public void DestroyNotification ()
@@ -834,14 +834,14 @@ public class GameLayerController : BaseGameController
 		FishShotModel fishShot = new FishShotModel ();
 		string tokens = response ["a"].ToString ();
 		checkResopone = tokens;
-		string[] ob = tokens.Split (new string[]{ "#" }, StringSplitOptions.None);
-		if (ob.Length >= 4) {
+		string[] fields = tokens.Split (new string[]{ "#" }, StringSplitOptions.None);
+		if (fields.Length >= 4) {
 			
 			
-			fishShot.money = int.Parse (ob [2]);
-			fishShot.fish_id = int.Parse (ob [1]);
-			fishShot.pos = int.Parse (ob [0]);
-			fishShot.fishType = int.Parse (ob [3]);
+			fishShot.money = int.Parse (fields [2]);
+			fishShot.fish_id = int.Parse (fields [1]);
+			fishShot.pos = int.Parse (fields [0]);
+			fishShot.fishType = int.Parse (fields [3]);
 			numbFishShot ++;
 			UnityMainThreadDispatcher.Instance ().Enqueue (() => {
 				StartCoroutine (FishShot (fishShot));
@@ -1144,7 +1144,7 @@ public class GameLayerController : BaseGameController
 			return;
 		}
 		
-		string tokens = response ["0"].ToString ();
+		string mid = response ["0"].ToString ();
 		// status data 
 		int status = System.Convert.ToInt32 (response ["1"].ToString ());
 		if (status == 0) {
@@ -1156,7 +1156,7 @@ public class GameLayerController : BaseGameController
 			});
 			return;
 		}
-		switch (int.Parse (tokens)) {
+		switch (int.Parse (mid)) {
 		case 1:
 			Task.Run (() => {
 				FireModel fire = new FireModel ();

@@ -47,10 +47,10 @@ public class JoinGameArenaModel
 
 		minbet = double.Parse (response ["o"].ToString ());
 
-		var listPlayerChar = (System.Collections.IList)response ["g"];
+		var players = (System.Collections.IList)response ["g"];
 		// Each item is cast to IDictionary, and an item of any other type throws
 		// InvalidCastException. Players are appended and never cleared.
-		foreach (System.Collections.IDictionary playerData in listPlayerChar) {
+		foreach (System.Collections.IDictionary playerData in players) {
 			var player = new User ();
 			player.userId = System.Convert.ToInt32 (playerData ["3"].ToString ());
 			player.level = System.Convert.ToInt16 (playerData ["b"].ToString ());

@@ -44,10 +44,10 @@ public class JoinGameModel : BaseResponse
 
 		// Players are appended and never cleared, so parsing twice into one instance lists every
 		// player twice.
-		var listPlayerChar = (System.Collections.IList)response ["f"];
+		var players = (System.Collections.IList)response ["f"];
 		
-		for (int i = 0; i < listPlayerChar.Count; i++) {
-			var playerData = (System.Collections.IDictionary)listPlayerChar [i];
+		for (int i = 0; i < players.Count; i++) {
+			var playerData = (System.Collections.IDictionary)players [i];
 			var player = new User ();
 			player.userId = System.Convert.ToInt32 (playerData ["3"].ToString ());
 			player.level = System.Convert.ToInt32 (playerData ["b"].ToString ());

@@ -10,7 +10,7 @@ public class MPHelper : MonoBehaviour
 	/// Holds the vi-VN culture; FormatMoney2 and FormatMoney3 use its currency format with the "đ"
 	/// or "₫" symbol removed.
 	/// </summary>
-	public static System.Globalization.CultureInfo usCul = new System.Globalization.CultureInfo ("vi-VN");
+	public static System.Globalization.CultureInfo viCul = new System.Globalization.CultureInfo ("vi-VN");
 	public static bool isDebug = false;
 	public static float gameScale = 0;
 	private static System.Random random = new System.Random ();
@@ -59,7 +59,7 @@ public class MPHelper : MonoBehaviour
 	// the amount in the culture's currency format, its symbol removed
 	static string Amount (double money)
 	{
-		return money.ToString ("C0", usCul).Replace ("đ", string.Empty).Replace ("₫", string.Empty).Trim ();
+		return money.ToString ("C0", viCul).Replace ("đ", string.Empty).Replace ("₫", string.Empty).Trim ();
 	}
 
 	public static string FormatMoney2 (double money)
@@ -130,9 +130,9 @@ public class MPHelper : MonoBehaviour
 	public static string formatTime(int time)
 	{
 		var h = time/3600;
-		var ostimeM = time%3600;
-		var m = ostimeM/60;
-		var s = ostimeM%60;
+		var secondsPastHour = time%3600;
+		var m = secondsPastHour/60;
+		var s = secondsPastHour%60;
 		// Hours appear only when nonzero; 3725 gives "01:02:05" and 125 gives "02:05".
 		if(h>0)
 		{

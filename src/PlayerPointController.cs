@@ -33,15 +33,15 @@ public class PlayerPointController : MonoBehaviour {
 			// Only the local player's row gets an opaque background. Other rows keep the colour
 			// with alpha 0.
 			if (player.uid == BaseGameController.myPlayer.userId) {
-				Image _imgRank = gameObject.GetComponent<Image> ();
-				Color bg = _imgRank.color;
+				Image background = gameObject.GetComponent<Image> ();
+				Color bg = background.color;
 				bg.a = 1f;
-				_imgRank.color = bg;
+				background.color = bg;
 			} else {
-				Image _imgRank = gameObject.GetComponent<Image> ();
-				Color bg = _imgRank.color;
+				Image background = gameObject.GetComponent<Image> ();
+				Color bg = background.color;
 				bg.a = 0f;
-				_imgRank.color = bg;
+				background.color = bg;
 			}
 		} else {
 			// A null model hides the row and marks it empty by setting posPlayer and _curPoint to

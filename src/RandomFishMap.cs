@@ -401,11 +401,11 @@ public class RandomFishMap : MonoBehaviour {
             return;
         }
         fishDie.Clear();
-        string[] check = fishDies.Split(new string[] { "#" }, StringSplitOptions.None);
+        string[] ids = fishDies.Split(new string[] { "#" }, StringSplitOptions.None);
 
-        if (check.Length > 0)
+        if (ids.Length > 0)
         {
-            foreach (string fish in check)
+            foreach (string fish in ids)
             {
                 fishDie.Add(fish);
             }
