@@ -186,7 +186,7 @@ public class ArenaListRoomController : BaseGameController
         curType = RoomType.TaDien;
         setTabState();
         LoadingData.SetActive(true);
-        sendDataToSever(RequestDataModel.GetListRoom(1));
+        sendDataToSever(RequestDataModel.GetListRoom((int)RoomType.TaDien));
         listRoomTaDien.Clear();
     }
     public void DiaChuSelect()
@@ -202,7 +202,7 @@ public class ArenaListRoomController : BaseGameController
         curType = RoomType.DiaChu;
         setTabState();
         LoadingData.SetActive(true);
-        sendDataToSever(RequestDataModel.GetListRoom(2));
+        sendDataToSever(RequestDataModel.GetListRoom((int)RoomType.DiaChu));
         listRoomDiaChu.Clear();
     }
     public void VipSelect()
@@ -218,7 +218,7 @@ public class ArenaListRoomController : BaseGameController
 
         curType = RoomType.Vip;
         LoadingData.SetActive(true);
-        sendDataToSever(RequestDataModel.GetListRoom(3));
+        sendDataToSever(RequestDataModel.GetListRoom((int)RoomType.Vip));
         listRoomVip.Clear();
         setTabState();
     }
@@ -233,13 +233,13 @@ public class ArenaListRoomController : BaseGameController
         }
         // "0" is the command code handled below: 17 is the room list, 18 is the join details and
         // 82 is the money update.
-        var countTemp = response["0"].ToString();
+        var mid = response["0"].ToString();
         int status = System.Convert.ToInt32(response["1"].ToString());
         if (status == 0)
         {
             // With status 0, only a failed list request is handled. Any other failed command is
             // dropped.
-            if (int.Parse(countTemp) == 17)
+            if (int.Parse(mid) == 17)
             {
                 // curType is reverted at once, but the tab visuals only update when the queued
                 // action runs.
@@ -259,7 +259,7 @@ public class ArenaListRoomController : BaseGameController
         }
         else
         {
-            switch (int.Parse(countTemp))
+            switch (int.Parse(mid))
             {
                 case 17:
                 {
@@ -271,30 +271,30 @@ public class ArenaListRoomController : BaseGameController
                         lastRoomSelect = curType;
                         setTabState();
                     });
-                    IList responTemp = (IList)(response["a"]);
+                    IList rooms = (IList)(response["a"]);
                     // Rooms are numbered from 1 within each reply. For example, three rooms get
                     // stt 1, 2 and 3.
-                    int sttTemp = 1;
+                    int stt = 1;
                     // Rooms are appended, never replaced. The lists are emptied only by
                     // RefreshAction and the tab handlers, so only a reply that follows one of
                     // those calls starts from an empty list.
-                    foreach (string json in responTemp)
+                    foreach (string json in rooms)
                     {
                         RoomModel model = new RoomModel();
                         model.PasterRespone(json);
-                        model.stt = sttTemp;
+                        model.stt = stt;
                         
                         
-                        sttTemp += 1;
+                        stt += 1;
                         switch (type)
                         {
-                            case 1:
+                            case (int)RoomType.TaDien:
                                 listRoomTaDien.Add(model);
                                 break;
-                            case 2:
+                            case (int)RoomType.DiaChu:
                                 listRoomDiaChu.Add(model);
                                 break;
-                            case 3:
+                            case (int)RoomType.Vip:
                                 listRoomVip.Add(model);
                                 break;
                         }
@@ -318,10 +318,10 @@ public class ArenaListRoomController : BaseGameController
                 }
                 case 18: //load thong tin chi tiet phòng
                 {
-                    JoinGameArenaModel mode = new JoinGameArenaModel();
-                    mode.PasterRespone(response);
+                    JoinGameArenaModel joinGame = new JoinGameArenaModel();
+                    joinGame.PasterRespone(response);
                     // The join details are stored globally before the scene switch is queued.
-                    GlobalData.joinGameArena = mode;
+                    GlobalData.joinGameArena = joinGame;
                     ExecuteOnMainThread.Enqueue(() => {
                         // A join that arrives in the first 0.5 s, before the preload starts, falls
                         // back to a blocking load.
@@ -351,7 +351,7 @@ public class ArenaListRoomController : BaseGameController
         var _listRoom = new List<RoomModel>();
         switch (type)
         {
-            case 1:
+            case (int)RoomType.TaDien:
                 _listRoom = listRoomTaDien;
                 // Destroy is deferred to the end of the frame, so the loop can iterate the
                 // children while removing them.
@@ -360,14 +360,14 @@ public class ArenaListRoomController : BaseGameController
                     GameObject.Destroy(child.gameObject);
                 }
                 break;
-            case 2:
+            case (int)RoomType.DiaChu:
                 _listRoom = listRoomDiaChu;
                 foreach (Transform child in listDiaChuUI.transform)
                 {
                     GameObject.Destroy(child.gameObject);
                 }
                 break;
-            case 3:
+            case (int)RoomType.Vip:
                 _listRoom = listRoomVip;
                 foreach (Transform child in listVipUI.transform)
                 {
@@ -376,7 +376,7 @@ public class ArenaListRoomController : BaseGameController
                 break;
         }
         Debug.Log("loadListRoomUI: " + _listRoom.Count + "type: " + curType);
-        int tempInt;
+        int roomID;
         for (int i = 0; i < _listRoom.Count; i++)
         {
 
@@ -384,19 +384,19 @@ public class ArenaListRoomController : BaseGameController
             GameObject _RoomCell = Instantiate(RoomCell);
             _RoomCell.GetComponent<RoomCellController>().UpdateData(_roomModel);
             Button tempButton = _RoomCell.GetComponent<Button>();
-            tempInt = _roomModel.roomID;
+            roomID = _roomModel.roomID;
             // The button's name carries the room id. selectCell reads it back from the
             // EventSystem's current selection when building the join request.
-            tempButton.name = tempInt.ToString();
+            tempButton.name = roomID.ToString();
             switch (type)
             {
-                case 1:
+                case (int)RoomType.TaDien:
                     _RoomCell.transform.SetParent(listTaDienUI.transform);
                     break;
-                case 2:
+                case (int)RoomType.DiaChu:
                     _RoomCell.transform.SetParent(listDiaChuUI.transform);
                     break;
-                case 3:
+                case (int)RoomType.Vip:
                     _RoomCell.transform.SetParent(listVipUI.transform);
                     break;
             }
@@ -406,7 +406,7 @@ public class ArenaListRoomController : BaseGameController
             _RoomCell.transform.localScale = new Vector3(1, 1, 1);
             tempButton.onClick.AddListener(() =>
             {
-                selectCell(tempInt.ToString());
+                selectCell(roomID.ToString());
             });
         }
         Debug.Log("loadListRoomUI");
@@ -423,7 +423,7 @@ public class ArenaListRoomController : BaseGameController
     }
 
     /// <summary>
-    /// These values must match the server's list type ids and the case 1/2/3 branches above.
+    /// These values must match the server's list type ids.
     /// </summary>
     private enum RoomType
     {
