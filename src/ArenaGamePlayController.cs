@@ -372,7 +372,7 @@ public class ArenaGamePlayController : BaseGameController
             ShowBulletOfGun(dir, gunner);
 
             PlayerController playerController = gunner.transform.parent.GetComponent<PlayerController>();
-            playerController.SyncMoney2(fire.money);
+            playerController.SyncSeatMoney(fire.money);
         }
     }
 
@@ -1081,7 +1081,7 @@ public class ArenaGamePlayController : BaseGameController
     /// Field "a" is in hundredths of a second, so 4550 becomes 45.5 s and the counter shows 90 - 45
     /// = 45. This local serverTime hides the field of the same name, which stays unchanged here.
     /// </summary>
-    private IEnumerator PaserDatagetTimeServer(IDictionary response)
+    private IEnumerator PaserDataServerTime(IDictionary response)
     {
         float serverTime = Convert.ToInt32(response["a"].ToString()) * 1f / 100;
         fishMap.updateSeverTime(serverTime);
@@ -1407,7 +1407,7 @@ public class ArenaGamePlayController : BaseGameController
                 {
                     UnityMainThreadDispatcher.Instance().Enqueue(() =>
                     {
-                        StartCoroutine(PaserDatagetTimeServer(response));
+                        StartCoroutine(PaserDataServerTime(response));
                     });
                     break;
                 }

@@ -57,16 +57,16 @@ public class ArenaMatchDetailController : MonoBehaviour {
 		for (int i = 0; i < _ListPlayer.Count; i++) {
 			switch (i) {
 			case 0:
-				_ListPlayer[i].GetComponent<MatchEndDetailPlayer> ().UpdatePlayerInFo ( string.Empty, string.Empty,string.Empty,MPHelper.FormatMoney2(_match.minBet*2.25f));
+				_ListPlayer[i].GetComponent<MatchEndDetailPlayer> ().UpdatePlayerInFo ( string.Empty, string.Empty,string.Empty,MPHelper.FormatSignedMoney(_match.minBet*2.25f));
 				break;
 			case 1:
-				_ListPlayer[i].GetComponent<MatchEndDetailPlayer> ().UpdatePlayerInFo ( string.Empty, string.Empty,string.Empty, MPHelper.FormatMoney2(_match.minBet * -0.5f));
+				_ListPlayer[i].GetComponent<MatchEndDetailPlayer> ().UpdatePlayerInFo ( string.Empty, string.Empty,string.Empty, MPHelper.FormatSignedMoney(_match.minBet * -0.5f));
 				break;
 			case 2:
-				_ListPlayer[i].GetComponent<MatchEndDetailPlayer> ().UpdatePlayerInFo (string.Empty, string.Empty,string.Empty,MPHelper.FormatMoney2(_match.minBet*-0.75f));
+				_ListPlayer[i].GetComponent<MatchEndDetailPlayer> ().UpdatePlayerInFo (string.Empty, string.Empty,string.Empty,MPHelper.FormatSignedMoney(_match.minBet*-0.75f));
 				break;
 			case 3:
-				_ListPlayer[i].GetComponent<MatchEndDetailPlayer> ().UpdatePlayerInFo (string.Empty, string.Empty,string.Empty,MPHelper.FormatMoney2(_match.minBet*-1f));
+				_ListPlayer[i].GetComponent<MatchEndDetailPlayer> ().UpdatePlayerInFo (string.Empty, string.Empty,string.Empty,MPHelper.FormatSignedMoney(_match.minBet*-1f));
 				break;
 			}
 		}
@@ -84,7 +84,7 @@ public class ArenaMatchDetailController : MonoBehaviour {
 			if (i < _listEndPlayer.Count) {
 				MatchEndPlayerModel data = _listEndPlayer [i];
 				_ListPlayer [i].GetComponent<MatchEndDetailPlayer> ().UpdatePlayerInFo (
-					data.Name, MPHelper.FormatMoney (data.Money), MPHelper.FormatMoney2 (data.Point), MPHelper.FormatMoney2(data.WinMoney));
+					data.Name, MPHelper.FormatMoney (data.Money), MPHelper.FormatSignedMoney (data.Point), MPHelper.FormatSignedMoney(data.WinMoney));
 				_ListPlayer[i].SetActive(true);
 			} else {
 				_ListPlayer[i].GetComponent<MatchEndDetailPlayer>().UpdatePlayerInFo(string.Empty,string.Empty,string.Empty,string.Empty);

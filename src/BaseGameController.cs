@@ -728,7 +728,7 @@ public class BaseGameController : MonoBehaviour {
         
     }
 
-    public virtual void ShowPopupMsgDetail2(MsgModel _msgModel, int action, GameObject cellSelect) {
+    public virtual void ShowPopupMsgDetail(MsgModel _msgModel, int action, GameObject cellSelect) {
 
     }
 

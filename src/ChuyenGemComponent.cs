@@ -27,7 +27,7 @@ public class ChuyenGemComponent : MonoBehaviour
         // user name, "d" join day, "u" link. double.Parse throws on non-numeric money.
         if (respone["5"] != null)
         {
-            txtMoney.text = MPHelper.FormatMoney2(double.Parse(respone["5"].ToString())) + " " + BaseGameController.appConfig.gameConFig.MAIN_CURRENCY;
+            txtMoney.text = MPHelper.FormatSignedMoney(double.Parse(respone["5"].ToString())) + " " + BaseGameController.appConfig.gameConFig.MAIN_CURRENCY;
         }
         if (respone["4"] != null)
         {

@@ -61,7 +61,7 @@ public class EmailComponent : MonoBehaviour {
 	}
 
 	public void onclick(){
-		BaseGameController.topController.ShowPopupMsgDetail2 (_msgModel,0,gameObject);
+		BaseGameController.topController.ShowPopupMsgDetail (_msgModel,0,gameObject);
 		// Marks the message read locally after the detail popup is opened.
 		_msgModel.IsRead = 1;
 		iconNew.SetActive (false);

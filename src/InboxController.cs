@@ -40,7 +40,7 @@ public class InboxController : BaseGameController {
 	/// <summary>
 	/// action 0: a row was clicked, ask for the message; 2: the detail popup deletes it, and its row goes.
 	/// </summary>
-	public override void ShowPopupMsgDetail2 (MsgModel _msgModel, int action, GameObject cellSelect) {
+	public override void ShowPopupMsgDetail (MsgModel _msgModel, int action, GameObject cellSelect) {
 		if (action == 0) {
 			if (_msgModel.IsRead == 0) {
 				myPlayer.plugUnRead (-1);

@@ -7,8 +7,8 @@ public class MPHelper : MonoBehaviour
 {
 
 	/// <summary>
-	/// Holds the vi-VN culture; FormatMoney2 and FormatMoney3 use its currency format with the "đ"
-	/// or "₫" symbol removed.
+	/// Holds the vi-VN culture; FormatSignedMoney and FormatUnsignedMoney use its currency format
+	/// with the "đ" or "₫" symbol removed.
 	/// </summary>
 	public static System.Globalization.CultureInfo viCul = new System.Globalization.CultureInfo ("vi-VN");
 	public static bool isDebug = false;
@@ -62,7 +62,7 @@ public class MPHelper : MonoBehaviour
 		return money.ToString ("C0", viCul).Replace ("đ", string.Empty).Replace ("₫", string.Empty).Trim ();
 	}
 
-	public static string FormatMoney2 (double money)
+	public static string FormatSignedMoney (double money)
 	{
 		if (money >= 0) {
 			return '+' + Amount (money);
@@ -75,7 +75,7 @@ public class MPHelper : MonoBehaviour
 	/// <summary>
 	/// Prints the amount without a sign, so -5000 and 5000 give the same text.
 	/// </summary>
-	public static string FormatMoney3 (double money)
+	public static string FormatUnsignedMoney (double money)
 	{
 		if (money >= 0) {
 			return Amount (money);

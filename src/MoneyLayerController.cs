@@ -304,7 +304,7 @@ public class MoneyLayerController : MonoBehaviour
 		}
 		else
 		{
-			lblXu.text = MPHelper.FormatMoney2(diamonN * BaseGameController.appConfig.gameConFig.DiamonRate);
+			lblXu.text = MPHelper.FormatSignedMoney(diamonN * BaseGameController.appConfig.gameConFig.DiamonRate);
 		}
 	}
     public void ResetCardView()

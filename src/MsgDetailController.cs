@@ -42,7 +42,7 @@ public class MsgDetailController : MonoBehaviour {
 
     public void DeleteMsg()
     {
-        BaseGameController.topController.ShowPopupMsgDetail2(_msgMode, 2, gameObject);
+        BaseGameController.topController.ShowPopupMsgDetail(_msgMode, 2, gameObject);
         gameObject.GetComponent<DialogManager>().CloseAction();
     }
 

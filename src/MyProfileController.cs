@@ -199,7 +199,7 @@ public class MyProfileController : BaseGameController
 		}
 		else
 		{
-			lblXu.text = MPHelper.FormatMoney2(diamonN * BaseGameController.appConfig.gameConFig.DiamonRate);
+			lblXu.text = MPHelper.FormatSignedMoney(diamonN * BaseGameController.appConfig.gameConFig.DiamonRate);
 		}
 	}
 
@@ -333,7 +333,7 @@ public class MyProfileController : BaseGameController
         Mobile.text = mobile;
         KillBoss.text = killBoss.ToString();
         DiamondWin.text = MPHelper.FormatMoney(winMoney);
-        Diamond.text = MPHelper.FormatMoney3(diamon);
+        Diamond.text = MPHelper.FormatUnsignedMoney(diamon);
         Status.text = status;
         yield return null;
     }
@@ -400,7 +400,7 @@ public class MyProfileController : BaseGameController
                     {
                         Money.text = MPHelper.FormatMoney(money);
                         Money2.text = Money.text;
-                        Diamond.text = MPHelper.FormatMoney3(diamon);
+                        Diamond.text = MPHelper.FormatUnsignedMoney(diamon);
                     }
                     );
                 }, 0);

@@ -39,7 +39,7 @@ public class OtherPlayerProfileController : MonoBehaviour {
         Money.text = MPHelper.FormatMoney(_money);
         double diamon = double.Parse(response["m"].ToString());
 
-        numbDiamond.text = MPHelper.FormatMoney3(diamon);
+        numbDiamond.text = MPHelper.FormatUnsignedMoney(diamon);
         
         Level.text = "Level: " + level;
         if (sex != null)

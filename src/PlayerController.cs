@@ -85,7 +85,7 @@ public class PlayerController : MonoBehaviour {
 	/// <summary>
 	/// Sets and draws the balance without touching BaseGameController.myPlayer.
 	/// </summary>
-	public void SyncMoney2(double _money){
+	public void SyncSeatMoney(double _money){
 		player.Money = _money;
 		Text money = Money.GetComponent<Text> ();
 		money.text = MPHelper.FormatMoney(player.Money);

@@ -10,9 +10,9 @@ namespace Tests
         [Fact]
         public void MoneyFormatsDropTheCurrencySymbol()
         {
-            Assert.Equal("+1.234.568", MPHelper.FormatMoney2(1234567.8));
-            Assert.Equal("-5.000", MPHelper.FormatMoney2(-5000));
-            Assert.Equal("5.000", MPHelper.FormatMoney3(-5000));
+            Assert.Equal("+1.234.568", MPHelper.FormatSignedMoney(1234567.8));
+            Assert.Equal("-5.000", MPHelper.FormatSignedMoney(-5000));
+            Assert.Equal("5.000", MPHelper.FormatUnsignedMoney(-5000));
         }
 
         [Fact]
