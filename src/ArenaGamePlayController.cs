@@ -354,8 +354,8 @@ public class ArenaGamePlayController : BaseGameController
     private float GetAngleByDir(float x, float y)
     {
         float angle = 0;
-        float radian = y / x;
-        angle = Mathf.Atan(radian);
+        float tangent = y / x;
+        angle = Mathf.Atan(tangent);
         return angle * 180 / Mathf.PI;
     }
 

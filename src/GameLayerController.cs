@@ -376,10 +376,10 @@ public class GameLayerController : BaseGameController
 	/// </summary>
 	float GetAngleByDir (float x, float y)
 	{	
-		float a = 0;
-		float b = y / x;
-		a = Mathf.Atan (b);
-		return a * 180 / Mathf.PI;
+		float angle = 0;
+		float tangent = y / x;
+		angle = Mathf.Atan (tangent);
+		return angle * 180 / Mathf.PI;
 	}
 
 	private void UserFire (Vector3 dir, FireModel fire)
