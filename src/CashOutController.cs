@@ -1,10 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System.Linq;
-using System;
 using System.Collections.Generic;
 using BeardedManStudios.Threading;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 

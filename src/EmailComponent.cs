@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UIWidgetsSamples;
 
 public class EmailModel{
 	public string userName;

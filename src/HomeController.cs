@@ -1,12 +1,8 @@
 using UnityEngine;
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
 using UIWidgetsSamples;
-using UnityEngine.EventSystems;
-using Facebook.Unity;
-using UnityEngine.SceneManagement;
 
 
 public class HomeController : BaseGameController

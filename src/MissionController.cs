@@ -2,8 +2,6 @@ using Facebook.Unity;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 /// <summary>
 /// Shows the social-network missions (link account, share, invite) and records each as done once

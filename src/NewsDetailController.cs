@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using System.Collections;
 using UnityEngine.UI;
 
 public class NewsDetailController : MonoBehaviour {

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using UIWidgets;
 using UnityEngine.UI;
-using Facebook;
 using Facebook.Unity;
 
 /// <summary>

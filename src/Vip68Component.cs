@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Holds at most one partner-portal popup. Opening login or register destroys the current one
