@@ -150,7 +150,7 @@ public class CashOutController : BaseGameController {
 				GameObject.Destroy(child.gameObject);
 			}
 			for (int i = 0; i < ListCashOutCard.Count; i++) {
-				GameObject _CashOutCellUI = (GameObject)Instantiate (CashOutCell, CashOutCell.transform.position, Quaternion.identity);
+				GameObject _CashOutCellUI = Instantiate (CashOutCell, CashOutCell.transform.position, Quaternion.identity);
 				_CashOutCellUI.GetComponent<CashOutCompoment> ().setDataCashOut(ListCashOutCard[i]);
 				_CashOutCellUI.transform.SetParent(this.ListCardUI.transform);
 				// SetParent keeps the world scale by default, so the local scale is reset to fit
@@ -167,7 +167,7 @@ public class CashOutController : BaseGameController {
 				GameObject.Destroy(child.gameObject);
 			}
 			for (int i = 0; i < ListCashOutItem.Count; i++) {
-				GameObject _CashOutCellUI = (GameObject)Instantiate (CashOutCell, CashOutCell.transform.position, Quaternion.identity);
+				GameObject _CashOutCellUI = Instantiate (CashOutCell, CashOutCell.transform.position, Quaternion.identity);
 				_CashOutCellUI.GetComponent<CashOutCompoment> ().setDataCashOut(ListCashOutItem[i]);
 				_CashOutCellUI.transform.SetParent(this.ListItemUI.transform);
 				_CashOutCellUI.transform.localScale = new Vector3(1,1,1);
@@ -179,7 +179,7 @@ public class CashOutController : BaseGameController {
 				GameObject.Destroy(child.gameObject);
 			}
 			for (int i = 0; i < ListItemHot.Count; i++) {
-				GameObject _CashOutCellUI = (GameObject)Instantiate (CashOutCell, CashOutCell.transform.position, Quaternion.identity);
+				GameObject _CashOutCellUI = Instantiate (CashOutCell, CashOutCell.transform.position, Quaternion.identity);
 				_CashOutCellUI.GetComponent<CashOutCompoment> ().setDataCashOut(ListItemHot[i]);
 				_CashOutCellUI.transform.SetParent(this.ListItemHotUI.transform);
 				_CashOutCellUI.transform.localScale = new Vector3(1,1,1);

@@ -48,7 +48,7 @@ public class FreeCellController : MonoBehaviour
             Done.SetActive(true);
             Status.SetActive(true);
             float scale = FreeGoldController.scale;
-            GameObject groupCoin = Instantiate(FreeGoldController.CoinGroup, transform.position + new Vector3(30 * scale, 70 * scale, 0), Quaternion.identity) as GameObject;
+            GameObject groupCoin = Instantiate(FreeGoldController.CoinGroup, transform.position + new Vector3(30 * scale, 70 * scale, 0), Quaternion.identity);
             groupCoin.transform.SetParent(FreeGoldController.Canvas.transform);
             groupCoin.transform.localScale = Vector3.one;
 

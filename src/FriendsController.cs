@@ -81,7 +81,7 @@ public class FriendsController : BaseGameController {
 					{
 						System.Collections.IList _listPlayer = (System.Collections.IList)response ["e"];
 						List<FriendModel> _listPage = new List<FriendModel>();
-						for (int i = 0; i < ((System.Collections.ICollection)_listPlayer).Count; i++) {
+						for (int i = 0; i < _listPlayer.Count; i++) {
 							FriendModel modelPlayer = new FriendModel ();
 							modelPlayer.PasterDataFriend ((System.Collections.IDictionary)_listPlayer [i]);
 							_listPage.Add (modelPlayer);
@@ -98,7 +98,7 @@ public class FriendsController : BaseGameController {
 							// asks for 3.
 							if (isLoadingPage && !online) {
 								isLoadingPage = false;
-								if (_listPlayer != null && ((System.Collections.ICollection)_listPlayer).Count == 0) {
+								if (_listPlayer != null && _listPlayer.Count == 0) {
 									curPageFriend = curPageFriend - 1;
 								}
 							}
@@ -114,7 +114,7 @@ public class FriendsController : BaseGameController {
 
 						System.Collections.IList _listPlayer = (System.Collections.IList)response ["e"];
 						List<FriendModel> _listPage = new List<FriendModel>();
-						for (int i = 0; i < ((System.Collections.ICollection)_listPlayer).Count; i++) {
+						for (int i = 0; i < _listPlayer.Count; i++) {
 							FriendModel modelPlayer = new FriendModel ();
 							modelPlayer.PasterDataFriend ((System.Collections.IDictionary)_listPlayer [i]);
 							_listPage.Add (modelPlayer);
@@ -145,9 +145,9 @@ public class FriendsController : BaseGameController {
 				Task.Run(new System.Action(() =>
 					{
 						System.Collections.IList _listPlayer = (System.Collections.IList)response ["f"];
-						Debug.Log("FIND_FRIEND "+ ((System.Collections.ICollection)_listPlayer).Count);
+						Debug.Log("FIND_FRIEND "+ _listPlayer.Count);
 						List<FriendModel> _listPage = new List<FriendModel>();
-						for (int i = 0; i < ((System.Collections.ICollection)_listPlayer).Count; i++) {
+						for (int i = 0; i < _listPlayer.Count; i++) {
 							FriendModel modelPlayer = new FriendModel ();
 							modelPlayer.PasterDataFriend ((System.Collections.IDictionary)_listPlayer [i]);
 							_listPage.Add (modelPlayer);
@@ -168,7 +168,7 @@ public class FriendsController : BaseGameController {
 
 	void UpdateListRequest(){
 		for (int i = 0; i < _listTemd.Count; i++) {
-			GameObject _frCell = (GameObject)Instantiate (friendRequestCellInstance);
+			GameObject _frCell = Instantiate (friendRequestCellInstance);
 			_frCell.transform.SetParent (listFriendRequestUI.transform);
 			_frCell.GetComponent<FriendComponent> ().SetData (_listTemd [i]);
 			_listFriendRequest.Add (_listTemd [i]);
@@ -185,7 +185,7 @@ public class FriendsController : BaseGameController {
 			GameObject.Destroy(child.gameObject);
 		}
 		for (int i = 0; i < _listTemd.Count; i++) {
-			GameObject _frCell = (GameObject)Instantiate (friendSeachCellInstance);
+			GameObject _frCell = Instantiate (friendSeachCellInstance);
 			_frCell.transform.SetParent (listSearchFriendUI.transform);
 			_frCell.GetComponent<FriendComponent> ().SetDataSearch (_listTemd [i]);
 			_frCell.transform.localScale = new Vector3 (1f, 1f, 1f);
@@ -197,7 +197,7 @@ public class FriendsController : BaseGameController {
 	}
 	void UpdateListFriendUI(bool online){
 		for (int i = 0; i < _listTemd.Count; i++) {
-			GameObject _frCell = (GameObject)Instantiate (friendCellInstance);
+			GameObject _frCell = Instantiate (friendCellInstance);
 			// The cells go to the list that was asked for, whichever tab shows when the reply comes.
 			if (!online) {
 				_frCell.transform.SetParent (listFriendUI.transform); 

@@ -194,7 +194,7 @@ public class HomeController : BaseGameController
     public void ExitApp()
     {
         GameObject popupquit = (GameObject)Resources.Load("Prefab/PopupQuit");
-        GameObject item = Instantiate(popupquit) as GameObject;
+        GameObject item = Instantiate(popupquit);
         item.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
 
         Button _btn1 = item.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().btn1;
@@ -312,7 +312,7 @@ public class HomeController : BaseGameController
         {
             return;
         }
-        string cmd = (string)response["0"].ToString();
+        string cmd = response["0"].ToString();
         int code = Convert.ToInt32(response["1"].ToString());
         if (code == 0)
         {
@@ -378,7 +378,7 @@ public class HomeController : BaseGameController
                         Destroy(popupNotification);
                     }
                     var popupGiftCode = Resources.Load("UI/PopupNotification") as GameObject;
-                    popupNotification = Instantiate(popupGiftCode) as GameObject;
+                    popupNotification = Instantiate(popupGiftCode);
                     popupNotification.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
                     popupNotification.GetComponent<NewsController>().PasterDataRespone(response);
                 }
@@ -441,7 +441,7 @@ public class HomeController : BaseGameController
 
         }
         var popupGiftCode = Resources.Load("UI/Popupbai68") as GameObject;
-        popupChuyenGem = Instantiate(popupGiftCode) as GameObject;
+        popupChuyenGem = Instantiate(popupGiftCode);
         popupChuyenGem.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
         popupChuyenGem.GetComponent<ChuyenGemComponent>().SetPlayerinfo(respone);
         if (respone["2"] != null)
@@ -467,7 +467,7 @@ public class HomeController : BaseGameController
 
                 }
                 var popupGiftCode = Resources.Load("UI/Popupbai68") as GameObject;
-                popupChuyenGem = Instantiate(popupGiftCode) as GameObject;
+                popupChuyenGem = Instantiate(popupGiftCode);
                 popupChuyenGem.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
                 popupChuyenGem.GetComponent<ChuyenGemComponent>().SetPlayerinfo(response);
             }
@@ -480,7 +480,7 @@ public class HomeController : BaseGameController
 
                 }
                 var popupGiftCode = Resources.Load("UI/PopupSyncIxvetro") as GameObject;
-                popupIxvetro = Instantiate(popupGiftCode) as GameObject;
+                popupIxvetro = Instantiate(popupGiftCode);
                 popupIxvetro.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
             }
 
@@ -498,7 +498,7 @@ public class HomeController : BaseGameController
             Destroy(popupChuyenGem);
         }
         var popupGiftCode = Resources.Load("UI/Popupbai68") as GameObject;
-        popupChuyenGem = Instantiate(popupGiftCode) as GameObject;
+        popupChuyenGem = Instantiate(popupGiftCode);
         popupChuyenGem.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
 
     }

@@ -137,7 +137,7 @@ public class LoadingController : BaseGameController
 		if (response["1"] == null) {
 			return;
 		}
-		string cmd = (string)response["0"].ToString();
+		string cmd = response["0"].ToString();
 		int code = Convert.ToInt32(response["1"].ToString());
 		if(code == 0){
 			return;

@@ -39,7 +39,7 @@ public class MoneyController : BaseController {
     IEnumerator animationStep2()
     {
         yield return new WaitForSeconds(1.5f);
-        TweenScale tScale = TweenScale.Begin(gameObject, 0.25f, new Vector3(0, 0, 0)) as TweenScale;
+        TweenScale tScale = TweenScale.Begin(gameObject, 0.25f, new Vector3(0, 0, 0));
         tScale.onFinished.Clear();
     }
 

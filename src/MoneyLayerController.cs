@@ -120,7 +120,7 @@ public class MoneyLayerController : MonoBehaviour
         for (int i = 0; i < BaseGameController.SMSCharge.Count; i++)
         {
             MoneyModel _m = BaseGameController.SMSCharge[i];
-            GameObject _moneyUI = Instantiate(moneyUI) as GameObject;
+            GameObject _moneyUI = Instantiate(moneyUI);
             _moneyUI.transform.SetParent(SMSList.transform);
             _moneyUI.GetComponent<MoneyItemController>().setMoneyData(_m);
             // The button name carries "id#type" for buttonClick to split, for example id 12 and
@@ -134,7 +134,7 @@ public class MoneyLayerController : MonoBehaviour
         for (int i = 0; i < BaseGameController.IAPCharge.Count; i++)
         {
             MoneyModel _m = BaseGameController.IAPCharge[i];
-            GameObject _moneyUI = Instantiate(moneyUI) as GameObject;
+            GameObject _moneyUI = Instantiate(moneyUI);
             _moneyUI.transform.SetParent(IAPList.transform);
             _moneyUI.GetComponent<MoneyItemController>().setMoneyData(_m);
             // Copied into a per-iteration local so each listener buys its own product rather than
@@ -148,7 +148,7 @@ public class MoneyLayerController : MonoBehaviour
         for (int i = 0; i < BaseGameController.CARDCharge.Count; i++)
         {
             MoneyModel _m = BaseGameController.CARDCharge[i];
-            GameObject _moneyUI = Instantiate(cardMoneyUI) as GameObject;
+            GameObject _moneyUI = Instantiate(cardMoneyUI);
             _moneyUI.transform.SetParent(CARDList.transform);
             // The first child of the CardExcharge prefab must hold the Text label.
             Text txt = (_moneyUI.transform.GetChild(0).gameObject).GetComponent<Text>();
@@ -183,7 +183,7 @@ public class MoneyLayerController : MonoBehaviour
             // Each click builds a new carrier dialog, so the listeners added below never pile up
             // on one button. btn1 sends syntax1 and btn2 sends syntax2.
             GameObject dialogResource = (GameObject)Resources.Load("UI/SelectCarrier");
-            GameObject dialogobject = (GameObject)Instantiate(dialogResource);
+            GameObject dialogobject = Instantiate(dialogResource);
             DialogManager dialog = dialogobject.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>();
             dialog.showDialog(true);
             dialog.btn1.onClick.AddListener(() =>
@@ -239,7 +239,7 @@ public class MoneyLayerController : MonoBehaviour
         if (txtCardCode.text.Length == 0)
         {
             BulletInstance.InitInstance();
-            GameObject objectUI = GameObject.Instantiate(BulletInstance.GetNotificationOutGame()) as GameObject;
+            GameObject objectUI = GameObject.Instantiate(BulletInstance.GetNotificationOutGame());
             objectUI.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().setNotificationText("Mã thẻ không hợp lệ");
             objectUI.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
             return;
@@ -247,7 +247,7 @@ public class MoneyLayerController : MonoBehaviour
         if (txtCardSerial.text.Length == 0)
         {
             BulletInstance.InitInstance();
-            GameObject objectUI = GameObject.Instantiate(BulletInstance.GetNotificationOutGame()) as GameObject;
+            GameObject objectUI = GameObject.Instantiate(BulletInstance.GetNotificationOutGame());
             objectUI.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().setNotificationText("Số serial thẻ không hợp lệ");
             objectUI.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
             return;

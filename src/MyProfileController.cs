@@ -162,7 +162,7 @@ public class MyProfileController : BaseGameController
 				return;
 			}
 			GameObject resource = (GameObject)Resources.Load("Prefab/PopupQuit");
-			GameObject popupQuit = (GameObject)GameObject.Instantiate(resource);
+			GameObject popupQuit = GameObject.Instantiate(resource);
 			popupQuit.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
 			popupQuit.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().contentText.text = "Bạn có muốn đổi "+numbKc+" "+ BaseGameController.appConfig.gameConFig.MAIN_CURRENCY +" sang xu không?";
 			Button button1 = popupQuit.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().btn1;

@@ -63,7 +63,7 @@ public class NewsController : MonoBehaviour {
 			GameObject.Destroy(child.gameObject);
 		}
 		for (int i = 0; i < arrNewsModel.Count; i++) {
-			GameObject cellNews = Instantiate(itemNewsTemd)as GameObject;
+			GameObject cellNews = Instantiate(itemNewsTemd);
 			cellNews.transform.SetParent(listNew.transform);
 			cellNews.transform.localScale = new Vector3(1,1,1);
 			cellNews.GetComponent<NewsItemController>().SetNewsData(arrNewsModel[i]);
@@ -82,7 +82,7 @@ public class NewsController : MonoBehaviour {
 			Destroy(popupDetail);
 		}
 		GameObject PopupQuit = Resources.Load("UI/PopupDetailNews") as GameObject;
-		popupDetail = Instantiate(PopupQuit) as GameObject;
+		popupDetail = Instantiate(PopupQuit);
 		popupDetail.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
 		popupDetail.GetComponent<NewsDetailController>().SetNewsDetail(arrNewsModel[ Int16.Parse( UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name)]);
 	}

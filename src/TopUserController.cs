@@ -127,7 +127,7 @@ public class TopUserController : BaseGameController {
 			IDictionary playerData =( IDictionary)listPlayer[i];
 			TopUserModel _topUserData = new TopUserModel();
 			_topUserData.PasterRespone(playerData);
-			GameObject _topCell = (GameObject) Instantiate(TopCell);
+			GameObject _topCell = Instantiate(TopCell);
             _topUserData.topType = requestedType;
             _topCell.GetComponent<TopUserCell>().setData(_topUserData);
             switch (requestedType)

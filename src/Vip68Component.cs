@@ -15,7 +15,7 @@ public class Vip68Component : MonoBehaviour {
 		// The prefab is loaded by Resources path, so it must stay under a Resources/UI folder with
 		// this name.
 		GameObject prefab = (Resources.Load ("UI/PopupLoginSolrenex")) as GameObject;
-		popup = Instantiate (prefab) as GameObject;
+		popup = Instantiate (prefab);
 		popup.GetComponent<CanvasManager> ().Dialog.GetComponent<DialogManager> ().showDialog (true);
 	}
 
@@ -25,7 +25,7 @@ public class Vip68Component : MonoBehaviour {
 			Destroy (popup);
 		}
 		GameObject prefab = (Resources.Load ("UI/PopupRegisterSolrenex")) as GameObject;
-		popup = Instantiate (prefab) as GameObject;
+		popup = Instantiate (prefab);
 		popup.GetComponent<CanvasManager> ().Dialog.GetComponent<DialogManager> ().showDialog (true);
 	}
 	public void ClosePopup()
