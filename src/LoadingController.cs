@@ -105,8 +105,7 @@ public class LoadingController : BaseGameController
 		finishLoading = true;
 		if (BaseGameController.appConfig.modeGame == 1) {
 			yield return new WaitForSeconds (delay);
-			JSONObject quickPlay = RequestDataModel.QuickPlay(myPlayer.userId);
-			sendDataToSever (quickPlay);
+			sendDataToSever (RequestDataModel.QuickPlay(myPlayer.userId));
 		} else if(BaseGameController.appConfig.modeGame == 2) {
 			bar.Value = bar.Max;
 			if (_loadSceneAsync != null) {

@@ -115,7 +115,6 @@ public class MissionManager  {
     void checkMissionID(MissionModel mission)
     {
 
-        int _missionState = mission.Status;
         switch (mission.Id)
         {
             case 1:

@@ -55,12 +55,10 @@ public class MoneyController : BaseController {
     /// </summary>
     public void setMoney(string money)
     {
-        char temp;
         foreach (char c in money)
         {
-            temp = c;
             GameObject number = Instantiate(numberInstance);
-            number.GetComponent<SpriteRenderer>().sprite = numberSprite[int.Parse(temp.ToString())];
+            number.GetComponent<SpriteRenderer>().sprite = numberSprite[int.Parse(c.ToString())];
             number.transform.SetParent(gameObject.transform);
         }
     }

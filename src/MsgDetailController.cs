@@ -11,8 +11,7 @@ public class MsgDetailController : MonoBehaviour {
 
     public void SetData(IDictionary response)
     {
-        string _content = response["a"].ToString();
-        Content.text = _content;
+        Content.text = response["a"].ToString();
     }
 
     /// <summary>

@@ -171,8 +171,7 @@ public class SplashController : BaseGameController
 	}
 
 	IEnumerator PasterDataLogin(IDictionary response){
-		int temd = 100;
-		bar.Animate (temd);
+		bar.Animate (100);
 		yield return null;
 
 	}
@@ -200,8 +199,7 @@ public class SplashController : BaseGameController
 			break;
 		case 98:
 			UnityMainThreadDispatcher.Instance().Enqueue(delegate() {
-				int temd = 100;
-				bar.Animate (temd);
+				bar.Animate (100);
 				StartCoroutine(homeScenen());
 			});
 			break;
