@@ -66,10 +66,10 @@ class FreeGoldController : BaseGameController
 
 			for (int i = 0; i < appConfig._listFreeDay.Count; i++)
 			{
-				FreeGoldModel ff = appConfig._listFreeDay[i];
+				FreeGoldModel freeGold = appConfig._listFreeDay[i];
 				GameObject _frCell = Instantiate(FreeCellInstance);
 				_frCell.transform.SetParent(listDayUI.transform);
-				_frCell.GetComponent<FreeCellController>().SetData(ff, ff.id <= maxDay);
+				_frCell.GetComponent<FreeCellController>().SetData(freeGold, freeGold.id <= maxDay);
 				_frCell.transform.localScale = new Vector3(1, 1, 1);
 			}
 		}
@@ -88,10 +88,10 @@ class FreeGoldController : BaseGameController
 
 			for (int i = 0; i < appConfig._listFreeGio.Count; i++)
 			{
-				FreeGoldModel ff = appConfig._listFreeGio[i];
+				FreeGoldModel freeGold = appConfig._listFreeGio[i];
 				GameObject _frCell = Instantiate(FreeCellInstance);
 				_frCell.transform.SetParent(listGioUI.transform);
-				_frCell.GetComponent<FreeCellController>().SetData(ff, ff.id <= maxGIo);
+				_frCell.GetComponent<FreeCellController>().SetData(freeGold, freeGold.id <= maxGIo);
 				_frCell.transform.localScale = new Vector3(1, 1, 1);
 			}
 		}

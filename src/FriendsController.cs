@@ -220,9 +220,9 @@ public class FriendsController : BaseGameController {
 		if (toggleSelect.isOn) {
 			// The tab is chosen by the toggle's GameObject name; a name that matches no case keeps
 			// the current tab.
-			string namePlay = toggleSelect.gameObject.transform.name;
-			Debug.Log ("select tab: " + namePlay);
-			switch (namePlay) {
+			string tabName = toggleSelect.gameObject.transform.name;
+			Debug.Log ("select tab: " + tabName);
+			switch (tabName) {
 			case "Ban Be":
 				{
 					curTab = FriendsTab.tabFriend;

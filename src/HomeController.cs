@@ -377,8 +377,8 @@ public class HomeController : BaseGameController
                     {
                         Destroy(popupNotification);
                     }
-                    var popupGiftCode = Resources.Load("UI/PopupNotification") as GameObject;
-                    popupNotification = Instantiate(popupGiftCode);
+                    var prefab = Resources.Load("UI/PopupNotification") as GameObject;
+                    popupNotification = Instantiate(prefab);
                     popupNotification.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
                     popupNotification.GetComponent<NewsController>().PasterDataRespone(response);
                 }
@@ -440,8 +440,8 @@ public class HomeController : BaseGameController
             Destroy(popupChuyenGem);
 
         }
-        var popupGiftCode = Resources.Load("UI/Popupbai68") as GameObject;
-        popupChuyenGem = Instantiate(popupGiftCode);
+        var prefab = Resources.Load("UI/Popupbai68") as GameObject;
+        popupChuyenGem = Instantiate(prefab);
         popupChuyenGem.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
         popupChuyenGem.GetComponent<ChuyenGemComponent>().SetPlayerinfo(respone);
         if (respone["2"] != null)
@@ -466,8 +466,8 @@ public class HomeController : BaseGameController
                     Destroy(popupChuyenGem);
 
                 }
-                var popupGiftCode = Resources.Load("UI/Popupbai68") as GameObject;
-                popupChuyenGem = Instantiate(popupGiftCode);
+                var prefab = Resources.Load("UI/Popupbai68") as GameObject;
+                popupChuyenGem = Instantiate(prefab);
                 popupChuyenGem.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
                 popupChuyenGem.GetComponent<ChuyenGemComponent>().SetPlayerinfo(response);
             }
@@ -479,8 +479,8 @@ public class HomeController : BaseGameController
                     Destroy(popupIxvetro);
 
                 }
-                var popupGiftCode = Resources.Load("UI/PopupSyncIxvetro") as GameObject;
-                popupIxvetro = Instantiate(popupGiftCode);
+                var prefab = Resources.Load("UI/PopupSyncIxvetro") as GameObject;
+                popupIxvetro = Instantiate(prefab);
                 popupIxvetro.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
             }
 
@@ -497,8 +497,8 @@ public class HomeController : BaseGameController
         {
             Destroy(popupChuyenGem);
         }
-        var popupGiftCode = Resources.Load("UI/Popupbai68") as GameObject;
-        popupChuyenGem = Instantiate(popupGiftCode);
+        var prefab = Resources.Load("UI/Popupbai68") as GameObject;
+        popupChuyenGem = Instantiate(prefab);
         popupChuyenGem.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
 
     }

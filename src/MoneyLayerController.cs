@@ -168,7 +168,7 @@ public class MoneyLayerController : MonoBehaviour
         string[] spearated = name.Split(new String[] { "#" }, StringSplitOptions.None);
         if(spearated.Length == 2)
         {
-            int carrier = int.Parse(spearated[1]);
+            int type = int.Parse(spearated[1]);
             int id = int.Parse(spearated[0]);
             // If no SMS entry matches, _smsModelSelect keeps its previous value, which may still
             // be null.

@@ -29,13 +29,13 @@ public class NewsController : MonoBehaviour {
 		switch (Int32.Parse(protocolFunctionId)){
 		case 92:
 			// "c" must be a list whose items are dictionaries.
-			System.Collections.IList demoDict = (System.Collections.IList)response["c"];
+			System.Collections.IList listNews = (System.Collections.IList)response["c"];
 			arrNewsModel.Clear();
-			for (int i = 0; i < demoDict.Count; i++)
+			for (int i = 0; i < listNews.Count; i++)
 			{
-				NewsModel _tempObject = new NewsModel();
-				_tempObject.pasterData((System.Collections.IDictionary)demoDict[i]);
-				arrNewsModel.Add(_tempObject);
+				NewsModel news = new NewsModel();
+				news.pasterData((System.Collections.IDictionary)listNews[i]);
+				arrNewsModel.Add(news);
 			}
 			UnityMainThreadDispatcher.Instance().Enqueue( () =>
 			                                              {
@@ -81,8 +81,8 @@ public class NewsController : MonoBehaviour {
 		if(popupDetail!=null){
 			Destroy(popupDetail);
 		}
-		GameObject PopupQuit = Resources.Load("UI/PopupDetailNews") as GameObject;
-		popupDetail = Instantiate(PopupQuit);
+		GameObject prefab = Resources.Load("UI/PopupDetailNews") as GameObject;
+		popupDetail = Instantiate(prefab);
 		popupDetail.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
 		popupDetail.GetComponent<NewsDetailController>().SetNewsDetail(arrNewsModel[ Int16.Parse( UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name)]);
 	}
