@@ -27,7 +27,7 @@ public class InboxController : BaseGameController {
 			UnityMainThreadDispatcher.Instance ().Enqueue (() => {
 				foreach (IDictionary item in _listMsg) {
 					MsgModel msg = new MsgModel ();
-					msg.PasterDataFriend (item);
+					msg.PasterDataMsg (item);
 					GameObject _cell = (GameObject)Instantiate (msgCellInstance);
 					_cell.transform.SetParent (listMsgUI.transform);
 					_cell.transform.localScale = new Vector3 (1f, 1f, 1f);

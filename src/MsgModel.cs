@@ -30,41 +30,41 @@ public class MsgModel
 	/// Every key is optional, and a missing one keeps the current value. The date stays a raw
 	/// string.
 	/// </summary>
-	public void PasterDataFriend (System.Collections.IDictionary friendData)
+	public void PasterDataMsg (System.Collections.IDictionary msgData)
 	{
-        if (friendData["7"] != null)
+        if (msgData["7"] != null)
         {
-            Id = Int64.Parse(friendData["7"].ToString());
+            Id = Int64.Parse(msgData["7"].ToString());
         }
 
-        if (friendData["a"] != null)
+        if (msgData["a"] != null)
         {
-            Content = friendData["a"].ToString();
+            Content = msgData["a"].ToString();
         }
 
-        if (friendData["b"] != null)
+        if (msgData["b"] != null)
         {
-            IsRead = int.Parse(friendData["b"].ToString());
+            IsRead = int.Parse(msgData["b"].ToString());
         }
 
-        if (friendData["c"] != null)
+        if (msgData["c"] != null)
         {
-            DateTime = friendData["c"].ToString();
+            DateTime = msgData["c"].ToString();
         }
 
-        if (friendData["4"] != null)
+        if (msgData["4"] != null)
         {
-            UserName = friendData["4"].ToString();
+            UserName = msgData["4"].ToString();
         }
 
-        if (friendData["e"] != null)
+        if (msgData["e"] != null)
         {
-            Avatar = friendData["e"].ToString();
+            Avatar = msgData["e"].ToString();
         }
 
-        if (friendData["3"] != null)
+        if (msgData["3"] != null)
         {
-            uid = int.Parse(friendData["3"].ToString());
+            uid = int.Parse(msgData["3"].ToString());
         }
 	}
 }
