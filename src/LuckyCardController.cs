@@ -17,7 +17,7 @@ public class LuckyCardController : MonoBehaviour
 
 
     long money = 0;
-    int type = 1;
+    int type = VIETEL;
 	/// <summary>
 	/// Start resets money to zero and the carrier to 1, so setData only sticks if it runs after
 	/// Start.
