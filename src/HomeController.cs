@@ -1,12 +1,8 @@
 using UnityEngine;
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
 using UIWidgetsSamples;
-using UnityEngine.EventSystems;
-using Facebook.Unity;
-using UnityEngine.SceneManagement;
 
 
 public class HomeController : BaseGameController
@@ -198,7 +194,7 @@ public class HomeController : BaseGameController
     public void ExitApp()
     {
         GameObject popupquit = (GameObject)Resources.Load("Prefab/PopupQuit");
-        GameObject item = Instantiate(popupquit) as GameObject;
+        GameObject item = Instantiate(popupquit);
         item.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
 
         Button _btn1 = item.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().btn1;
@@ -316,7 +312,7 @@ public class HomeController : BaseGameController
         {
             return;
         }
-        string cmd = (string)response["0"].ToString();
+        string cmd = response["0"].ToString();
         int code = Convert.ToInt32(response["1"].ToString());
         if (code == 0)
         {
@@ -381,8 +377,8 @@ public class HomeController : BaseGameController
                     {
                         Destroy(popupNotification);
                     }
-                    var popupGiftCode = Resources.Load("UI/PopupNotification") as GameObject;
-                    popupNotification = Instantiate(popupGiftCode) as GameObject;
+                    var prefab = Resources.Load("UI/PopupNotification") as GameObject;
+                    popupNotification = Instantiate(prefab);
                     popupNotification.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
                     popupNotification.GetComponent<NewsController>().PasterDataRespone(response);
                 }
@@ -444,8 +440,8 @@ public class HomeController : BaseGameController
             Destroy(popupChuyenGem);
 
         }
-        var popupGiftCode = Resources.Load("UI/Popupbai68") as GameObject;
-        popupChuyenGem = Instantiate(popupGiftCode) as GameObject;
+        var prefab = Resources.Load("UI/Popupbai68") as GameObject;
+        popupChuyenGem = Instantiate(prefab);
         popupChuyenGem.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
         popupChuyenGem.GetComponent<ChuyenGemComponent>().SetPlayerinfo(respone);
         if (respone["2"] != null)
@@ -470,8 +466,8 @@ public class HomeController : BaseGameController
                     Destroy(popupChuyenGem);
 
                 }
-                var popupGiftCode = Resources.Load("UI/Popupbai68") as GameObject;
-                popupChuyenGem = Instantiate(popupGiftCode) as GameObject;
+                var prefab = Resources.Load("UI/Popupbai68") as GameObject;
+                popupChuyenGem = Instantiate(prefab);
                 popupChuyenGem.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
                 popupChuyenGem.GetComponent<ChuyenGemComponent>().SetPlayerinfo(response);
             }
@@ -483,8 +479,8 @@ public class HomeController : BaseGameController
                     Destroy(popupIxvetro);
 
                 }
-                var popupGiftCode = Resources.Load("UI/PopupSyncIxvetro") as GameObject;
-                popupIxvetro = Instantiate(popupGiftCode) as GameObject;
+                var prefab = Resources.Load("UI/PopupSyncIxvetro") as GameObject;
+                popupIxvetro = Instantiate(prefab);
                 popupIxvetro.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
             }
 
@@ -501,8 +497,8 @@ public class HomeController : BaseGameController
         {
             Destroy(popupChuyenGem);
         }
-        var popupGiftCode = Resources.Load("UI/Popupbai68") as GameObject;
-        popupChuyenGem = Instantiate(popupGiftCode) as GameObject;
+        var prefab = Resources.Load("UI/Popupbai68") as GameObject;
+        popupChuyenGem = Instantiate(prefab);
         popupChuyenGem.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
 
     }

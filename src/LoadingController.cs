@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using System.Collections.Generic;
 using System;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
@@ -106,8 +105,7 @@ public class LoadingController : BaseGameController
 		finishLoading = true;
 		if (BaseGameController.appConfig.modeGame == 1) {
 			yield return new WaitForSeconds (delay);
-			JSONObject quickPlay = RequestDataModel.QuickPlay(myPlayer.userId);
-			sendDataToSever (quickPlay);
+			sendDataToSever (RequestDataModel.QuickPlay(myPlayer.userId));
 		} else if(BaseGameController.appConfig.modeGame == 2) {
 			bar.Value = bar.Max;
 			if (_loadSceneAsync != null) {
@@ -138,7 +136,7 @@ public class LoadingController : BaseGameController
 		if (response["1"] == null) {
 			return;
 		}
-		string cmd = (string)response["0"].ToString();
+		string cmd = response["0"].ToString();
 		int code = Convert.ToInt32(response["1"].ToString());
 		if(code == 0){
 			return;

@@ -39,7 +39,7 @@ public class MoneyController : BaseController {
     IEnumerator animationStep2()
     {
         yield return new WaitForSeconds(1.5f);
-        TweenScale tScale = TweenScale.Begin(gameObject, 0.25f, new Vector3(0, 0, 0)) as TweenScale;
+        TweenScale tScale = TweenScale.Begin(gameObject, 0.25f, new Vector3(0, 0, 0));
         tScale.onFinished.Clear();
     }
 
@@ -55,12 +55,10 @@ public class MoneyController : BaseController {
     /// </summary>
     public void setMoney(string money)
     {
-        char temp;
         foreach (char c in money)
         {
-            temp = c;
             GameObject number = Instantiate(numberInstance);
-            number.GetComponent<SpriteRenderer>().sprite = numberSprite[int.Parse(temp.ToString())];
+            number.GetComponent<SpriteRenderer>().sprite = numberSprite[int.Parse(c.ToString())];
             number.transform.SetParent(gameObject.transform);
         }
     }

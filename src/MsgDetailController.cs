@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -12,8 +11,7 @@ public class MsgDetailController : MonoBehaviour {
 
     public void SetData(IDictionary response)
     {
-        string _content = response["a"].ToString();
-        Content.text = _content;
+        Content.text = response["a"].ToString();
     }
 
     /// <summary>

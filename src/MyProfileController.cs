@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 /// <summary>
@@ -163,7 +162,7 @@ public class MyProfileController : BaseGameController
 				return;
 			}
 			GameObject resource = (GameObject)Resources.Load("Prefab/PopupQuit");
-			GameObject popupQuit = (GameObject)GameObject.Instantiate(resource);
+			GameObject popupQuit = GameObject.Instantiate(resource);
 			popupQuit.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
 			popupQuit.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().contentText.text = "Bạn có muốn đổi "+numbKc+" "+ BaseGameController.appConfig.gameConFig.MAIN_CURRENCY +" sang xu không?";
 			Button button1 = popupQuit.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().btn1;

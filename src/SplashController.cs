@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using UIWidgets;
 using UnityEngine.UI;
-using Facebook;
 using Facebook.Unity;
 
 /// <summary>
@@ -172,8 +171,7 @@ public class SplashController : BaseGameController
 	}
 
 	IEnumerator PasterDataLogin(IDictionary response){
-		int temd = 100;
-		bar.Animate (temd);
+		bar.Animate (100);
 		yield return null;
 
 	}
@@ -201,8 +199,7 @@ public class SplashController : BaseGameController
 			break;
 		case 98:
 			UnityMainThreadDispatcher.Instance().Enqueue(delegate() {
-				int temd = 100;
-				bar.Animate (temd);
+				bar.Animate (100);
 				StartCoroutine(homeScenen());
 			});
 			break;
