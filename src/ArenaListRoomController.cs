@@ -58,7 +58,7 @@ public class ArenaListRoomController : BaseGameController
   protected override void Start()
     {
         base.Start();
-        StartCoroutine(LoadDataUser2());
+        StartCoroutine(LoadDataUser());
         // The reply's "b" field picks which tab becomes current, so the first list shown is the
         // one the server returns.
         sendDataToSever(RequestDataModel.GetListRoom(-1));
@@ -89,7 +89,7 @@ public class ArenaListRoomController : BaseGameController
 
     }
 
-    IEnumerator LoadDataUser2()
+    IEnumerator LoadDataUser()
     {
         // Waits 0.2 s before looking up the "Player"-tagged object and writing the name and
         // diamond balance.

@@ -67,7 +67,7 @@ public class HomeController : BaseGameController
         {
             BaseGameController._playOffline = false;
         }
-        StartCoroutine(LoadDataUser2());
+        StartCoroutine(LoadDataUser());
         this.Version.text = BaseGameController.appConfig.Version;
         StartCoroutine(pingToServer());
 
@@ -226,7 +226,7 @@ public class HomeController : BaseGameController
     }
 
 
-    private IEnumerator LoadDataUser2()
+    private IEnumerator LoadDataUser()
     {
         // Waits 0.2 s first. After that an object tagged Player with a HomePlayerController must
         // exist.
