@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
-using System.Net.Sockets;
 
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 

@@ -1,9 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine.UI;
-using UIWidgets;
 
 
 /// <summary>
