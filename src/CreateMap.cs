@@ -28,14 +28,14 @@ public class CreateMap : MonoBehaviour {
 		}
 		yield return new WaitForSeconds (delay);
 		if (fishModel != null) {
-			GameObject fish = (GameObject)Instantiate (FishInstance.GetFish (fishModel.fishType));
-			var fishController = fish.GetComponent (typeof(FishController)) as FishController;
+			GameObject fish = Instantiate (FishInstance.GetFish (fishModel.fishType));
+			var fishController = fish.GetComponent<FishController> ();
 			fishController.setFishData (fishModel);
 			fishController.isFree = true;
 			fishController.gameObject.transform.position = fishModel.startPoint;
 			fish.transform.localScale = new Vector3(fishModel.scale, fishModel.scale, gameObject.transform.localScale.z);
 			float oldZRotation = fishController.transform.rotation.eulerAngles.z;
-			fishController.transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2((float)fishModel.velocity.y, (float)fishModel.velocity.x) * Mathf.Rad2Deg + oldZRotation));
+			fishController.transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(fishModel.velocity.y, fishModel.velocity.x) * Mathf.Rad2Deg + oldZRotation));
 		}
 		
 	}

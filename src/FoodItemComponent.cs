@@ -60,7 +60,7 @@ public class FoodItemComponent : MonoBehaviour
         BaseGameController.myPlayer.numbMoiCau--;
         FishController.playOffline.UpdateItemCount();
 
-        var objFood = (GameObject)Instantiate(food, _food.transform.position, Quaternion.identity);
+        var objFood = Instantiate(food, _food.transform.position, Quaternion.identity);
         // The placed food is removed after 10 seconds, the same as timeFood's default.
         Destroy(objFood, 10);
         _food.transform.localPosition = new Vector3(0, 0, 0);

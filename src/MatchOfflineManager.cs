@@ -74,7 +74,7 @@ public class MatchOfflineManager :  MonoBehaviour{
         }
         else
         {
-            return (FishTypeModel) listFishType[1];
+            return listFishType[1];
         }
     }
 

@@ -104,7 +104,7 @@ public class OfflineMap : MonoBehaviour
             fishModel.blood =  Math.Round (_fishType.fishBlood* fishModel.scale);
             fishModel.money = (int)fishModel.blood;
             GameObject fish = Instantiate<GameObject>(fishAs);
-            FishController fishController = fish.GetComponent(typeof(FishController)) as FishController;
+            FishController fishController = fish.GetComponent<FishController>();
             fishController.setFishData(fishModel);
             fishController.isFree = true;  
             fishController.gameObject.transform.position = fishModel.startPoint;
@@ -456,7 +456,7 @@ public class OfflineMap : MonoBehaviour
                     Debug.Log("distance == " + distance);
                     if (distance < 5f)
                     {
-                        GameObject lightning = (GameObject)GameObject.Instantiate(lighting, gameObject.transform.position, Quaternion.identity);
+                        GameObject lightning = GameObject.Instantiate(lighting, gameObject.transform.position, Quaternion.identity);
                         lightning.GetComponent<LightningBoltScript>().StartObject = fishShot.gameObject;
                         lightning.GetComponent<LightningBoltScript>().EndObject = Fish2;
                         GameObject.Destroy(lightning, 1f);

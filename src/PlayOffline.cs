@@ -329,7 +329,7 @@ public class PlayOffline : BaseGameController{
 
 			listUIPlayer.Add (i, gunContain);
 
-			var gunController = gunner.GetComponent(typeof(GunController)) as GunController;
+			var gunController = gunner.GetComponent<GunController> ();
 
 			gunController.Init (i);
 
@@ -514,7 +514,7 @@ public class PlayOffline : BaseGameController{
 		}
 
 		float f = 0.0f;
-		var gunController = gunner.GetComponent(typeof(GunController)) as GunController;
+		var gunController = gunner.GetComponent<GunController> ();
 		var bulletBase = gunController.Bullet;
 
 		// numbBullet is 1, so only this branch runs. Bullets are spread sideways from dir,
@@ -649,12 +649,12 @@ public class PlayOffline : BaseGameController{
 			// second one unit lower, plus a BigPoint label. Other fish give 4 coins.
 			if (fishData.fishType >= 100) {
 				for (int i = 0; i < 6; i++) {
-					GameObject coin = (GameObject)Instantiate (BulletInstance.GetCoin(), fish.transform.position, Quaternion.identity);
+					GameObject coin = Instantiate (BulletInstance.GetCoin(), fish.transform.position, Quaternion.identity);
 					coin.GetComponent<CoinController> ().Init (fish.transform.position, tarGetPosition, i);
 				}
 
 				for (int i = 0; i < 6; i++) {
-					GameObject coin = (GameObject)Instantiate (BulletInstance.GetCoin(), fish.transform.position, Quaternion.identity);
+					GameObject coin = Instantiate (BulletInstance.GetCoin(), fish.transform.position, Quaternion.identity);
 					coin.GetComponent<CoinController> ().Init (new Vector3 (fish.transform.position.x, fish.transform.position.y - 1, fish.transform.position.z), tarGetPosition, i);
 				}
 
@@ -668,7 +668,7 @@ public class PlayOffline : BaseGameController{
 						tmp.y = tarGetPosition.y + 3;
 					}
 
-					GameObject bigPointController = (GameObject)Instantiate (BigPoint, tmp, Quaternion.identity);
+					GameObject bigPointController = Instantiate (BigPoint, tmp, Quaternion.identity);
 					String moneyVal = fishMoney.money.ToString ();
 					if (fishMoney.fishType != fishData.fishType) {
 						
@@ -686,7 +686,7 @@ public class PlayOffline : BaseGameController{
 			}
 			else{
 				for (int i = 0; i < 4; i++) {
-					GameObject coin = (GameObject)Instantiate (BulletInstance.GetCoin(), fish.transform.position, Quaternion.identity);
+					GameObject coin = Instantiate (BulletInstance.GetCoin(), fish.transform.position, Quaternion.identity);
 					coin.GetComponent<CoinController> ().Init (fish.transform.position, tarGetPosition, i);
 				}
 			}
@@ -710,7 +710,7 @@ public class PlayOffline : BaseGameController{
 
 			FishController fishController = fish.GetComponent<FishController>();
 			ShowMoney (fish, fishMoney.money);
-			GameObject fishCatched = (GameObject)Instantiate (fishController.fishCatched, fish.gameObject.transform.position, fish.transform.rotation);
+			GameObject fishCatched = Instantiate (fishController.fishCatched, fish.gameObject.transform.position, fish.transform.rotation);
 			fish.GetComponent<FishController> ().clearFishWave ();
 
 			_matchOfflineManager.TotalMoney += fishMoney.money;
@@ -734,7 +734,7 @@ public class PlayOffline : BaseGameController{
 	public void ShowMoney(GameObject fish,int fishMoney){
 		string pathtMoneyPref = "prefab/money_text";
 		var moneyPref = Resources.Load (pathtMoneyPref) as GameObject;
-		GameObject MoneyText = (GameObject)Instantiate(moneyPref, fish.transform.position, Quaternion.identity);
+		GameObject MoneyText = Instantiate(moneyPref, fish.transform.position, Quaternion.identity);
 		MoneyText.name = "money_text";
 		MoneyText.GetComponent<MoneyController> ().Init (fishMoney);
 	}
@@ -742,7 +742,7 @@ public class PlayOffline : BaseGameController{
 
 	public void ChangeGun(int gunID,GameObject gunObject){
 
-		GameObject changeAnimation = (GameObject)Instantiate(gunObject.GetComponent<GunController>().ChangeAnimation, gunObject.transform.position, Quaternion.identity);
+		GameObject changeAnimation = Instantiate(gunObject.GetComponent<GunController>().ChangeAnimation, gunObject.transform.position, Quaternion.identity);
 		// The change animation is removed after 2 seconds.
 		Destroy (changeAnimation, 2.0f);
 		gunObject.GetComponent<GunController> ().gunID = gunID;
@@ -770,7 +770,7 @@ public class PlayOffline : BaseGameController{
 
 	public void ShowNotification(string content){
 		// The template stays in place; each call clones it under canvans.
-		GameObject notif = (GameObject)Instantiate(notification, notification.transform.position, Quaternion.identity);
+		GameObject notif = Instantiate(notification, notification.transform.position, Quaternion.identity);
 		notif.SetActive(true);
 		notif.transform.SetParent(canvans.transform);
 		notif.GetComponent<NotificationController> ().ChangeContent (content);
@@ -982,7 +982,7 @@ public class PlayOffline : BaseGameController{
 
 		playerChangeGun (joinPlayer.gunID, joinPlayer.postion);
 		GameObject gunshot = gunController.Gun;
-		var gunContrl = gunshot.GetComponent(typeof(GunController)) as GunController;
+		var gunContrl = gunshot.GetComponent<GunController> ();
 
 		gunContrl.uidPlayer = joinPlayer.userId;
 
@@ -1136,11 +1136,11 @@ public class PlayOffline : BaseGameController{
 						}
 
 						if (pos < 2) {
-							GameObject topChat = (GameObject)Instantiate (BulletInstance.GetChatTop (), chatPosition, Quaternion.identity);
+							GameObject topChat = Instantiate (BulletInstance.GetChatTop (), chatPosition, Quaternion.identity);
 							topChat.GetComponent<ChatInGame> ().setChatData (pos, chatData);
 
 						} else {
-							GameObject bottomChat =(GameObject)Instantiate (BulletInstance.GetChatBottom (), chatPosition, Quaternion.identity);
+							GameObject bottomChat =Instantiate (BulletInstance.GetChatBottom (), chatPosition, Quaternion.identity);
 							bottomChat.GetComponent<ChatInGame> ().setChatData (pos, chatData);
 						}
 					}
@@ -1159,7 +1159,7 @@ public class PlayOffline : BaseGameController{
 
 		playerChangeGun (joinPlayer.gunID, joinPlayer.postion);
 		GameObject gunshot = gunController.Gun;
-		var gunContrl = gunshot.GetComponent(typeof(GunController)) as GunController;
+		var gunContrl = gunshot.GetComponent<GunController> ();
 
 		gunContrl.uidPlayer = joinPlayer.userId;
 		ShowNotification ("Người chơi " + joinPlayer.UserName + " tham gia bàn chơi.");
@@ -1441,7 +1441,7 @@ public class PlayOffline : BaseGameController{
 		Vector3 tarGetPosition = gunner.transform.position;
 		ShowMoney (giftShop, money);
 		for (int i = 0; i < 6; i++) {
-			GameObject coin = (GameObject)Instantiate (BulletInstance.GetCoin(), giftShop.transform.position, Quaternion.identity);
+			GameObject coin = Instantiate (BulletInstance.GetCoin(), giftShop.transform.position, Quaternion.identity);
 			coin.GetComponent<CoinController> ().Init (giftShop.transform.position, tarGetPosition, i);
 		}
 

@@ -32,15 +32,15 @@ public class TestMapController : MonoBehaviour {
 		// Counted after the wait, so the on-screen count grows as the fish appear.
 		numbFish++;
 		if (fishModel != null) {
-			GameObject fish = (GameObject)Instantiate (FishInstance.GetFish (fishModel.fishType));
-			var fishController = fish.GetComponent (typeof(FishController)) as FishController;
+			GameObject fish = Instantiate (FishInstance.GetFish (fishModel.fishType));
+			var fishController = fish.GetComponent<FishController> ();
 			fishController.setFishData (fishModel);
 			fishController.isFree = true;
 			fishController.gameObject.transform.position = fishModel.startPoint;
 			float oldZRotation = fishController.transform.rotation.eulerAngles.z;
 			// Adds the velocity heading to the prefab's own z rotation; velocity (1, 1) gives
 			// Atan2(1, 1) = 45 degrees.
-			fishController.transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2((float)fishModel.velocity.y, (float)fishModel.velocity.x) * Mathf.Rad2Deg + oldZRotation));
+			fishController.transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(fishModel.velocity.y, fishModel.velocity.x) * Mathf.Rad2Deg + oldZRotation));
 			fish.transform.localScale = new Vector3(fishModel.scale, fishModel.scale, gameObject.transform.localScale.z);
 		}
 		
