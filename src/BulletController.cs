@@ -198,7 +198,6 @@ public class BulletController : MonoBehaviour
                 yield return false;
             }
 
-            Vector3 x = new Vector3(1f, 0, 0);
             Vector3 pos = new Vector3(0f, 0f, 0f);
             int type = 1;
             int direct = 1;

@@ -21,7 +21,6 @@ public class ChangeGunController : MonoBehaviour
             else
             {
                 ChangeGun.hide();
-                int curGunid = BaseGameController.myPlayer.gunID;
                 BaseGameController.myPlayer.gunID = directon;
                 UDPConnection.getInstance().sendRequest(RequestDataModel.ChangeGunID(BaseGameController.myPlayer.gunID));
 

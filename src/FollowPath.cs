@@ -30,9 +30,7 @@ public class FollowPath : MonoBehaviour
 
         // Instantiates a copy of prefab/Line{line} from Resources. curvePath is taken from that
         // copy.
-        UnityEngine.Object p = Resources.Load("prefab/Line" + line);
-
-        GameObject objClone = Instantiate(p) as GameObject;
+        GameObject objClone = Instantiate(Resources.Load("prefab/Line" + line)) as GameObject;
         curvePath = objClone.GetComponent<Bezier>();
 
     }

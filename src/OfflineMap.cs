@@ -210,8 +210,7 @@ public class OfflineMap : MonoBehaviour
             if (mapCount % 4 == 0)
             {
                 // SetGameController must have been called first.
-                BaseGameController home = gameController as BaseGameController;
-                home.changeBackground();
+                gameController.changeBackground();
             }
             // mapID must be an integer string. Ids of 100 or more clear every live fish whose
             // isFire is false before the new wave starts.
@@ -226,8 +225,7 @@ public class OfflineMap : MonoBehaviour
 
 
             }
-            var txt = request;
-            string content = txt.text;
+            string content = request.text;
             IDictionary mapData = (IDictionary)MiniJSON.Json.Deserialize(content);
             IList listMap = (IList)mapData["list_fish"];
             // Example: wave 2 with fish_id 15 gives fishID 415.
@@ -257,8 +255,7 @@ public class OfflineMap : MonoBehaviour
                 // later fish.
                 fish.serverTime = this.serverTime;
                 fish.createFish2(point_x, point_y, fish.direction);
-                bool check = checkFishDie(fish.fishID);
-                if (!check)
+                if (!checkFishDie(fish.fishID))
                 {
                     if (!listFishAsset.ContainsKey("fish" + type))
                     {
@@ -444,7 +441,6 @@ public class OfflineMap : MonoBehaviour
         {
             return;
         }
-        var Fish1 = listFish[fishShot.fishData.fishID];
         foreach (var item in listFish.Keys)
         {
             var Fish2 = listFish[item];
@@ -482,11 +478,10 @@ public class OfflineMap : MonoBehaviour
             {
                 continue;
             }
-            GameObject Fish1 = fish as GameObject;
-            Vector3 d = Fish1.transform.position - pos;
+            Vector3 d = fish.transform.position - pos;
             if (radius >= d.sqrMagnitude)
             {
-                FishController fishController = Fish1.GetComponent<FishController>();
+                FishController fishController = fish.GetComponent<FishController>();
                 fishController.clearFishWave(); 
             }
         }

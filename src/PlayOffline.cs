@@ -365,8 +365,7 @@ public class PlayOffline : BaseGameController{
 						posMyGun.SetActive (true);
 						CoverScreen.SetActive(true);
 						StartCoroutine (hideCoverScreen ());
-						string pathtBallEffectPref = "prefab/PlayerBuble";
-						var ballEffectPref = Resources.Load (pathtBallEffectPref) as GameObject;
+						var ballEffectPref = Resources.Load ("prefab/PlayerBuble") as GameObject;
 
 						Instantiate (ballEffectPref, gunner.transform.position
 							, Quaternion.identity);
@@ -732,8 +731,7 @@ public class PlayOffline : BaseGameController{
 
 
 	public void ShowMoney(GameObject fish,int fishMoney){
-		string pathtMoneyPref = "prefab/money_text";
-		var moneyPref = Resources.Load (pathtMoneyPref) as GameObject;
+		var moneyPref = Resources.Load ("prefab/money_text") as GameObject;
 		GameObject MoneyText = Instantiate(moneyPref, fish.transform.position, Quaternion.identity);
 		MoneyText.name = "money_text";
 		MoneyText.GetComponent<MoneyController> ().Init (fishMoney);
@@ -1125,8 +1123,7 @@ public class PlayOffline : BaseGameController{
 					if(gunner!=null){
 						string chatData = response["2"].ToString ();
 
-						Vector3 chatPos = gunner.transform.position;
-						Vector3 chatPosition = chatPos ;
+						Vector3 chatPosition = gunner.transform.position;
 						// The bubble sits 2 units below the gun for slots 1 and 2 and 3 units
 						// above it otherwise. Only slot 1 uses the top bubble.
 						if(pos == 1 || pos == 2){
