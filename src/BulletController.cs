@@ -141,9 +141,8 @@ public class BulletController : MonoBehaviour
 
         ratio = distance / velocity;
         this.direction = new Vector3(direction.x / ratio, direction.y / ratio, direction.z);
-        // 57.29578 converts radians to degrees. countI adds no offset on the first call and -90
-        // degrees on every later call.
-        MyTransform.rotation = Quaternion.Euler(new Vector3(0, 0, countI * -90 + Mathf.Atan2(direction.y, direction.x) * 57.29578f));
+        // countI adds no offset on the first call and -90 degrees on every later call.
+        MyTransform.rotation = Quaternion.Euler(new Vector3(0, 0, countI * -90 + Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg));
         countI++;
         if (countI > 1)
         {
@@ -157,7 +156,7 @@ public class BulletController : MonoBehaviour
         float fAngle = 0;
         float tan = y / x;
         fAngle = Mathf.Atan(tan);
-        return fAngle * 180 / 3.14159265f;
+        return fAngle * 180 / Mathf.PI;
     }
 
     public Vector3 GetDirection()
@@ -320,8 +319,8 @@ public class BulletController : MonoBehaviour
             direction = new Vector3(dir.x / ratio, dir.y / ratio, dir.z);
             float zRotaion = this.transform.rotation.eulerAngles.z;
             this.transform.rotation = Quaternion.Euler(new Vector3(0, 0, direct * (type *
-                Mathf.Atan2(dir.y, dir.x) * 57.29578f + zRotaion)));
-            float angle = Mathf.Atan2(dir.y, dir.x) * 57.29578f;
+                Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg + zRotaion)));
+            float angle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
 
             // The sprite points along its local +y, so its z rotation is the heading minus 90
             // degrees; moving straight up (90 degrees) gives 0.

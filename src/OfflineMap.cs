@@ -109,9 +109,8 @@ public class OfflineMap : MonoBehaviour
             fishController.isFree = true;  
             fishController.gameObject.transform.position = fishModel.startPoint;
             float zRotation = fishController.transform.rotation.eulerAngles.z;
-            // Atan2 returns radians; 57.29578 is 180 / pi, turning them into degrees that are
-            // added to the prefab's own z angle.
-            fishController.transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(fishModel.velocity.y, fishModel.velocity.x) * 57.29578f + zRotation));
+            // The heading in degrees is added to the prefab's own z angle.
+            fishController.transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(fishModel.velocity.y, fishModel.velocity.x) * Mathf.Rad2Deg + zRotation));
             // A repeated id replaces the stored object. The earlier one is only dropped from the
             // dictionary, not destroyed here.
             if (!listFish.ContainsKey(fishModel.fishID))
