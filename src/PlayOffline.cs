@@ -178,7 +178,7 @@ public class PlayOffline : BaseGameController{
 
 	private int _curBg = 0;
 
-	public IEnumerator changeBackground2(){
+	public IEnumerator fadeOutBackground(){
 
 		// This cycles through bg_play1, bg_play2 and bg_play3: _curBg 0 loads 1, 2 loads 3, and 3
 		// loads 1 again. The counter advances even if the load fails.
@@ -194,7 +194,7 @@ public class PlayOffline : BaseGameController{
 				yield return new WaitForSeconds (0.1f);
 			}
 
-			StartCoroutine (changeBackground3 ((Sprite)request.asset));
+			StartCoroutine (fadeInBackground ((Sprite)request.asset));
 		}
 
 		yield return true;
@@ -227,11 +227,11 @@ public class PlayOffline : BaseGameController{
 	}
 
 	public override void changeBackground(){
-		StartCoroutine (changeBackground2 ());
+		StartCoroutine (fadeOutBackground ());
 	}
 
 
-	IEnumerator changeBackground3(Sprite bg){
+	IEnumerator fadeInBackground(Sprite bg){
 		backGround.GetComponent<SpriteRenderer> ().sprite = bg;
 		// Fades back up in steps of 0.1 until alpha reaches 1.
 		while (backGround.GetComponent<SpriteRenderer> ().color.a < 1) {
@@ -479,11 +479,11 @@ public class PlayOffline : BaseGameController{
 		return result * 180 / Mathf.PI;
 	} 
 
-	private void UserFire(Vector3 dir,FireModel postion){
-		GameObject shotter = listGunner[postion.pos];
+	private void UserFire(Vector3 dir,FireModel fire){
+		GameObject shotter = listGunner[fire.pos];
 		// ShowBulletOfGun reads gunPosition to choose the bullet axis, so it must be set before
 		// that call.
-		gunPosition = postion.pos;
+		gunPosition = fire.pos;
 
 		if (shotter) {
 			PlayerController playerController = shotter.transform.parent.GetComponent<PlayerController>();
@@ -521,13 +521,13 @@ public class PlayOffline : BaseGameController{
 		// above for i=2 and 1.2 below for i=3.
 		if (numbBullet % 2 != 0) {
 			for (int i = 0; i < numbBullet; i++) {
-				var b = Instantiate(BulletInstance.GetBullet(gunId));
+				var bullet = Instantiate(BulletInstance.GetBullet(gunId));
 
-				var c = b.GetComponent<BulletController> ();
-				b.name = "bullet";
-				c.postionShotter = gunController.position;
-				c.uidPlayerShot = gunController.uidPlayer;
-				c.gunDamage = MatchOfflineManager.getInstance().GunValue [myPlayer.gunID - 1];
+				var bulletController = bullet.GetComponent<BulletController> ();
+				bullet.name = "bullet";
+				bulletController.postionShotter = gunController.position;
+				bulletController.uidPlayerShot = gunController.uidPlayer;
+				bulletController.gunDamage = MatchOfflineManager.getInstance().GunValue [myPlayer.gunID - 1];
 				Vector3 move = new Vector3 (0, 0, 0);
 				Vector3 move_before = new Vector3 (0, 0, 0);
 				Vector3 m_p = gunnerPos + dir;
@@ -566,7 +566,7 @@ public class PlayOffline : BaseGameController{
 						move_before.x = m_p.x - f;
 					}
 				}
-				b.transform.position = move;
+				bullet.transform.position = move;
 				// Slots 1 and 3 pass axis 0 to SetDirection, and slots 2 and 4 pass axis 1.
 				int paxis = 0;
 				if (gunPosition == 1 || gunPosition == 3) {
@@ -574,24 +574,24 @@ public class PlayOffline : BaseGameController{
 				} else {
 					paxis = 1;
 				}
-				c.directionInit = move_before - move;
-				c.posInit = move;
+				bulletController.directionInit = move_before - move;
+				bulletController.posInit = move;
 				// directionInit and posInit keep the computed start, but the bullet itself is
 				// placed back at the gun's Bullet object. The even-count branch keeps the computed
 				// start instead.
-				b.transform.position = bulletBase.transform.position;
-				c.SetDirection (c.directionInit, paxis);
+				bullet.transform.position = bulletBase.transform.position;
+				bulletController.SetDirection (bulletController.directionInit, paxis);
 
 			}
 		} else {
 			for (int i = 0; i < numbBullet; i++) {
-				var b =Instantiate( BulletInstance.GetBullet(gunId));
+				var bullet =Instantiate( BulletInstance.GetBullet(gunId));
 
-				var c = b.GetComponent<BulletController> ();
-				b.name = "bullet";
-				c.postionShotter = gunController.position;
-				c.uidPlayerShot = gunController.uidPlayer;
-				c.gunDamage = MatchOfflineManager.getInstance().GunValue [myPlayer.gunID - 1];
+				var bulletController = bullet.GetComponent<BulletController> ();
+				bullet.name = "bullet";
+				bulletController.postionShotter = gunController.position;
+				bulletController.uidPlayerShot = gunController.uidPlayer;
+				bulletController.gunDamage = MatchOfflineManager.getInstance().GunValue [myPlayer.gunID - 1];
 				Vector3 move = new Vector3 (0, 0, 0);
 				Vector3 move_before = new Vector3 (0, 0, 0);
 				Vector3 m_p = gunnerPos + dir;
@@ -625,7 +625,7 @@ public class PlayOffline : BaseGameController{
 						move_before.x = m_p.x - f;
 					}
 				}
-				b.transform.position = move;
+				bullet.transform.position = move;
 
 				int paxis = 0;
 				if (gunPosition == 1 || gunPosition == 3) {
@@ -633,9 +633,9 @@ public class PlayOffline : BaseGameController{
 				} else {
 					paxis = 1;
 				}
-				c.directionInit = move_before - move;
-				c.posInit = move;
-				c.SetDirection (c.directionInit, paxis);
+				bulletController.directionInit = move_before - move;
+				bulletController.posInit = move;
+				bulletController.SetDirection (bulletController.directionInit, paxis);
 
 			}
 		}
@@ -947,8 +947,8 @@ public class PlayOffline : BaseGameController{
 						listPlayer.Remove (quitPlayer);
 						quitObjPlayer.SetActive (false);
 
-						PlayerController gunController = quitObjPlayer.GetComponent<PlayerController> ();
-						gunController.setUser (null);
+						PlayerController playerController = quitObjPlayer.GetComponent<PlayerController> ();
+						playerController.setUser (null);
 					}
 				}
 			}
@@ -974,12 +974,12 @@ public class PlayOffline : BaseGameController{
 	IEnumerator PasterMatchJoined(User joinPlayer){
 		GameObject gunner = listUIPlayer[joinPlayer.postion];
 
-		PlayerController gunController = gunner.GetComponent<PlayerController>();
-		gunController.setUser(joinPlayer);
+		PlayerController playerController = gunner.GetComponent<PlayerController>();
+		playerController.setUser(joinPlayer);
 		gunner.SetActive(true);
 
 		playerChangeGun (joinPlayer.gunID, joinPlayer.postion);
-		GameObject gunshot = gunController.Gun;
+		GameObject gunshot = playerController.Gun;
 		var gunContrl = gunshot.GetComponent<GunController> ();
 
 		gunContrl.uidPlayer = joinPlayer.userId;
@@ -1046,8 +1046,8 @@ public class PlayOffline : BaseGameController{
 						listPlayer.Remove (quitPlayer);
 						quitObjPlayer.SetActive (false);
 
-						PlayerController gunController = quitObjPlayer.GetComponent<PlayerController> ();
-						gunController.setUser (null);
+						PlayerController playerController = quitObjPlayer.GetComponent<PlayerController> ();
+						playerController.setUser (null);
 					}
 				}
 			});
@@ -1074,8 +1074,8 @@ public class PlayOffline : BaseGameController{
 						quitObjPlayer.SetActive (false);
 						listPlayer.Remove (quitPlayer);
 
-						PlayerController gunController = quitObjPlayer.GetComponent<PlayerController> ();
-						gunController.setUser (null);
+						PlayerController playerController = quitObjPlayer.GetComponent<PlayerController> ();
+						playerController.setUser (null);
 					}
 				}
 			});
@@ -1150,12 +1150,12 @@ public class PlayOffline : BaseGameController{
 	IEnumerator PasterDataPlayerInfoPos(User joinPlayer){
 		GameObject gunner = listUIPlayer[joinPlayer.postion];
 
-		PlayerController gunController = gunner.GetComponent<PlayerController>();
-		gunController.setUser(joinPlayer);
+		PlayerController playerController = gunner.GetComponent<PlayerController>();
+		playerController.setUser(joinPlayer);
 		gunner.SetActive(true);
 
 		playerChangeGun (joinPlayer.gunID, joinPlayer.postion);
-		GameObject gunshot = gunController.Gun;
+		GameObject gunshot = playerController.Gun;
 		var gunContrl = gunshot.GetComponent<GunController> ();
 
 		gunContrl.uidPlayer = joinPlayer.userId;
