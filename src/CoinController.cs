@@ -35,18 +35,18 @@ public class CoinController : MonoBehaviour
         this._duration = duration;
         this._tarGetPosition = tarGetPosition;
 
-        // After the rise, animationCoin and animationCoin2 call each other, bobbing the coin 0.1
-        // down and up until collection.
-        EventDelegate.Add(tPosition.onFinished, animationCoin);
+        // After the rise, animationCoinDown and animationCoinUp call each other, bobbing the coin
+        // 0.1 down and up until collection.
+        EventDelegate.Add(tPosition.onFinished, animationCoinDown);
 
 
         StartCoroutine(collectCoin(1f));
 
     }
 
-    private IEnumerator collectCoin(float f)
+    private IEnumerator collectCoin(float delay)
     {
-        yield return new WaitForSeconds(f);
+        yield return new WaitForSeconds(delay);
         TweenScale tScale = TweenScale.Begin(gameObject, _duration, new Vector3(0.5f, 0.5f, 0.5f));
         tScale.onFinished.Clear();
         TweenPosition tPosition = TweenPosition.Begin(gameObject, _duration, _tarGetPosition);
@@ -57,7 +57,7 @@ public class CoinController : MonoBehaviour
     }
 
 
-    private void animationCoin()
+    private void animationCoinDown()
     {
         TweenScale tScale = TweenScale.Begin(gameObject, _duration, new Vector3(1f, 1f, 1f));
         tScale.onFinished.Clear();
@@ -65,10 +65,10 @@ public class CoinController : MonoBehaviour
             gameObject.transform.position.y - 0.1f, gameObject.transform.position.z);
         TweenPosition tPosition1 = TweenPosition.Begin(gameObject, 0.1f, tarGetPosition1);
         tPosition1.onFinished.Clear();
-        EventDelegate.Add(tPosition1.onFinished, animationCoin2);
+        EventDelegate.Add(tPosition1.onFinished, animationCoinUp);
     }
 
-    private void animationCoin2()
+    private void animationCoinUp()
     {
         TweenScale tScale = TweenScale.Begin(gameObject, _duration, new Vector3(1f, 1f, 1f));
         tScale.onFinished.Clear();
@@ -76,7 +76,7 @@ public class CoinController : MonoBehaviour
             gameObject.transform.position.y + 0.1f, gameObject.transform.position.z);
         TweenPosition tPosition1 = TweenPosition.Begin(gameObject, 0.1f, tarGetPosition1);
         tPosition1.onFinished.Clear();
-        EventDelegate.Add(tPosition1.onFinished, animationCoin);
+        EventDelegate.Add(tPosition1.onFinished, animationCoinDown);
     }
 
     private void DestroyCoin()

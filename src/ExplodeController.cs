@@ -20,7 +20,7 @@ public class ExplodeController : MonoBehaviour
 
     }
 
-    IEnumerator scaleFish2()
+    IEnumerator shrinkExplode()
     {
         yield return new WaitForSeconds(0.15f);
         TweenScale tScale = TweenScale.Begin(gameObject, 0.2f, new Vector3(1, 1f, 1));
@@ -30,7 +30,7 @@ public class ExplodeController : MonoBehaviour
 
     void OnFinishScale()
     {
-        StartCoroutine(scaleFish2());
+        StartCoroutine(shrinkExplode());
     }
 
     void DestroyExplode()

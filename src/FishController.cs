@@ -235,9 +235,9 @@ public class FishController : MonoBehaviour
             MyTransform.position += dir * Time.fixedDeltaTime;
         }
         // When dir is zero, Atan2 gives 0 and the fish faces +x.
-        float aa = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
+        float angle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
 
-        MyTransform.rotation = Quaternion.Euler(new Vector3(0, 0, aa));
+        MyTransform.rotation = Quaternion.Euler(new Vector3(0, 0, angle));
 
     }
 

@@ -99,12 +99,12 @@ public class GunController : BaseController
 
     public void GunShot(Vector3 dir)
     {
-        float aa = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
+        float angle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
         // The gun points along local +y, so its z angle is the direction angle minus 90, e.g. dir
         // (0, 1) gives 0.
-        transform.rotation = Quaternion.Euler(new Vector3(0, 0, -(90 - aa)));
+        transform.rotation = Quaternion.Euler(new Vector3(0, 0, -(90 - angle)));
         // Recoil moves 0.2 units opposite the shot for 0.1 s, then tweens back to currentPos.
-        Vector3 newPos = new Vector3(currentPos.x - 0.2f * Mathf.Cos(aa * Mathf.Deg2Rad), currentPos.y - 0.2f * Mathf.Sin(aa * Mathf.Deg2Rad), 0);
+        Vector3 newPos = new Vector3(currentPos.x - 0.2f * Mathf.Cos(angle * Mathf.Deg2Rad), currentPos.y - 0.2f * Mathf.Sin(angle * Mathf.Deg2Rad), 0);
         TweenPosition tw = TweenPosition.Begin(gameObject, 0.1f, newPos);
         tw.onFinished.Clear();
         EventDelegate.Add(tw.onFinished, OnFinishScaleGun);
