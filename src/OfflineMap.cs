@@ -193,12 +193,12 @@ public class OfflineMap : MonoBehaviour
                 yield break;
             }
             yield return StartCoroutine(requestOp);
-            var request = requestOp.GetAsset<TextAsset>();
+            var textAsset = requestOp.GetAsset<TextAsset>();
             float elapsedTime = Time.realtimeSinceStartup - startTime;
-            Debug.Log("mapfish" + (request == null ? " was not" : " was") + " loaded successfully in " + elapsedTime + " seconds");
+            Debug.Log("mapfish" + (textAsset == null ? " was not" : " was") + " loaded successfully in " + elapsedTime + " seconds");
             // A TextAsset is not a yield instruction, so this waits one frame.
-            yield return request;
-            if (request == null)
+            yield return textAsset;
+            if (textAsset == null)
             {
                 Debug.Log("======> get map nulll" + mapID);
                 // A null asset restarts the load of the same id, with no limit on attempts.
@@ -224,7 +224,7 @@ public class OfflineMap : MonoBehaviour
 
 
             }
-            string content = request.text;
+            string content = textAsset.text;
             IDictionary mapData = (IDictionary)MiniJSON.Json.Deserialize(content);
             IList listMap = (IList)mapData["list_fish"];
             // Example: wave 2 with fish_id 15 gives fishID 415.
@@ -419,11 +419,11 @@ public class OfflineMap : MonoBehaviour
             return;
         }
         fishDie.Clear();
-         string[] check = fishDies.Split(new string[] { "#" }, StringSplitOptions.None);
+         string[] tokens = fishDies.Split(new string[] { "#" }, StringSplitOptions.None);
             
-        if (check.Length > 0)
+        if (tokens.Length > 0)
         {
-            foreach (string fish in check)
+            foreach (string fish in tokens)
             {
                 fishDie.Add(fish);
             }
@@ -442,21 +442,21 @@ public class OfflineMap : MonoBehaviour
         }
         foreach (var item in listFish.Keys)
         {
-            var Fish2 = listFish[item];
-            if (Fish2 != null)
+            var fish = listFish[item];
+            if (fish != null)
             {
-                if (Fish2.GetComponent<FishController>().fishData.fishID != fishShot.fishData.fishID && Fish2.GetComponent<FishController>().isFree)
+                if (fish.GetComponent<FishController>().fishData.fishID != fishShot.fishData.fishID && fish.GetComponent<FishController>().isFree)
                 {
-                    float distance = Vector3.Distance(fishShot.gameObject.transform.position, Fish2.transform.position);
+                    float distance = Vector3.Distance(fishShot.gameObject.transform.position, fish.transform.position);
                     Debug.Log("distance == " + distance);
                     if (distance < 5f)
                     {
                         GameObject lightning = GameObject.Instantiate(lighting, gameObject.transform.position, Quaternion.identity);
                         lightning.GetComponent<LightningBoltScript>().StartObject = fishShot.gameObject;
-                        lightning.GetComponent<LightningBoltScript>().EndObject = Fish2;
+                        lightning.GetComponent<LightningBoltScript>().EndObject = fish;
                         GameObject.Destroy(lightning, 1f);
                         AudioSource.PlayClipAtPoint(electricSound, new Vector3(0, 0, 0));
-                        Fish2.GetComponent<FishController>().FishShotByLightning();
+                        fish.GetComponent<FishController>().FishShotByLightning();
                     }
                 }
             }
