@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -75,7 +74,7 @@ public class MatchOfflineManager :  MonoBehaviour{
         }
         else
         {
-            return (FishTypeModel) listFishType[1];
+            return listFishType[1];
         }
     }
 

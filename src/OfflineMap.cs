@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using AssetBundles;
 using DigitalRuby.LightningBolt;
 using UnityEngine;
@@ -105,14 +104,13 @@ public class OfflineMap : MonoBehaviour
             fishModel.blood =  Math.Round (_fishType.fishBlood* fishModel.scale);
             fishModel.money = (int)fishModel.blood;
             GameObject fish = Instantiate<GameObject>(fishAs);
-            FishController fishController = fish.GetComponent(typeof(FishController)) as FishController;
+            FishController fishController = fish.GetComponent<FishController>();
             fishController.setFishData(fishModel);
             fishController.isFree = true;  
             fishController.gameObject.transform.position = fishModel.startPoint;
             float zRotation = fishController.transform.rotation.eulerAngles.z;
-            // Atan2 returns radians; 57.29578 is 180 / pi, turning them into degrees that are
-            // added to the prefab's own z angle.
-            fishController.transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(fishModel.velocity.y, fishModel.velocity.x) * 57.29578f + zRotation));
+            // The heading in degrees is added to the prefab's own z angle.
+            fishController.transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(fishModel.velocity.y, fishModel.velocity.x) * Mathf.Rad2Deg + zRotation));
             // A repeated id replaces the stored object. The earlier one is only dropped from the
             // dictionary, not destroyed here.
             if (!listFish.ContainsKey(fishModel.fishID))
@@ -195,12 +193,12 @@ public class OfflineMap : MonoBehaviour
                 yield break;
             }
             yield return StartCoroutine(requestOp);
-            var request = requestOp.GetAsset<TextAsset>();
+            var textAsset = requestOp.GetAsset<TextAsset>();
             float elapsedTime = Time.realtimeSinceStartup - startTime;
-            Debug.Log("mapfish" + (request == null ? " was not" : " was") + " loaded successfully in " + elapsedTime + " seconds");
+            Debug.Log("mapfish" + (textAsset == null ? " was not" : " was") + " loaded successfully in " + elapsedTime + " seconds");
             // A TextAsset is not a yield instruction, so this waits one frame.
-            yield return request;
-            if (request == null)
+            yield return textAsset;
+            if (textAsset == null)
             {
                 Debug.Log("======> get map nulll" + mapID);
                 // A null asset restarts the load of the same id, with no limit on attempts.
@@ -211,8 +209,7 @@ public class OfflineMap : MonoBehaviour
             if (mapCount % 4 == 0)
             {
                 // SetGameController must have been called first.
-                BaseGameController home = gameController as BaseGameController;
-                home.changeBackground();
+                gameController.changeBackground();
             }
             // mapID must be an integer string. Ids of 100 or more clear every live fish whose
             // isFire is false before the new wave starts.
@@ -227,8 +224,7 @@ public class OfflineMap : MonoBehaviour
 
 
             }
-            var txt = request;
-            string content = txt.text;
+            string content = textAsset.text;
             IDictionary mapData = (IDictionary)MiniJSON.Json.Deserialize(content);
             IList listMap = (IList)mapData["list_fish"];
             // Example: wave 2 with fish_id 15 gives fishID 415.
@@ -258,8 +254,7 @@ public class OfflineMap : MonoBehaviour
                 // later fish.
                 fish.serverTime = this.serverTime;
                 fish.createFish2(point_x, point_y, fish.direction);
-                bool check = checkFishDie(fish.fishID);
-                if (!check)
+                if (!checkFishDie(fish.fishID))
                 {
                     if (!listFishAsset.ContainsKey("fish" + type))
                     {
@@ -424,11 +419,11 @@ public class OfflineMap : MonoBehaviour
             return;
         }
         fishDie.Clear();
-         string[] check = fishDies.Split(new string[] { "#" }, StringSplitOptions.None);
+         string[] tokens = fishDies.Split(new string[] { "#" }, StringSplitOptions.None);
             
-        if (check.Length > 0)
+        if (tokens.Length > 0)
         {
-            foreach (string fish in check)
+            foreach (string fish in tokens)
             {
                 fishDie.Add(fish);
             }
@@ -445,24 +440,23 @@ public class OfflineMap : MonoBehaviour
         {
             return;
         }
-        var Fish1 = listFish[fishShot.fishData.fishID];
         foreach (var item in listFish.Keys)
         {
-            var Fish2 = listFish[item];
-            if (Fish2 != null)
+            var fish = listFish[item];
+            if (fish != null)
             {
-                if (Fish2.GetComponent<FishController>().fishData.fishID != fishShot.fishData.fishID && Fish2.GetComponent<FishController>().isFree)
+                if (fish.GetComponent<FishController>().fishData.fishID != fishShot.fishData.fishID && fish.GetComponent<FishController>().isFree)
                 {
-                    float distance = Vector3.Distance(fishShot.gameObject.transform.position, Fish2.transform.position);
+                    float distance = Vector3.Distance(fishShot.gameObject.transform.position, fish.transform.position);
                     Debug.Log("distance == " + distance);
                     if (distance < 5f)
                     {
-                        GameObject lightning = (GameObject)GameObject.Instantiate(lighting, gameObject.transform.position, Quaternion.identity);
+                        GameObject lightning = GameObject.Instantiate(lighting, gameObject.transform.position, Quaternion.identity);
                         lightning.GetComponent<LightningBoltScript>().StartObject = fishShot.gameObject;
-                        lightning.GetComponent<LightningBoltScript>().EndObject = Fish2;
+                        lightning.GetComponent<LightningBoltScript>().EndObject = fish;
                         GameObject.Destroy(lightning, 1f);
                         AudioSource.PlayClipAtPoint(electricSound, new Vector3(0, 0, 0));
-                        Fish2.GetComponent<FishController>().FishShotByLightning();
+                        fish.GetComponent<FishController>().FishShotByLightning();
                     }
                 }
             }
@@ -483,11 +477,10 @@ public class OfflineMap : MonoBehaviour
             {
                 continue;
             }
-            GameObject Fish1 = fish as GameObject;
-            Vector3 d = Fish1.transform.position - pos;
+            Vector3 d = fish.transform.position - pos;
             if (radius >= d.sqrMagnitude)
             {
-                FishController fishController = Fish1.GetComponent<FishController>();
+                FishController fishController = fish.GetComponent<FishController>();
                 fishController.clearFishWave(); 
             }
         }

@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
-using System.Net.Sockets;
 
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -180,7 +178,7 @@ public class PlayOffline : BaseGameController{
 
 	private int _curBg = 0;
 
-	public IEnumerator changeBackground2(){
+	public IEnumerator fadeOutBackground(){
 
 		// This cycles through bg_play1, bg_play2 and bg_play3: _curBg 0 loads 1, 2 loads 3, and 3
 		// loads 1 again. The counter advances even if the load fails.
@@ -196,7 +194,7 @@ public class PlayOffline : BaseGameController{
 				yield return new WaitForSeconds (0.1f);
 			}
 
-			StartCoroutine (changeBackground3 ((Sprite)request.asset));
+			StartCoroutine (fadeInBackground ((Sprite)request.asset));
 		}
 
 		yield return true;
@@ -229,11 +227,11 @@ public class PlayOffline : BaseGameController{
 	}
 
 	public override void changeBackground(){
-		StartCoroutine (changeBackground2 ());
+		StartCoroutine (fadeOutBackground ());
 	}
 
 
-	IEnumerator changeBackground3(Sprite bg){
+	IEnumerator fadeInBackground(Sprite bg){
 		backGround.GetComponent<SpriteRenderer> ().sprite = bg;
 		// Fades back up in steps of 0.1 until alpha reaches 1.
 		while (backGround.GetComponent<SpriteRenderer> ().color.a < 1) {
@@ -331,7 +329,7 @@ public class PlayOffline : BaseGameController{
 
 			listUIPlayer.Add (i, gunContain);
 
-			var gunController = gunner.GetComponent(typeof(GunController)) as GunController;
+			var gunController = gunner.GetComponent<GunController> ();
 
 			gunController.Init (i);
 
@@ -367,8 +365,7 @@ public class PlayOffline : BaseGameController{
 						posMyGun.SetActive (true);
 						CoverScreen.SetActive(true);
 						StartCoroutine (hideCoverScreen ());
-						string pathtBallEffectPref = "prefab/PlayerBuble";
-						var ballEffectPref = Resources.Load (pathtBallEffectPref) as GameObject;
+						var ballEffectPref = Resources.Load ("prefab/PlayerBuble") as GameObject;
 
 						Instantiate (ballEffectPref, gunner.transform.position
 							, Quaternion.identity);
@@ -482,11 +479,11 @@ public class PlayOffline : BaseGameController{
 		return result * 180 / Mathf.PI;
 	} 
 
-	private void UserFire(Vector3 dir,FireModel postion){
-		GameObject shotter = listGunner[postion.pos];
+	private void UserFire(Vector3 dir,FireModel fire){
+		GameObject shotter = listGunner[fire.pos];
 		// ShowBulletOfGun reads gunPosition to choose the bullet axis, so it must be set before
 		// that call.
-		gunPosition = postion.pos;
+		gunPosition = fire.pos;
 
 		if (shotter) {
 			PlayerController playerController = shotter.transform.parent.GetComponent<PlayerController>();
@@ -516,7 +513,7 @@ public class PlayOffline : BaseGameController{
 		}
 
 		float f = 0.0f;
-		var gunController = gunner.GetComponent(typeof(GunController)) as GunController;
+		var gunController = gunner.GetComponent<GunController> ();
 		var bulletBase = gunController.Bullet;
 
 		// numbBullet is 1, so only this branch runs. Bullets are spread sideways from dir,
@@ -524,13 +521,13 @@ public class PlayOffline : BaseGameController{
 		// above for i=2 and 1.2 below for i=3.
 		if (numbBullet % 2 != 0) {
 			for (int i = 0; i < numbBullet; i++) {
-				var b = Instantiate(BulletInstance.GetBullet(gunId));
+				var bullet = Instantiate(BulletInstance.GetBullet(gunId));
 
-				var c = b.GetComponent<BulletController> ();
-				b.name = "bullet";
-				c.postionShotter = gunController.position;
-				c.uidPlayerShot = gunController.uidPlayer;
-				c.gunDamage = MatchOfflineManager.getInstance().GunValue [myPlayer.gunID - 1];
+				var bulletController = bullet.GetComponent<BulletController> ();
+				bullet.name = "bullet";
+				bulletController.postionShotter = gunController.position;
+				bulletController.uidPlayerShot = gunController.uidPlayer;
+				bulletController.gunDamage = MatchOfflineManager.getInstance().GunValue [myPlayer.gunID - 1];
 				Vector3 move = new Vector3 (0, 0, 0);
 				Vector3 move_before = new Vector3 (0, 0, 0);
 				Vector3 m_p = gunnerPos + dir;
@@ -569,7 +566,7 @@ public class PlayOffline : BaseGameController{
 						move_before.x = m_p.x - f;
 					}
 				}
-				b.transform.position = move;
+				bullet.transform.position = move;
 				// Slots 1 and 3 pass axis 0 to SetDirection, and slots 2 and 4 pass axis 1.
 				int paxis = 0;
 				if (gunPosition == 1 || gunPosition == 3) {
@@ -577,24 +574,24 @@ public class PlayOffline : BaseGameController{
 				} else {
 					paxis = 1;
 				}
-				c.directionInit = move_before - move;
-				c.posInit = move;
+				bulletController.directionInit = move_before - move;
+				bulletController.posInit = move;
 				// directionInit and posInit keep the computed start, but the bullet itself is
 				// placed back at the gun's Bullet object. The even-count branch keeps the computed
 				// start instead.
-				b.transform.position = bulletBase.transform.position;
-				c.SetDirection (c.directionInit, paxis);
+				bullet.transform.position = bulletBase.transform.position;
+				bulletController.SetDirection (bulletController.directionInit, paxis);
 
 			}
 		} else {
 			for (int i = 0; i < numbBullet; i++) {
-				var b =Instantiate( BulletInstance.GetBullet(gunId));
+				var bullet =Instantiate( BulletInstance.GetBullet(gunId));
 
-				var c = b.GetComponent<BulletController> ();
-				b.name = "bullet";
-				c.postionShotter = gunController.position;
-				c.uidPlayerShot = gunController.uidPlayer;
-				c.gunDamage = MatchOfflineManager.getInstance().GunValue [myPlayer.gunID - 1];
+				var bulletController = bullet.GetComponent<BulletController> ();
+				bullet.name = "bullet";
+				bulletController.postionShotter = gunController.position;
+				bulletController.uidPlayerShot = gunController.uidPlayer;
+				bulletController.gunDamage = MatchOfflineManager.getInstance().GunValue [myPlayer.gunID - 1];
 				Vector3 move = new Vector3 (0, 0, 0);
 				Vector3 move_before = new Vector3 (0, 0, 0);
 				Vector3 m_p = gunnerPos + dir;
@@ -628,7 +625,7 @@ public class PlayOffline : BaseGameController{
 						move_before.x = m_p.x - f;
 					}
 				}
-				b.transform.position = move;
+				bullet.transform.position = move;
 
 				int paxis = 0;
 				if (gunPosition == 1 || gunPosition == 3) {
@@ -636,9 +633,9 @@ public class PlayOffline : BaseGameController{
 				} else {
 					paxis = 1;
 				}
-				c.directionInit = move_before - move;
-				c.posInit = move;
-				c.SetDirection (c.directionInit, paxis);
+				bulletController.directionInit = move_before - move;
+				bulletController.posInit = move;
+				bulletController.SetDirection (bulletController.directionInit, paxis);
 
 			}
 		}
@@ -651,12 +648,12 @@ public class PlayOffline : BaseGameController{
 			// second one unit lower, plus a BigPoint label. Other fish give 4 coins.
 			if (fishData.fishType >= 100) {
 				for (int i = 0; i < 6; i++) {
-					GameObject coin = (GameObject)Instantiate (BulletInstance.GetCoin(), fish.transform.position, Quaternion.identity);
+					GameObject coin = Instantiate (BulletInstance.GetCoin(), fish.transform.position, Quaternion.identity);
 					coin.GetComponent<CoinController> ().Init (fish.transform.position, tarGetPosition, i);
 				}
 
 				for (int i = 0; i < 6; i++) {
-					GameObject coin = (GameObject)Instantiate (BulletInstance.GetCoin(), fish.transform.position, Quaternion.identity);
+					GameObject coin = Instantiate (BulletInstance.GetCoin(), fish.transform.position, Quaternion.identity);
 					coin.GetComponent<CoinController> ().Init (new Vector3 (fish.transform.position.x, fish.transform.position.y - 1, fish.transform.position.z), tarGetPosition, i);
 				}
 
@@ -670,7 +667,7 @@ public class PlayOffline : BaseGameController{
 						tmp.y = tarGetPosition.y + 3;
 					}
 
-					GameObject bigPointController = (GameObject)Instantiate (BigPoint, tmp, Quaternion.identity);
+					GameObject bigPointController = Instantiate (BigPoint, tmp, Quaternion.identity);
 					String moneyVal = fishMoney.money.ToString ();
 					if (fishMoney.fishType != fishData.fishType) {
 						
@@ -688,7 +685,7 @@ public class PlayOffline : BaseGameController{
 			}
 			else{
 				for (int i = 0; i < 4; i++) {
-					GameObject coin = (GameObject)Instantiate (BulletInstance.GetCoin(), fish.transform.position, Quaternion.identity);
+					GameObject coin = Instantiate (BulletInstance.GetCoin(), fish.transform.position, Quaternion.identity);
 					coin.GetComponent<CoinController> ().Init (fish.transform.position, tarGetPosition, i);
 				}
 			}
@@ -712,7 +709,7 @@ public class PlayOffline : BaseGameController{
 
 			FishController fishController = fish.GetComponent<FishController>();
 			ShowMoney (fish, fishMoney.money);
-			GameObject fishCatched = (GameObject)Instantiate (fishController.fishCatched, fish.gameObject.transform.position, fish.transform.rotation);
+			GameObject fishCatched = Instantiate (fishController.fishCatched, fish.gameObject.transform.position, fish.transform.rotation);
 			fish.GetComponent<FishController> ().clearFishWave ();
 
 			_matchOfflineManager.TotalMoney += fishMoney.money;
@@ -734,9 +731,8 @@ public class PlayOffline : BaseGameController{
 
 
 	public void ShowMoney(GameObject fish,int fishMoney){
-		string pathtMoneyPref = "prefab/money_text";
-		var moneyPref = Resources.Load (pathtMoneyPref) as GameObject;
-		GameObject MoneyText = (GameObject)Instantiate(moneyPref, fish.transform.position, Quaternion.identity);
+		var moneyPref = Resources.Load ("prefab/money_text") as GameObject;
+		GameObject MoneyText = Instantiate(moneyPref, fish.transform.position, Quaternion.identity);
 		MoneyText.name = "money_text";
 		MoneyText.GetComponent<MoneyController> ().Init (fishMoney);
 	}
@@ -744,7 +740,7 @@ public class PlayOffline : BaseGameController{
 
 	public void ChangeGun(int gunID,GameObject gunObject){
 
-		GameObject changeAnimation = (GameObject)Instantiate(gunObject.GetComponent<GunController>().ChangeAnimation, gunObject.transform.position, Quaternion.identity);
+		GameObject changeAnimation = Instantiate(gunObject.GetComponent<GunController>().ChangeAnimation, gunObject.transform.position, Quaternion.identity);
 		// The change animation is removed after 2 seconds.
 		Destroy (changeAnimation, 2.0f);
 		gunObject.GetComponent<GunController> ().gunID = gunID;
@@ -772,7 +768,7 @@ public class PlayOffline : BaseGameController{
 
 	public void ShowNotification(string content){
 		// The template stays in place; each call clones it under canvans.
-		GameObject notif = (GameObject)Instantiate(notification, notification.transform.position, Quaternion.identity);
+		GameObject notif = Instantiate(notification, notification.transform.position, Quaternion.identity);
 		notif.SetActive(true);
 		notif.transform.SetParent(canvans.transform);
 		notif.GetComponent<NotificationController> ().ChangeContent (content);
@@ -951,8 +947,8 @@ public class PlayOffline : BaseGameController{
 						listPlayer.Remove (quitPlayer);
 						quitObjPlayer.SetActive (false);
 
-						PlayerController gunController = quitObjPlayer.GetComponent<PlayerController> ();
-						gunController.setUser (null);
+						PlayerController playerController = quitObjPlayer.GetComponent<PlayerController> ();
+						playerController.setUser (null);
 					}
 				}
 			}
@@ -978,13 +974,13 @@ public class PlayOffline : BaseGameController{
 	IEnumerator PasterMatchJoined(User joinPlayer){
 		GameObject gunner = listUIPlayer[joinPlayer.postion];
 
-		PlayerController gunController = gunner.GetComponent<PlayerController>();
-		gunController.setUser(joinPlayer);
+		PlayerController playerController = gunner.GetComponent<PlayerController>();
+		playerController.setUser(joinPlayer);
 		gunner.SetActive(true);
 
 		playerChangeGun (joinPlayer.gunID, joinPlayer.postion);
-		GameObject gunshot = gunController.Gun;
-		var gunContrl = gunshot.GetComponent(typeof(GunController)) as GunController;
+		GameObject gunshot = playerController.Gun;
+		var gunContrl = gunshot.GetComponent<GunController> ();
 
 		gunContrl.uidPlayer = joinPlayer.userId;
 
@@ -1050,8 +1046,8 @@ public class PlayOffline : BaseGameController{
 						listPlayer.Remove (quitPlayer);
 						quitObjPlayer.SetActive (false);
 
-						PlayerController gunController = quitObjPlayer.GetComponent<PlayerController> ();
-						gunController.setUser (null);
+						PlayerController playerController = quitObjPlayer.GetComponent<PlayerController> ();
+						playerController.setUser (null);
 					}
 				}
 			});
@@ -1078,8 +1074,8 @@ public class PlayOffline : BaseGameController{
 						quitObjPlayer.SetActive (false);
 						listPlayer.Remove (quitPlayer);
 
-						PlayerController gunController = quitObjPlayer.GetComponent<PlayerController> ();
-						gunController.setUser (null);
+						PlayerController playerController = quitObjPlayer.GetComponent<PlayerController> ();
+						playerController.setUser (null);
 					}
 				}
 			});
@@ -1127,8 +1123,7 @@ public class PlayOffline : BaseGameController{
 					if(gunner!=null){
 						string chatData = response["2"].ToString ();
 
-						Vector3 chatPos = gunner.transform.position;
-						Vector3 chatPosition = chatPos ;
+						Vector3 chatPosition = gunner.transform.position;
 						// The bubble sits 2 units below the gun for slots 1 and 2 and 3 units
 						// above it otherwise. Only slot 1 uses the top bubble.
 						if(pos == 1 || pos == 2){
@@ -1138,11 +1133,11 @@ public class PlayOffline : BaseGameController{
 						}
 
 						if (pos < 2) {
-							GameObject topChat = (GameObject)Instantiate (BulletInstance.GetChatTop (), chatPosition, Quaternion.identity);
+							GameObject topChat = Instantiate (BulletInstance.GetChatTop (), chatPosition, Quaternion.identity);
 							topChat.GetComponent<ChatInGame> ().setChatData (pos, chatData);
 
 						} else {
-							GameObject bottomChat =(GameObject)Instantiate (BulletInstance.GetChatBottom (), chatPosition, Quaternion.identity);
+							GameObject bottomChat =Instantiate (BulletInstance.GetChatBottom (), chatPosition, Quaternion.identity);
 							bottomChat.GetComponent<ChatInGame> ().setChatData (pos, chatData);
 						}
 					}
@@ -1155,13 +1150,13 @@ public class PlayOffline : BaseGameController{
 	IEnumerator PasterDataPlayerInfoPos(User joinPlayer){
 		GameObject gunner = listUIPlayer[joinPlayer.postion];
 
-		PlayerController gunController = gunner.GetComponent<PlayerController>();
-		gunController.setUser(joinPlayer);
+		PlayerController playerController = gunner.GetComponent<PlayerController>();
+		playerController.setUser(joinPlayer);
 		gunner.SetActive(true);
 
 		playerChangeGun (joinPlayer.gunID, joinPlayer.postion);
-		GameObject gunshot = gunController.Gun;
-		var gunContrl = gunshot.GetComponent(typeof(GunController)) as GunController;
+		GameObject gunshot = playerController.Gun;
+		var gunContrl = gunshot.GetComponent<GunController> ();
 
 		gunContrl.uidPlayer = joinPlayer.userId;
 		ShowNotification ("Người chơi " + joinPlayer.UserName + " tham gia bàn chơi.");
@@ -1443,7 +1438,7 @@ public class PlayOffline : BaseGameController{
 		Vector3 tarGetPosition = gunner.transform.position;
 		ShowMoney (giftShop, money);
 		for (int i = 0; i < 6; i++) {
-			GameObject coin = (GameObject)Instantiate (BulletInstance.GetCoin(), giftShop.transform.position, Quaternion.identity);
+			GameObject coin = Instantiate (BulletInstance.GetCoin(), giftShop.transform.position, Quaternion.identity);
 			coin.GetComponent<CoinController> ().Init (giftShop.transform.position, tarGetPosition, i);
 		}
 
