@@ -127,7 +127,7 @@ public class ArenaGamePlayController : BaseGameController
         isStartReady = true;
     }
 
-    public IEnumerator changeBackground2()
+    public IEnumerator fadeOutBackground()
     {
         // Alternates between bg_play2 and bg_play3: _curBg 0 gives 2 and 1 gives 3. The counter
         // advances even if the load fails, and in that case the current image stays without
@@ -146,7 +146,7 @@ public class ArenaGamePlayController : BaseGameController
                 yield return new WaitForSeconds(0.1f);
             }
 
-            StartCoroutine(changeBackground3((Sprite)request.asset));
+            StartCoroutine(fadeInBackground((Sprite)request.asset));
         }
 
         yield return true;
@@ -154,10 +154,10 @@ public class ArenaGamePlayController : BaseGameController
 
     public override void changeBackground()
     {
-        StartCoroutine(changeBackground2());
+        StartCoroutine(fadeOutBackground());
     }
 
-    private IEnumerator changeBackground3(Sprite bg) {
+    private IEnumerator fadeInBackground(Sprite bg) {
         backGround.GetComponent<SpriteRenderer>().sprite = bg;
 
         while (backGround.GetComponent<SpriteRenderer>().color.a < 1)

@@ -86,7 +86,7 @@ public class GameLayerController : BaseGameController
 
 	}
 
-	public IEnumerator changeBackground2 ()
+	public IEnumerator fadeOutBackground ()
 	{
 		// Cycles through bg_play1, bg_play2 and bg_play3; _curBg 3 maps back to bg_play1. The
 		// counter advances before the load completes, so a second call picks the next image.
@@ -95,12 +95,12 @@ public class GameLayerController : BaseGameController
 		yield return request;
 		if (request.asset != null) {
 			// Fades out by 0.1 alpha every 0.1 s, about five steps from full alpha.
-			// changeBackground3 then swaps the sprite and fades back up.
+			// fadeInBackground then swaps the sprite and fades back up.
 			while (backGround.GetComponent<SpriteRenderer>().color.a>0.5f) {
 				backGround.GetComponent<SpriteRenderer> ().color -= new Color (0.0f, 0.0F, 0.0f, 0.1F);
 				yield return new WaitForSeconds (0.1f);
 			}
-			StartCoroutine (changeBackground3 ((Sprite)request.asset));
+			StartCoroutine (fadeInBackground ((Sprite)request.asset));
 		}
 		// Frees the previous background sprite once the new one is in place.
 		yield return new WaitForSeconds (1f);
@@ -112,10 +112,10 @@ public class GameLayerController : BaseGameController
 	}
 
 	public override void changeBackground(){
-		StartCoroutine (changeBackground2());
+		StartCoroutine (fadeOutBackground());
 
 	}
-	private IEnumerator changeBackground3(Sprite bg)
+	private IEnumerator fadeInBackground(Sprite bg)
 	{
 		backGround.GetComponent<SpriteRenderer> ().sprite = bg;
 		while (backGround.GetComponent<SpriteRenderer>().color.a<1f) {
