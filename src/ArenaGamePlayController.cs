@@ -865,7 +865,7 @@ public class ArenaGamePlayController : BaseGameController
         }
     }
 
-    private void PlayerFire2(IDictionary response)
+    private void PasterDataFire(IDictionary response)
     {
         FireModel fire = new FireModel();
         fire.PasterRespone(response);
@@ -880,7 +880,7 @@ public class ArenaGamePlayController : BaseGameController
     /// 2, fish 57, money 300, type 101, point 12. Fewer than five tokens is dropped silently. The
     /// short fields throw on values outside -32768..32767.
     /// </summary>
-    private IEnumerator FishShot2(IDictionary response)
+    private IEnumerator PasterDataFishShot(IDictionary response)
     {
         FishShotModel fishShot = new FishShotModel();
         string fishShotData = response["a"].ToString();
@@ -1366,7 +1366,7 @@ public class ArenaGamePlayController : BaseGameController
                     {
                         UnityMainThreadDispatcher.Instance().Enqueue(() =>
                         {
-                            StartCoroutine(FishShot2(response));
+                            StartCoroutine(PasterDataFishShot(response));
                         });
                     }
                     break;

@@ -812,7 +812,7 @@ public class GameLayerController : BaseGameController
 
 	}
 
-	void PlayerFire2 (System.Collections.IDictionary response)
+	void PasterDataFire (System.Collections.IDictionary response)
 	{
 		FireModel fire = new FireModel ();
 		fire.PasterRespone (response);
@@ -829,7 +829,7 @@ public class GameLayerController : BaseGameController
 	/// Expects "pos#fish_id#money#fishType", for example "2#57#300#101". Messages with fewer than
 	/// four fields are ignored.
 	/// </summary>
-	void FishShot2 (System.Collections.IDictionary response)
+	void PasterDataFishShot (System.Collections.IDictionary response)
 	{
 		FishShotModel fishShot = new FishShotModel ();
 		string tokens = response ["a"].ToString ();

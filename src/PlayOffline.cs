@@ -880,7 +880,7 @@ public class PlayOffline : BaseGameController{
 		});
 	}
 
-	private void PlayerFire2 (IDictionary response)
+	private void PasterDataFire (IDictionary response)
 	{
 		FireModel fire = new FireModel ();
 		fire.PasterRespone (response);
@@ -894,7 +894,7 @@ public class PlayOffline : BaseGameController{
 
 
 
-	private void FishShot2 (IDictionary response)
+	private void PasterDataFishShot (IDictionary response)
 	{
 
 		FishShotModel fishShot = new FishShotModel();
