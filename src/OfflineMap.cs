@@ -318,7 +318,7 @@ public class OfflineMap : MonoBehaviour
     /// elapsed. From 118 on, the joined rotation counts as finished and fishNextMap starts at 0.
     /// listMapId must hold more than _serverTime / 30 ids.
     /// </summary>
-    IEnumerator LoadMap2(string mapID, float _serverTime)
+    IEnumerator joinMapByTime(string mapID, float _serverTime)
     {
         if (mapID.Length > 0)
         {
@@ -355,7 +355,7 @@ public class OfflineMap : MonoBehaviour
     {
         UnityMainThreadDispatcher.Instance().Enqueue(() =>
         {
-            StartCoroutine(LoadMap2(mapID, _serverTime));
+            StartCoroutine(joinMapByTime(mapID, _serverTime));
         });
     }
 
@@ -376,7 +376,7 @@ public class OfflineMap : MonoBehaviour
     /// bound test uses the list as it was before. An index past the list changes mapCount without
     /// loading, and FixedUpdate rolls over at the next 30 s boundary.
     /// </summary>
-    IEnumerator updateSeverTime2(float _serverTime)
+    IEnumerator resyncToServerTime(float _serverTime)
     {
         int _curMap = (int)(_serverTime / 30f);
         serverTime = _serverTime - _curMap * 30f;
@@ -406,7 +406,7 @@ public class OfflineMap : MonoBehaviour
     {
         UnityMainThreadDispatcher.Instance().Enqueue(() =>
         {
-            StartCoroutine(updateSeverTime2(_serverTime));
+            StartCoroutine(resyncToServerTime(_serverTime));
         });
     }
 

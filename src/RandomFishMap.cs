@@ -96,7 +96,7 @@ public class RandomFishMap : MonoBehaviour {
     /// Spawns the fish when its start time in the wave arrives; a negative delay, as after a late
     /// join, spawns at once. Unlike OfflineMap, blood is kept as read from the map file.
     /// </summary>
-    IEnumerator createFishWithTime2(FishModel fishModel)
+    IEnumerator createBundleFishWithTime(FishModel fishModel)
     {
         float delay = fishModel.timeStart - fishModel.serverTime;
         if (delay < 0)
@@ -280,7 +280,7 @@ public class RandomFishMap : MonoBehaviour {
                             // Only the first fish of an uncached type waits for the load.
                             yield return StartCoroutine(InstantiateFishAsync("mapfish", "fish" + type, typeof(GameObject)));
                         }
-                        StartCoroutine(createFishWithTime2(fish));
+                        StartCoroutine(createBundleFishWithTime(fish));
                     }
 
 
@@ -306,7 +306,7 @@ public class RandomFishMap : MonoBehaviour {
     /// Mid-rotation join: _serverTime 95 gives wave 3 with 5 s elapsed. From 118 on, fishNextMap
     /// starts at 0. listMapId must hold more than _serverTime / 30 ids.
     /// </summary>
-    IEnumerator LoadMap2(string mapID, float _serverTime)
+    IEnumerator joinMapByTime(string mapID, float _serverTime)
     {
         if (mapID.Length > 0)
         {
@@ -344,7 +344,7 @@ public class RandomFishMap : MonoBehaviour {
     public void loadMap(string mapID, float _serverTime) {
         UnityMainThreadDispatcher.Instance().Enqueue(() =>
         {
-            StartCoroutine(LoadMap2(mapID, _serverTime));
+            StartCoroutine(joinMapByTime(mapID, _serverTime));
         });
     }
 
@@ -359,7 +359,7 @@ public class RandomFishMap : MonoBehaviour {
     /// Resyncs to the server clock. The wave loads only when the index changes, index 0 rebuilds
     /// the list from fishNextMap, and the bound test uses the list from before the rebuild.
     /// </summary>
-    IEnumerator updateSeverTime2(float _serverTime){
+    IEnumerator resyncToServerTime(float _serverTime){
         int _curMap = (int)(_serverTime / 30f);
         serverTime = _serverTime - _curMap*30f;
         if (_curMap != mapCount)
@@ -387,7 +387,7 @@ public class RandomFishMap : MonoBehaviour {
     public void updateSeverTime(float _serverTime) {
         UnityMainThreadDispatcher.Instance().Enqueue(() =>
         {
-            StartCoroutine(updateSeverTime2(_serverTime));
+            StartCoroutine(resyncToServerTime(_serverTime));
         });
     }
 
