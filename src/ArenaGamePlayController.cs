@@ -1191,52 +1191,49 @@ public class ArenaGamePlayController : BaseGameController
             _chatModel.uid = uid;
             _chatModel.userName = user.UserName;
             GameObject gunner = listGunner[pos];
-            UnityMainThreadDispatcher.Instance().Enqueue(() =>
+            if (gunner != null)
             {
-                if (gunner != null)
+                string chat = response["2"].ToString();
+                _chatModel.msg = chat;
+                if (chat.Contains("emotion"))
                 {
-                    string chat = response["2"].ToString();
-                    _chatModel.msg = chat;
-                    if (chat.Contains("emotion"))
+                    Vector3 start = gunner.transform.position;
+                    Vector3 end = start;
+                    if (pos == 1 || pos == 2)
                     {
-                        Vector3 start = gunner.transform.position;
-                        Vector3 end = start;
-                        if (pos == 1 || pos == 2)
-                        {
-                            end.y += -3;
-                        }
-                        else
-                        {
-                            end.y += 3;
-                        }
-                        if (pos == 1 || pos == 3)
-                        {
-                            end.x += 3;
-                        }
-                        else
-                        {
-                            end.x += -3;
-                        }
-                        // Among seats 1-4 only seat 1 uses the top bubble.
-                        if (pos < 2)
-                        {
-                            GameObject emotion = Instantiate(BulletInstance.GetChatTop(), end, Quaternion.identity);
-                            emotion.GetComponent<ChatInGame>().setChatData(pos, chat);
-                        }
-                        else
-                        {
-                            GameObject emotionBottom = Instantiate(BulletInstance.GetChatBottom(), end, Quaternion.identity);
-                            emotionBottom.GetComponent<ChatInGame>().setChatData(pos, chat);
-                        }
+                        end.y += -3;
                     }
                     else
                     {
-                        GameObject gunContain = listUIPlayer[pos];
-                        gunContain.GetComponent<PlayerController>().UserchatMsg(_chatModel);
+                        end.y += 3;
                     }
-                    DialogChat.GetComponent<ChatController>().UpdateChat(_chatModel);
+                    if (pos == 1 || pos == 3)
+                    {
+                        end.x += 3;
+                    }
+                    else
+                    {
+                        end.x += -3;
+                    }
+                    // Among seats 1-4 only seat 1 uses the top bubble.
+                    if (pos < 2)
+                    {
+                        GameObject emotion = Instantiate(BulletInstance.GetChatTop(), end, Quaternion.identity);
+                        emotion.GetComponent<ChatInGame>().setChatData(pos, chat);
+                    }
+                    else
+                    {
+                        GameObject emotionBottom = Instantiate(BulletInstance.GetChatBottom(), end, Quaternion.identity);
+                        emotionBottom.GetComponent<ChatInGame>().setChatData(pos, chat);
+                    }
                 }
-            });
+                else
+                {
+                    GameObject gunContain = listUIPlayer[pos];
+                    gunContain.GetComponent<PlayerController>().UserchatMsg(_chatModel);
+                }
+                DialogChat.GetComponent<ChatController>().UpdateChat(_chatModel);
+            }
         });
         
         yield return null;

@@ -233,9 +233,7 @@ public class CashOutController : BaseGameController {
 				this.ListCashOutCard = this.ListCashOutCard.OrderBy(go => go.Price).ToList();
 				this.ListCashOutItem = this.ListCashOutItem.OrderBy(go => go.Price).ToList();
 				this.ListItemHot = this.ListItemHot.OrderBy(go => go.Price).ToList();
-				UnityMainThreadDispatcher.Instance().Enqueue(() => {
-					StartCoroutine(LoadListCashOutUI(type));
-				});
+				StartCoroutine(LoadListCashOutUI(type));
 			});
 			break;
 		case 83:

@@ -797,12 +797,10 @@ public class GameLayerController : BaseGameController
 				if (fishShot != null) {
 					lock (fishShot) {
 						MPHelper.DebugLog ("fishShot: " + fish.fish_id);
-						UnityMainThreadDispatcher.Instance ().Enqueue (() => {
-							if (fishMap.listFish.ContainsKey (fish.fish_id)) {
-								TakeCoin (fishShot, pos, fish);
-								fishMap.listFish.Remove (fish.fish_id);
-							}
-						});
+						if (fishMap.listFish.ContainsKey (fish.fish_id)) {
+							TakeCoin (fishShot, pos, fish);
+							fishMap.listFish.Remove (fish.fish_id);
+						}
 					}
 	    			
 				}
@@ -965,10 +963,8 @@ public class GameLayerController : BaseGameController
 			// sync money player
 			if (response ["6"] != null) {
 				string moneyUpdate = response ["6"].ToString ();
-				UnityMainThreadDispatcher.Instance ().Enqueue (() => {
-					
-					SyncMoneyPlayer (moneyUpdate);
-				});
+				
+				SyncMoneyPlayer (moneyUpdate);
 			}
 		});
 		yield return null;

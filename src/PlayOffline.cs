@@ -863,16 +863,13 @@ public class PlayOffline : BaseGameController{
 					lock (fishShot) {
 					
 						MPHelper.DebugLog("fishShot: "+fish.fish_id);
-						UnityMainThreadDispatcher.Instance().Enqueue(() =>
-							{
-								// TakeCoin must run before the fish leaves fishMap.listFish,
-								// because makeCoinAnimation looks the fish up there and shows no
-								// coins if it is gone.
-								TakeCoin (fishShot, pos, fish);
-								if(fishMap.listFish.ContainsKey( fish.fish_id)){
-									fishMap.listFish.Remove(fish.fish_id);
-								}
-							});
+						// TakeCoin must run before the fish leaves fishMap.listFish,
+						// because makeCoinAnimation looks the fish up there and shows no
+						// coins if it is gone.
+						TakeCoin (fishShot, pos, fish);
+						if(fishMap.listFish.ContainsKey( fish.fish_id)){
+							fishMap.listFish.Remove(fish.fish_id);
+						}
 					}
 				}
 			}
