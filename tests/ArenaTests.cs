@@ -58,7 +58,7 @@ namespace Tests
         {
             using var run = Arena();
             var a = AtRooms(run).Send("show TabDiaChu", "call ArenaListRoomController.TaDienSelect", "wait 1", "show TabTaDien", "click 1", "?scene: ArenaGamePlayScene");
-            var b = Done(InRoom(run, 2)).Send("?dialog: 2s");
+            var b = InRoom(run, 2).Send("?dialog: 2s");
             Until(() => Room1(run).Status == 3);
             List<string> mine = a.Send("wait 1", Ranking).End(), theirs = b.Send("wait 1", Ranking).End();
             // -1: the server picks the dearest tab 20 diamonds afford
